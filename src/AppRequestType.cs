@@ -1,0 +1,5 @@
+public enum AppRequestType
+{
+    Invite,
+    Request
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Define border quarter
+/// </summary>
+public enum BorderQuarter
+{
+    First,
+    Second,
+    Third,
+    Fourth
+}

@@ -1,0 +1,8 @@
+public class EditorValidator : BaseValidator
+{
+    public override void Validate(string productId, string keyForValidate, string responseJson) {
+        base.Validate(productId, keyForValidate, responseJson);
+
+        OnSuccessPayment(true);
+    }
+}

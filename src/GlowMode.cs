@@ -1,0 +1,9 @@
+/// <summary>
+/// Candy glow mode
+/// </summary>
+public enum GlowMode
+{
+    Show,
+    ShowAndBlink,
+    Blink
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Event with no data; its type alone is the message.
+/// </summary>
+public class HideHintEvent : IEvent
+{
+}

@@ -1,0 +1,7 @@
+public class JellyCell : BaseContainerCell
+{
+    public override int DepthLevel
+    {
+        get { return 5; }
+    }
+}

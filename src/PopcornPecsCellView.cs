@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// ReSharper disable CheckNamespace
+
+public class PopcornPecsCellView : BaseCellView
+{
+}

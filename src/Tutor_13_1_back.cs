@@ -1,0 +1,13 @@
+using UnityEngine;
+
+[AddComponentMenu("Tutors/Tutor_13_1")]
+public class Tutor_13_1_back : TutorBoosterInit
+{
+    protected override void Init()
+    {
+        // The booster is found by its GameObject name, which is the enum value written as a
+        // number.
+        boosterName = ((int)GameBoosterType.Grind).ToString();
+        base.Init();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+ 
+
+[AddComponentMenu("Tutors/Tutor_9_1")]
+public class Tutor_9_1_back : TutorBoosterInit
+{
+    protected override void Init()
+    {
+        // The booster is found by its GameObject name, which is the enum value written as a
+        // number.
+        boosterName = ((int)GameBoosterType.Hummer).ToString();
+        base.Init();
+    }
+}

@@ -1,0 +1,6 @@
+public static class ValidatorFactory
+{
+    public static BaseValidator GetValidator() {
+        return new AndroidValidator();
+    }
+}
