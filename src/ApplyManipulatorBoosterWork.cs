@@ -6,7 +6,7 @@ public class ApplyManipulatorBoosterWork : BaseFieldWork
     /// World units added above the top screen edge so the manipulator starts off screen.
     /// </summary>
     public const float ManipulatorDeltaY = 1;
-    public ApplyManipulatorBoosterWork(ICandyFieldView fieldView, ApplyManipulatorBoosterCommand command) : base(fieldView, command)
+    public ApplyManipulatorBoosterWork(ICandyFieldView fieldView, RemoveCandyBoosterCommand command) : base(fieldView, command)
     {
         var manipulatorGo = Object.Instantiate(Resources.Load("Prefabs/Models/ManipulatorModel")) as GameObject;
         var candyPos = GameFieldHelper.IndexToWorld(command.Index, _fieldView.FieldDimensions);

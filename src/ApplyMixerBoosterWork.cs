@@ -5,20 +5,20 @@ public class ApplyMixerBoosterWork : BaseChangeCandyWork
     private Animation _mixerAnimation;
     private readonly GameObject _mixer;
     
-    private ApplyMixerBoosterCommand _command;
+    private ChangeCandyBoosterCommand _command;
 
     /// <summary>
     /// Set to -1 once the candy is changed, so the change happens only once.
     /// </summary>
     private float _startWorkTime;
     
-    public ApplyMixerBoosterWork(ICandyFieldView fieldView, ApplyMixerBoosterCommand command) : base(fieldView, command)
+    public ApplyMixerBoosterWork(ICandyFieldView fieldView, ChangeCandyBoosterCommand command) : base(fieldView, command)
     {
         _command = command;
         _startWorkTime = Time.time;
         _mixer = Object.Instantiate(Resources.Load("Prefabs/Models/MixerModel")) as GameObject;
         // Moved 3 units toward the camera on z so the mixer draws in front of the candy.
-        _mixer.transform.position = GameFieldHelper.IndexToWorld(command.CandyIndex, _fieldView.FieldDimensions) - new Vector3(0,0, 3);
+        _mixer.transform.position = (Vector3)GameFieldHelper.IndexToWorld(command.CandyIndex, _fieldView.FieldDimensions) - new Vector3(0,0, 3);
         
         // Balanced by DecreaseRenderTarget in the delayed cleanup below.
         BoostersCamera.IncreaseRenderTarget();

@@ -98,7 +98,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
         // Time bonuses count only while the game is still processing. Each bonus candy adds 5
         // seconds to the model at once and to _timeToAdd, which is pushed as one command in
         // OnDestroy.
-        if (AppModel.LevelModel.Metadata.TimeBonusAvailable && _levelProvider.LevelStats.GameStatus == GameState.Processing)
+        if (AppModel.LevelModel.Metadata.TimeBonusAvailable && _levelProvider.LevelStats.GameStatus == GameState.Playing)
         {
             var candy = _field.Candies.GetItem(x, y) as OrdynaryCandy;
             if (candy != null && candy.WithBonusTime)
@@ -423,7 +423,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
         return removedCells;
     }
 
-    protected SwitchCandiesCommand SwitchCandies(Index2D first, Index2D second, bool fromUserAction)
+    protected SwitchCandiesCommand SwitchCandies(Index2D first, Index2D second, bool fromUserAction = true)
     {
         var temp = _field.Candies.GetItem(first);
         // The model swap happens here, and the returned command only animates it.
@@ -510,9 +510,9 @@ public abstract class BaseCandyFieldState : ICandyFieldState
             }
             else if (counters[i] == max && max > 0)
             {
-                // Filler type i maps to target Fruit1 + i - 1. For example, type 2 maps to Fruit2.
-                var currentPercent = _levelProvider.GameStateController.TargetDonePercent(TargetType.Fruit1 + selectedIndex - 1);
-                var checkIfPercent = _levelProvider.GameStateController.TargetDonePercent(TargetType.Fruit1 + i - 1);
+                // Filler type i maps to target Filler + i - 1. For example, type 2 maps to Filler2.
+                var currentPercent = _levelProvider.GameStateController.TargetDonePercent(TargetType.Filler + selectedIndex - 1);
+                var checkIfPercent = _levelProvider.GameStateController.TargetDonePercent(TargetType.Filler + i - 1);
                 if (Math.Abs(currentPercent - checkIfPercent) > 0.00001f)
                 {
                     selectedIndex = currentPercent < checkIfPercent ? selectedIndex : i;

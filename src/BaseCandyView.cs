@@ -1,5 +1,4 @@
 using System;
-using tk2dPool;
 using UnityEngine;
 
 public abstract class BaseCandyView : AdvancedGameBehaviour, ICandyView

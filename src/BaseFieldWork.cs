@@ -56,7 +56,7 @@ public abstract class BaseFieldWork : IFieldWork
         }
         
         // Offset one unit toward the camera so the score text renders above the candy.
-        EffectsManager.PlayEffect("ScoreEffect", GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions) + new Vector3(0, 0, -1), effect =>
+        EffectsManager.PlayEffect("ScoreEffect", (Vector3)GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions) + new Vector3(0, 0, -1), effect =>
         {
             effect.GetComponent<ScoreEffect>().SetUpScore(score, color);
         });

@@ -1,4 +1,3 @@
-using Controller.Scene.Events;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -31,7 +31,7 @@ public class BaseRemoveCandiesSubWork : BaseFieldWork {
     /// Returns false when no piece stands at the index. Otherwise it counts the piece into
     /// TotalCandiesToRemove, and IsDone then waits for the matching OnTweenFinished.
     /// </summary>
-    protected bool RemoveCandyIfExists(Index2D index, string playEffect) {
+    protected bool RemoveCandyIfExists(Index2D index, string playEffect = null) {
         ICandyView candyToDestroy = _fieldView.CandyViews.GetItem(index);
         if (candyToDestroy == null) {
             return false;
@@ -70,7 +70,7 @@ public class BaseRemoveCandiesSubWork : BaseFieldWork {
     /// Cells are cleared first. The piece is removed only if the command lists it, and the result
     /// is true if either step removed anything.
     /// </summary>
-    protected bool RemoveCandyWithCellsIfExists(Index2D index, string playEffect) {
+    protected bool RemoveCandyWithCellsIfExists(Index2D index, string playEffect = null) {
         bool result = RemoveCellsAtIndex(index);
         if (Command.CandyIndexes.Contains(index)) {
             result = RemoveCandyIfExists(index, playEffect) || result;

@@ -25,8 +25,8 @@ public class BasketRemoveCandiesSubWork : BaseRemoveCandiesSubWork {
         // Assumes every listed index holds a FruitCandyView and sits on an OrdynaryCellView. Any
         // other piece or cell here throws.
         var fruit = (_fieldView.CandyViews.GetItem(index) as FruitCandyView);
-        // Any fruit that is not a banana counts toward the PinaApple goal.
-        EventsBus.Publish(new UpdateTargetsEvent(fruit.Type == CandyFruits.Banana ? TargetType.Banana : TargetType.PinaApple, -1));
+        // Any fruit that is not a blackberry counts toward the Watermelon goal.
+        EventsBus.Publish(new UpdateTargetsEvent(fruit.Type == FruitCandyView.FruitType.Blackberry ? TargetType.Blackberry : TargetType.Watermelon, -1));
         var view = _fieldView.CellViews.GetItem(index) as OrdynaryCellView;
         view.GetBasket().PlayEatCandyAnimation();
         GameTweenManager.Instance.BasketRemoveCandyTween(fruit, _fieldView.FieldDimensions.y, (item) => {

@@ -1,5 +1,4 @@
 using System;
-using tk2dPool;
 
 public class BeeCandyView : BaseColoredCandyView
 {

@@ -27,8 +27,8 @@ public class BeeLineRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
         // AdditionalData2 must be a bool here, or the cast throws.
         bool horisontal = (bool)Command.Source.AdditionalData2;
         new PlayEffectWork(_fieldView, new PlayEffectCommand(horisontal ? 
-            PlayEffectCommand.Effects.LineBlow : 
-            PlayEffectCommand.Effects.SingleBlow, targetIndex, 0));
+            PlayEffectCommand.Effects.TwistHorisontalBlow : 
+            PlayEffectCommand.Effects.TwistVerticalBlow, targetIndex, 0));
 
         _maxPositionFromTwist = CalcMaxPositionFormTwist(targetIndex);
         RemoveCandiesAndCellsInPositonFromSource(targetIndex, 0);

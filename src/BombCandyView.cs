@@ -1,4 +1,3 @@
-using tk2dPool;
 using UnityEngine;
 
 /// <summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class CandyField : ICandyField {
+	public const int F_Width = FieldSettings.Width, F_Height = FieldSettings.Height;
+
 	#region private  members
 
 	private readonly Matrix2D<ICandy> _candies = new Matrix2D<ICandy> (9, 9, default (Index2D));

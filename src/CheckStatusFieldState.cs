@@ -14,7 +14,7 @@ public class CheckStatusFieldState : BaseCandyFieldState
 
     public override ICandyFieldState ProcessState()
     {
-        if (_levelProvider.LevelStats.GameStatus != GameState.Processing)
+        if (_levelProvider.LevelStats.GameStatus != GameState.Playing)
         {
             return new GameEndingCandyFieldState(_field, _levelProvider);
         }

@@ -16,7 +16,7 @@ public class DestroyItemsCommand : ICommand
         public object AdditionalData;
         public object AdditionalData2;
 
-        public RemoveSource(RemoveSources sourceType, Index2D sourceIndex, object additionalData = null, object additionalData2 = null)
+        public RemoveSource(RemoveSources sourceType, Index2D sourceIndex = default, object additionalData = null, object additionalData2 = null)
         {
             SourceType = sourceType;
             SourceIndex = sourceIndex;

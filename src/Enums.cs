@@ -46,7 +46,7 @@ public enum DeferredActions
 
 public enum GameState
 {
-    Game,
+    Playing,
     Win,
     Loose
 }

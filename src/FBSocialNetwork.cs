@@ -191,7 +191,7 @@ public class FBSocialNetwork : ISocialNetwork
                 List<SocialUserInfo> result = new List<SocialUserInfo>();
                 foreach (var info in infos)
                 {
-                    if (LinqExtensions.Contains(ids, info.Id))
+                    if (System.Linq.Enumerable.Contains(ids, info.Id))
                     {
                         result.Add(info);
                     }
@@ -200,7 +200,7 @@ public class FBSocialNetwork : ISocialNetwork
             },
             -1,
             onError,
-            LinqExtensions.Contains(ids, UserId)
+            System.Linq.Enumerable.Contains(ids, UserId)
         );
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using tk2dPool;
 using UnityEngine;
 
 public class FieldBackBuilder : AdvancedGameBehaviour
@@ -82,7 +81,7 @@ public class FieldBackBuilder : AdvancedGameBehaviour
             GameObject cellPrefabGo = CreateSprite("CellPrefab", CellPrefab);
             cellPrefabGo.transform.parent = transform; 
 
-            cellPrefabGo.transform.localPosition = GameFieldHelper.IndexToWorld(indexCell.Key, fieldView.FieldDimensions) + new Vector3(0, 0, BackDeltaDepth);
+            cellPrefabGo.transform.localPosition = (Vector3)GameFieldHelper.IndexToWorld(indexCell.Key, fieldView.FieldDimensions) + new Vector3(0, 0, BackDeltaDepth);
 
             fieldView.CellViews.SetItem(indexCell.Key, cellPrefabGo.GetComponent<BaseCellView>());
         }
@@ -104,7 +103,7 @@ public class FieldBackBuilder : AdvancedGameBehaviour
         tr.parent = transform;
         // Offset by half a cell up and left so the sprite sits on the corner point, not the cell
         // centre.
-        tr.localPosition = GameFieldHelper.IndexToWorld(new Index2D(x, y), fieldView.FieldDimensions, -0.5f, -0.5f) + new Vector3(0, 0, BackDeltaDepth);
+        tr.localPosition = (Vector3)GameFieldHelper.IndexToWorld(new Index2D(x, y), fieldView.FieldDimensions, -0.5f, -0.5f) + new Vector3(0, 0, BackDeltaDepth);
 
 
         tk2dSprite sprite = go.GetComponent<tk2dSprite>();
@@ -121,7 +120,7 @@ public class FieldBackBuilder : AdvancedGameBehaviour
 
         // Uses the world position rather than the local one, and pushes the mask back by half its
         // depth.
-        mask.transform.position = GameFieldHelper.IndexToWorld(new Index2D(x, y), fieldView.FieldDimensions) + new Vector3(0, 0, mask.depth / 2);
+        mask.transform.position = (Vector3)GameFieldHelper.IndexToWorld(new Index2D(x, y), fieldView.FieldDimensions) + new Vector3(0, 0, mask.depth / 2);
     }
 
     void SetBorderView(ICandyFieldView fieldView, int x, int y, BorderInfo info)

@@ -1,13 +1,13 @@
 using Amazon.DynamoDBv2.DataModel;
 
 /// <summary>
-/// Table entry for one friend level result, keyed by friendId only.
+/// Table entry for one friend level result, keyed by friendId and levelId.
 /// </summary>
 [DynamoDBTable("buttons_friendsProgress_fb")]
 public class FriendsProgressBook
 {
 	[DynamoDBHashKey]	public string friendId { get; set; }
-	[DynamoDBProperty]	public int levelId { get; set; }
+	[DynamoDBRangeKey]	public int levelId { get; set; }
 	[DynamoDBProperty]	public int score { get; set; }
 	[DynamoDBProperty]	public int starsCount { get; set; }
 

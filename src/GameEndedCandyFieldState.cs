@@ -1,4 +1,3 @@
-using GameplaySettings;
 
 /// <summary>
 /// State entered when the level ends; it waits until a time or moves bonus is applied and then
@@ -83,7 +82,7 @@ public class GameEndedCandyFieldState : BaseCandyFieldState
         _bonusResourceAdded = true;
         // Setting the status back to Game, together with the flag, lets the level continue; each
         // use also raises the usage counter.
-        _levelProvider.LevelStats.GameStatus = GameState.Game;
+        _levelProvider.LevelStats.GameStatus = GameState.Playing;
         _levelProvider.LevelStats.LastChanceUsed = true;
         _levelProvider.LevelStats.LastChanceUsedTimes++;
     }

@@ -68,7 +68,7 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
         
         foreach (Index2D index in moveIndexes)
         {
-            var result = new TwistCandy(CandyColorHelper.GetRandomColor(), UnityEngine.Random.value <= 0.5 ? Disposition.Vertical : Disposition.Horizontal) { IsBonus = true };
+            var result = new TwistCandy(CandyColorHelper.GetRandomColor(), UnityEngine.Random.value <= 0.5 ? Disposition.Vertical : Disposition.Horisontal) { IsBonus = true };
             _field.Candies[index] = result;
             changeCommand.Append(index, result);
             _field.ActivateCandyAtIndex(index, false);
@@ -96,7 +96,7 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
         }
 
         CommandsQueue.Instance.Push(changeCommand);
-        CommandsQueue.Instance.Push(new ActivateSpecialCandiesCommand(LinqExtensions.ToList(moveIndexes)));
+        CommandsQueue.Instance.Push(new ActivateSpecialCandiesCommand(System.Linq.Enumerable.ToList(moveIndexes)));
     }
 
     private bool ActivateAllSpecialCandiesOnField()

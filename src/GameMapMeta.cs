@@ -165,8 +165,8 @@ public static class GameMapXmlParser
                         case "item":
                             // The award id joins the type and id attributes, matching the keys
                             // that AwardMeta.ParseFromJson builds.
-                            award = new LevelAwardMeta(xmlReader["type"] + xmlReader["id"], XmlUtil.GetInt(xmlReader, "star_1_count", 0), 
-                                XmlUtil.GetInt(xmlReader, "star_2_count", 0), XmlUtil.GetInt(xmlReader, "star_3_count", 0));
+                            award = new LevelAwardMeta(xmlReader["type"] + xmlReader["id"], XmlParserUtils.GetInt(xmlReader, "star_1_count", 0), 
+                                XmlParserUtils.GetInt(xmlReader, "star_2_count", 0), XmlParserUtils.GetInt(xmlReader, "star_3_count", 0));
                             break; ;
                         case "locks":
                             // Outside the sectors or bonusLevels sections lockMeta stays null, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.solvelix.match3;
 
 public static class GameStateControllerFactory
 {

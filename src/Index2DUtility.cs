@@ -64,6 +64,18 @@ public class Matrix2D<T>
         get { return _height; }
     }
 
+    public T this[int x, int y]
+    {
+        get { return GetItem(x, y); }
+        set { SetItem(x, y, value); }
+    }
+
+    public T this[Index2D index]
+    {
+        get { return GetItem(index); }
+        set { SetItem(index, value); }
+    }
+
     public bool Contains(int x, int y)
     {
         // Both the lower and upper bound are tested after the offset is removed.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class JockerCandyMatcher : BaseCandyMatcher
@@ -28,9 +29,9 @@ public class JockerCandyMatcher : BaseCandyMatcher
 		if (jockerCandy.CandyType == null)
 		{
 			RemoveAllCandies(field, candyIndex, indexesForRemove, specialCandies, cellsToProcess, color);
-			// Whether the user triggered it picks the remove source, which decides how the removal
-			// is scored and undone.
-			removeSource = jockerCandy.ActivaedByUser ? DestroyItemsCommand.RemoveSources.JockerBase : DestroyItemsCommand.RemoveSources.JockerNoMatch;
+			// Whether the user triggered it picks how the removal plays: one candy at a time, or
+			// all at once when another special set it off.
+			removeSource = jockerCandy.ActivaedByUser ? DestroyItemsCommand.RemoveSources.JockerSerias : DestroyItemsCommand.RemoveSources.JockerAll;
 		}
 		else if (jockerCandy.CandyType == typeof(JockerCandy))
 		{

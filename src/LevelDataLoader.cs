@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public static class LevelDataLoader
 {
-    private const string AssetBundleLevelPrefix = "level";
+    private const string AssetBundleLevelPrefix = "level_";
 
     public static LevelsMetaABTest LevelsMetaABTest;
     
@@ -49,7 +49,7 @@ public static class LevelDataLoader
 
     private static bool SetupLevelModelFromAssetBundle(int levelIndex)
     {
-        // Bundle assets are named "level" plus the index, e.g. index 12 loads "level12"; the
+        // Bundle assets are named "level_" plus the index, e.g. index 12 loads "level_12"; the
         // Resources path comes from LevelsMetaABTest instead.
         var textAsset = LevelsUpdateService.LevelsBundle.LoadAsset<TextAsset>(AssetBundleLevelPrefix + levelIndex);
         if (textAsset == null)

@@ -43,7 +43,7 @@ public class MailService
 	{
 		get
 		{
-			return false;
+			return _actualMail != null;
 		}
 	}
 
@@ -59,6 +59,17 @@ public class MailService
 
 	public static void GetMail(Action<Mail> callback = null)
 	{
+		_inUpdating = true;
+		new GetMailRequest(mail =>
+		{
+			_inUpdating = false;
+			_mailLoadTime = DateTime.Now;
+			ActualMail = mail;
+			if (callback != null)
+			{
+				callback(mail);
+			}
+		}, () => _inUpdating = false).Execute();
 	}
 
 	public static void RequestLife(IEnumerable<string> userIds, Action<string[]> callback, Action onError = null)

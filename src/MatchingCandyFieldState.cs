@@ -117,10 +117,9 @@ public class MatchingCandyFieldState : BaseCandyFieldState
                 }
                 else
                 {
-                    // Plain movable candies leave the field without a separate destroy animation
-                    // unless the match is a bomb combination; presumably the special-candy spawn
-                    // step animates them.
-                    if (match.CombinationType == CombinationType.Bomb || !candy.IsMovable)
+                    // Plain movable candies of a match that spawns a special candy are gathered by
+                    // the spawn step; a plain match of three has no spawn, so it destroys them.
+                    if (match.CombinationType == CandyCombinations.Match3 || !candy.IsMovable)
                     {
                         removeCommand.AppendCandies(matchIndex);
                     }

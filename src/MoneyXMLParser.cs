@@ -30,18 +30,18 @@ public static class MoneyXMLParser
                     switch (reader.Name)
                     {
                         case "bonus_money":
-                            meta.BaseWinLevelMoney1Star = XmlUtil.GetInt(reader, "base_win_level_money_1_star");
-                            meta.BaseWinLevelMoney2Star = XmlUtil.GetInt(reader, "base_win_level_money_2_star");
-                            meta.BaseWinLevelMoney3Star = XmlUtil.GetInt(reader, "base_win_level_money_3_star");
-                            meta.WinMoneyForEachEndBonus = XmlUtil.GetInt(reader, "money_for_each_end_bonus");
+                            meta.BaseWinLevelMoney1Star = XmlParserUtils.GetInt(reader, "base_win_level_money_1_star");
+                            meta.BaseWinLevelMoney2Star = XmlParserUtils.GetInt(reader, "base_win_level_money_2_star");
+                            meta.BaseWinLevelMoney3Star = XmlParserUtils.GetInt(reader, "base_win_level_money_3_star");
+                            meta.WinMoneyForEachEndBonus = XmlParserUtils.GetInt(reader, "money_for_each_end_bonus");
                             break;
 
                         case "payment":
                             meta.Payments.Add(new InappMeta(
                                     reader["id"],
                                     reader["type"],
-                                    XmlUtil.GetInt(reader, "count"),
-                                    XmlUtil.GetInt(reader, "bonus")
+                                    XmlParserUtils.GetInt(reader, "count"),
+                                    XmlParserUtils.GetInt(reader, "bonus")
                                     ));
                             break;
 

@@ -26,11 +26,11 @@ public class MoveCandyWork : BaseFieldWork
 			return;
 		}
 		Vector2 targetPosition = GameFieldHelper.IndexToWorld(_command.TargetIndex, _fieldView.FieldDimensions, 0f, _command.MoveOutCandy ? 1f : 0f);
-		IEnumerable<Vector3> keyPoints = LinqExtensions.Select(_command.IntermediateIndexes, (Index2D index) => (Vector3)GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions, 0f, 0f));
+		IEnumerable<Vector3> keyPoints = System.Linq.Enumerable.Select(_command.IntermediateIndexes, (Index2D index) => (Vector3)GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions, 0f, 0f));
 		// Duration is based on the straight distance to the target and ignores the intermediate
 		// points of the path.
 		float percent = (targetPosition - (Vector2)item.transform.localPosition).magnitude / 9f;
-		GameTweenManager.Instance.MoveCandyTweenWithPath(item, _command.Timeout, percent, 0.53999996f, (Vector3)targetPosition, keyPoints, useTimeout: true, OnTweenFinished);
+		GameTweenManager.Instance.MoveCandyTweenWithPath(item, _command.Timeout, percent, 0.53999996f, (Vector3)targetPosition, keyPoints, withBounce: true, OnTweenFinished);
 		// The source cell is cleared right away; the target cell gets the view only when it stays
 		// on the field.
 		_fieldView.CandyViews.SetItem(_command.CandyIndex, null);
@@ -44,7 +44,7 @@ public class MoveCandyWork : BaseFieldWork
 	{
 		if (_command.MoveOutCandy)
 		{
-			item.DestroyCandy(removeCandy: false);
+			item.DestroyCandy(withEffects: false);
 		}
 		else
 		{

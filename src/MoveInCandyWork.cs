@@ -21,9 +21,9 @@ public class MoveInCandyWork : BaseFieldWork
 		// When the candy leaves the field it aims one row past TargetIndex and is never put into
 		// the grid.
 		Vector2 targetPosition = GameFieldHelper.IndexToWorld(_command.TargetIndex, _fieldView.FieldDimensions, 0f, _command.MoveOutCandy ? 1f : 0f);
-		IEnumerable<Vector3> keyPoints = LinqExtensions.Select(_command.IntermediateIndexes, (Index2D index) => (Vector3)GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions, 0f, 0f));
+		IEnumerable<Vector3> keyPoints = System.Linq.Enumerable.Select(_command.IntermediateIndexes, (Index2D index) => (Vector3)GameFieldHelper.IndexToWorld(index, _fieldView.FieldDimensions, 0f, 0f));
 		float percent = (targetPosition - (Vector2)candy.transform.localPosition).magnitude / 9f;
-		GameTweenManager.Instance.MoveCandyTweenWithPath(candy, _command.Timeout, percent, 0.53999996f, (Vector3)targetPosition, keyPoints, useTimeout: true, OnTweenFinished);
+		GameTweenManager.Instance.MoveCandyTweenWithPath(candy, _command.Timeout, percent, 0.53999996f, (Vector3)targetPosition, keyPoints, withBounce: true, OnTweenFinished);
 		if (!_command.MoveOutCandy)
 		{
 			_fieldView.CandyViews.SetItem(_command.TargetIndex, candy);
@@ -34,7 +34,7 @@ public class MoveInCandyWork : BaseFieldWork
 	{
 		if (_command.MoveOutCandy)
 		{
-			item.DestroyCandy(removeCandy: false);
+			item.DestroyCandy(withEffects: false);
 		}
 		else
 		{

@@ -49,7 +49,7 @@ public class MoveOutCandiesWork : BaseFieldWork
 
 	private void OnTweenFinished(ICandyView item)
 	{
-		item.DestroyCandy(removeCandy: false);
+		item.DestroyCandy(withEffects: false);
 		_doneWorks++;
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Core.Generator;
 using UnityEngine;
 
 public class MovingCandyFieldState : BaseMovingCandyFieldState

@@ -115,9 +115,9 @@ public class PopupLastChance : BaseTargetPopup
 				// again.
 				if (MoneyService.BuyItem(AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? "booster25" : "booster26"))
 				{
-					EventsBus.Publish(new ApplyBoosterEvent(AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Boosters.Time : Boosters.Moves));
+					EventsBus.Publish(new ApplyBoosterEvent(AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Boosters.Time : Boosters.Moves, null));
 					Manager.HideWidget<PopupLastChance>();
-					Statistic.LastChanceUsed(GameplaySettings.Level, CandyColorHelper.ActivePolicy.Name, type: false);
+					Statistic.LastChanceUsed(GameplaySettings.Level, CandyColorHelper.ActivePolicy.Name, isAdShow: false);
 					ActionsManager.LogAction("level_last_chance_used", 1);
 				}
 				else
@@ -136,7 +136,7 @@ public class PopupLastChance : BaseTargetPopup
 				Debug.Log("Show Rewarded AD!");
 				Advertisement.Show("rewardedVideo", showOptions);
 				// Logged when the video starts, before its result is known.
-				Statistic.LastChanceUsed(GameplaySettings.Level, CandyColorHelper.ActivePolicy.Name, type: true);
+				Statistic.LastChanceUsed(GameplaySettings.Level, CandyColorHelper.ActivePolicy.Name, isAdShow: true);
 				ActionsManager.LogAction("level_last_chance_used", 1);
 			}
 			break;
@@ -145,11 +145,11 @@ public class PopupLastChance : BaseTargetPopup
 
 	private void OnVideoAdShowed(ShowResult status)
 	{
-		// Only a finished video grants the booster, applied muted. A skip or failure hides the
+		// Only a finished video grants the booster, marked free from the ad. A skip or failure hides the
 		// video button for this showing and shows a message.
 		if (status == ShowResult.Finished)
 		{
-			EventsBus.Publish(new ApplyBoosterEvent(AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Boosters.Time : Boosters.Moves, null, default(Index2D?), mute: true));
+			EventsBus.Publish(new ApplyBoosterEvent(AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Boosters.Time : Boosters.Moves, null, default(Index2D?), isFreeFromAd: true));
 			Manager.HideWidget<PopupLastChance>();
 		}
 		else

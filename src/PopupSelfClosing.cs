@@ -1,4 +1,3 @@
-using SRF;
 using UnityEngine;
 
 /// <summary>

@@ -152,7 +152,7 @@ public class PopupTargets : PopupRecord
 				// booster1 and booster5 both turn on the same BonusResource flag.
 				case "booster1":
 				case "booster5":
-					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id))
+					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id, 1))
 					{
 						bonuses.BonusResource = true;
                         ActionsManager.LogAction("booster_used", 1);
@@ -160,7 +160,7 @@ public class PopupTargets : PopupRecord
 					}
 					break;
 				case "booster7":
-					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id))
+					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id, 1))
 					{
 						bonuses.Twist = true;
                         ActionsManager.LogAction("booster_used", 1);
@@ -168,7 +168,7 @@ public class PopupTargets : PopupRecord
                     }
 					break;
 				case "booster3":
-					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id))
+					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id, 1))
 					{
 						bonuses.Cross = true;
                         ActionsManager.LogAction("booster_used", 1);
@@ -176,7 +176,7 @@ public class PopupTargets : PopupRecord
                     }
 					break;
 				case "booster4":
-					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id))
+					if (b.IsActive && GameDbController.Instance.GetFromInventory (b.Id, 1))
 					{
 						bonuses.Jocker = true;
                         ActionsManager.LogAction("booster_used", 1);

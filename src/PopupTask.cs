@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Plugins.TilesF.Logic;
-using SRF;
 using UnityEngine;
 
 public class PopupTask : PopupSelfClosing

@@ -1,7 +1,3 @@
-using AudienceNetwork.Utility;
-using MovementEffects;
-using SimpleJSON;
-using SRF;
 using UnityEngine;
 
 /// <summary>

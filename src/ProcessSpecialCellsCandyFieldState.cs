@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Core.Generator;
-using Core.LevelMetadata;
-using Tilemaps.Scripts.Data;
 using UnityEngine;
 
 public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
@@ -34,7 +31,7 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 	/// </summary>
 	public override ICandyFieldState ProcessState()
 	{
-		if (base._levelProvider.LevelStats.LastProcessedCandyMoves == base._levelProvider.LevelStats.CandyMoves || base._levelProvider.LevelStats.GameStatus != GameState.Play)
+		if (base._levelProvider.LevelStats.LastProcessedCandyMoves == base._levelProvider.LevelStats.CandyMoves || base._levelProvider.LevelStats.GameStatus != GameState.Playing)
 		{
 			return new CheckStatusFieldState(base._field, base._levelProvider);
 		}
@@ -152,7 +149,7 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 		}
 		Index2D index2D = new Index2D(clamberX, clamberY);
 		Index2D index2D2 = new Index2D(clamberX, targetY);
-		SwitchCandies(index2D, index2D2, ignoreBonusTime: false);
+		SwitchCandies(index2D, index2D2, fromUserAction: false);
 		base._field.Cells.GetItem(index2D).AddChild(new ClamberLockCell());
 		commands.Add(new MoveClamberUpCommand(index2D, index2D2));
 		return true;
@@ -287,7 +284,7 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 	/// </summary>
 	private bool SpawnPopcorn()
 	{
-		List<Index2D> list = ((AppModel.LevelModel.PopcornsOnFieldCount <= 0) ? new List<Index2D>() : base._field.AllCellsByType(typeof(PopcornCell), includeOnlyInterated: false));
+		List<Index2D> list = ((AppModel.LevelModel.PopcornsOnFieldCount <= 0) ? new List<Index2D>() : base._field.AllCellsByType(typeof(PopcornCell), cash: false));
 		list.AddRange(base._field.AllCellsByType(typeof(PopcornPecsCell), true));
 		if (list.Count <= 0)
 		{

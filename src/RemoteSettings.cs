@@ -10,17 +10,26 @@ public static class RemoteSettings
     public const string ShortMarketURL = "https://short.example/buttons";
     public const string UpdateURL = "https://play.google.com/store/apps/details?id=com.example.buttons";
 
-    public const string LogServerURL = "";
+    public static string LogServerURL { get { return ServerUrl("log/"); } }
     public const string FBAppURL = "https://fb.me/YOUR_FB_APP_ID";
 
 
-    public const string DebugVKServerURL = "";
-    public const string ReleseVKServerURL = "";
-    public const string DebugOKServerURL = "";
-    public const string ReleseOKServerURL = "";
-    public const string DebugFBServerURL = "";
-    public const string ReleseFBServerURL = "";
+    public static string DebugVKServerURL { get { return ServerUrl(""); } }
+    public static string ReleseVKServerURL { get { return ServerUrl(""); } }
+    public static string DebugOKServerURL { get { return ServerUrl(""); } }
+    public static string ReleseOKServerURL { get { return ServerUrl(""); } }
+    public static string DebugFBServerURL { get { return ServerUrl(""); } }
+    public static string ReleseFBServerURL { get { return ServerUrl(""); } }
 
+
+    /// <summary>
+    /// The setting GAME_SERVER_URL (e.g. "http://127.0.0.1:5000/") is the base of every server address.
+    /// </summary>
+    private static string ServerUrl(string path)
+    {
+        var url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        return string.IsNullOrEmpty(url) ? "" : url.TrimEnd('/') + "/" + path;
+    }
 
     public const string SyncControllerName = "Synchronization";
     public const string MailControllerName = "Mail";

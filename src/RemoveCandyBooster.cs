@@ -24,7 +24,7 @@ public class RemoveCandyBooster
         // removal.
         var cellLockedCandy = field.Cells.GetItem(targetIndex).IsLockedForActions;
 
-        var removedCellsWithIndexes = fieldState.RemoveCellsInIndexes(targetIndex);
+        var removedCellsWithIndexes = fieldState.RemoveCellsInIndexes(new[] { targetIndex });
         var scoresForRemovedCells = fieldState.GetScoresForRemovedCells(removedCellsWithIndexes);
         var destroyCommand = new DestroyItemsCommand(removedCellsWithIndexes).AppendScoresForCells(scoresForRemovedCells);
         var parallelCommand = new ParallelCommand();

@@ -164,7 +164,7 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 			specialCandyMatchInfo.EffectCommand.Timeout = num;
 			effectsCommand.Append(specialCandyMatchInfo.EffectCommand);
 		}
-		List<KeyValuePair<Index2D, int>> scoresForRemovedCandies = GetScoresForRemovedCandies(specialCandyMatchInfo.DestroyItemsCommand.CandyIndexes, 1f, ignoreTopFilling: false);
+		List<KeyValuePair<Index2D, int>> scoresForRemovedCandies = GetScoresForRemovedCandies(specialCandyMatchInfo.DestroyItemsCommand.CandyIndexes, 1f, ignoreSpecials: false);
 		specialCandyMatchInfo.DestroyItemsCommand.AppendScoresForCandies(scoresForRemovedCandies);
 		specialCandyMatchInfo.DestroyItemsCommand.CandyIndexes.ForEach(RemoveCandy);
 		if (base._levelProvider.LevelStats.GameStatus == GameState.Win && candy is TwistCandy && (candy as TwistCandy).IsBonus)

@@ -280,7 +280,7 @@ public class SyncGameService : MonoBehaviour
 				award.JustNotify = true;
 				GameDbController.Instance.PushString(award.ToString());
 			}
-		}))).Execute();
+		})), null).Execute();
 	}
 	
 	private void GetMoneyAuthBonus(int amount, bool forceLater = false)
@@ -304,7 +304,7 @@ public class SyncGameService : MonoBehaviour
 	{
 		TaskManager.Instance.AddTask(new RunActionTask(()=>
 		{
-			PopupCheckVersion.Show(updateType == 2 ? VersionType.critical : VersionType.regular);
+			PopupCheckVersion.Show(updateType == 2 ? VersionType.Critical : VersionType.Update);
 		}));
 	}
 	

@@ -38,15 +38,15 @@ public static class TargetTypesHelper
                 {
                     if (targetType == TargetType.Filler)
                     {
-                        targetValue -= GetCellsCountOnField(meta, (int) FillerCellColor.Filler);
+                        targetValue -= GetCellsCountOnField(meta, CellTypesBinary.FILLER);
                     }
                     else if (targetType == TargetType.Filler2)
                     {
-                        targetValue -= GetCellsCountOnField(meta, (int) FillerCellColor.Filler2);
+                        targetValue -= GetCellsCountOnField(meta, CellTypesBinary.FILLER_2);
                     }
                     else if (targetType == TargetType.Filler3)
                     {
-                        targetValue -= GetCellsCountOnField(meta, (int) FillerCellColor.Filler3);
+                        targetValue -= GetCellsCountOnField(meta, CellTypesBinary.FILLER_3);
                     }
                 }
                 
@@ -90,33 +90,33 @@ public static class TargetTypesHelper
     {
         TargetTypesByCellsBinary = new Dictionary<int, TargetType>
         {
-            { (int) LightUpCellType.Jelly, TargetType.Jelly },
-            { (int) LightUpCellType.JellyStars, TargetType.JellyStars },
-            { (int) LightUpCellType.Locks, TargetType.Locks },
-            { (int) LightUpCellType.Ice, TargetType.Ice },
-            { (int) LightUpCellType.Gum, TargetType.Gum },
-            { (int) LightUpCellType.Popcorn, TargetType.Popcorn },
-            { (int) FillerCellColor.Filler, TargetType.Filler },
-            { (int) FillerCellColor.Filler2, TargetType.Filler2 },
-            { (int) FillerCellColor.Filler3, TargetType.Filler3 },
+            { CellTypesBinary.JELLY1, TargetType.Jelly },
+            { CellTypesBinary.JELLY2, TargetType.JellyStars },
+            { CellTypesBinary.LOCK, TargetType.Locks },
+            { CellTypesBinary.CREAM, TargetType.Ice },
+            { CellTypesBinary.GUM4, TargetType.Gum },
+            { CellTypesBinary.POPCORN, TargetType.Popcorn },
+            { CellTypesBinary.FILLER, TargetType.Filler },
+            { CellTypesBinary.FILLER_2, TargetType.Filler2 },
+            { CellTypesBinary.FILLER_3, TargetType.Filler3 },
         };
 
         TargetTypesByOrderBinary = new Dictionary<int, TargetType>
         {
-            { (int) CandyTypes.RedCandy, TargetType.RedCandy },
-            { (int) CandyTypes.BlueCandy, TargetType.BlueCandy },
-            { (int) CandyTypes.GreenCandy, TargetType.GreenCandy },
-            { (int) CandyTypes.PurpleCandy, TargetType.PurpleCandy },
-            { (int) CandyTypes.YellowCandy, TargetType.YellowCandy },
-            { (int) CandyTypes.OrangeCandy, TargetType.OrangeCandy },
-            { (int) CandyTypes.Twist, TargetType.Twist },
-            { (int) CandyTypes.Bear, TargetType.Bear },
-            { (int) CandyTypes.Jocker, TargetType.Jocker },
-            { (int) CandyTypes.Bee, TargetType.Bee },
-            { (int) CandyTypes.Bow, TargetType.Bow },
-            { (int) CandyTypes.Bomb, TargetType.Bomb },
-            { (int) CandyTypes.Clamber, TargetType.Clamber},
-            { (int) CandyTypes.Uncolored, TargetType.Uncolored},
+            { OrderTypesBinary.COLOR_RED, TargetType.RedCandy },
+            { OrderTypesBinary.COLOR_BLUE, TargetType.BlueCandy },
+            { OrderTypesBinary.COLOR_GREEN, TargetType.GreenCandy },
+            { OrderTypesBinary.COLOR_PURPLE, TargetType.PurpleCandy },
+            { OrderTypesBinary.COLOR_YELLOW, TargetType.YellowCandy },
+            { OrderTypesBinary.COLOR_ORANGE, TargetType.OrangeCandy },
+            { OrderTypesBinary.TWIST, TargetType.Twist },
+            { OrderTypesBinary.BEAR, TargetType.Bear },
+            { OrderTypesBinary.JOKER, TargetType.Jocker },
+            { OrderTypesBinary.BEE, TargetType.Bee },
+            { OrderTypesBinary.BOW, TargetType.Bow },
+            { OrderTypesBinary.BOMB, TargetType.Bomb },
+            { OrderTypesBinary.CLAMBER, TargetType.Clamber},
+            { OrderTypesBinary.UNCOLORED, TargetType.Uncolored},
             { 10, TargetType.TwistTwist}, 
             { 11, TargetType.TwistBear},
             { 12, TargetType.TwistJocker},

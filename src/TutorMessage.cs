@@ -34,9 +34,9 @@ public class TutorMessage : BaseWidget
 		_hand = Body.GetComponentInChildren<TutorHand>();
         _mask = Body.GetComponentInChildren<tk2dUIMask>().gameObject;
         _maskParent = _mask.transform.parent.gameObject;
-        _tkCamera = FindObjectOfType<tk2dCamera>().GetComponent<Camera>();
-        _nguiCAmera = FindObjectOfType<UICamera>().GetComponent<Camera>();
-        FieldView = FindObjectOfType<CandyFieldView>();
+        _tkCamera = Object.FindObjectOfType<tk2dCamera>().GetComponent<Camera>();
+        _nguiCAmera = Object.FindObjectOfType<UICamera>().GetComponent<Camera>();
+        FieldView = Object.FindObjectOfType<CandyFieldView>();
     }
 
     protected virtual bool IsPausable
@@ -57,7 +57,7 @@ public class TutorMessage : BaseWidget
         _anchor.enabled = true;
 
         // A negative BoosterToPress means the step has no booster.
-        TouchControl.Instance.State = (TutorManager.Instance.Data.BoosterToPress >= 0) ? TouchControl.StateType.ActiveBooster : TouchControl.StateType.Default;
+        TouchControl.Instance.State = (TutorManager.Instance.Data.BoosterToPress >= 0) ? TouchControl.StateType.TutorBooster : TouchControl.StateType.Default;
         TouchControl.Instance.Subscribers.Add(OnUpdate);
     }
 
@@ -119,9 +119,9 @@ public class TutorMessage : BaseWidget
         if (TutorManager.Instance.Data.BoosterToPress >= 0 || TutorManager.Instance.Data.Masks.Count > 0)
         {
             string tmp = TutorManager.Instance.Data.BoosterToPress.ToString();
-			// Only booster ids up to PixieMagic are looked up. They are matched by GameObject name
+			// Only booster ids up to Hive are looked up. They are matched by GameObject name
 			// equal to the id's number.
-			if(TutorManager.Instance.Data.BoosterToPress <= (int)BoosterType.PixieMagic)
+			if(TutorManager.Instance.Data.BoosterToPress <= (int)Boosters.Hive)
             {
                 PartBooster[] boosters = GameObject.Find("WindowGame").GetComponentsInChildren<PartBooster>();
                 _click = new EventDelegate(OnBoosterClick);
@@ -188,7 +188,7 @@ public class TutorMessage : BaseWidget
 		TouchControl.Instance.Subscribers.Remove(OnUpdate);
 		
 		// The template mask is excluded so the next step can clone it again.
-		var masks = LinqExtensions.Where(Body.GetComponentsInChildren<tk2dUIMask>(), mask => mask.gameObject != _mask);
+		var masks = System.Linq.Enumerable.Where(Body.GetComponentsInChildren<tk2dUIMask>(), mask => mask.gameObject != _mask);
         foreach (tk2dUIMask mask in masks)
         {
 			NGUITools.Destroy(mask.gameObject);
@@ -298,7 +298,7 @@ public class TutorMessage : BaseWidget
         // space.
         child.position = _nguiCAmera.ScreenToWorldPoint(_tkCamera.WorldToScreenPoint(target));
         child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y, 1);
-        float zoomFactor = FindObjectOfType<GameCamera>().GetComponent<tk2dCamera>().ZoomFactor;
+        float zoomFactor = Object.FindObjectOfType<GameCamera>().GetComponent<tk2dCamera>().ZoomFactor;
         // The mask size is scaled by the camera zoom so the hole keeps covering one cell.
         child.GetComponent<tk2dUIMask>().size = ConstantsForResolution.TutorMaskSize[GUIResolution.ResolutionIndex] * zoomFactor;
         child.GetComponent<tk2dUIMask>().Build();

@@ -58,7 +58,7 @@ public class TutorXMLReader
                         }
 
                         // Tutors are keyed by level, and a repeated level makes Add throw.
-                        Data.Add(XmlUtil.GetInt(reader, "level"), tutor);
+                        Data.Add(XmlParserUtils.GetInt(reader, "level"), tutor);
                         break;
                     case "step":
                         step = new TutorStep
@@ -66,21 +66,21 @@ public class TutorXMLReader
                             TextKey = reader.GetAttribute("textKey"),
                             Candies = new List<Index2D>(),
                             Masks =  new List<Index2D>(),
-                            RandomSeed = XmlUtil.GetInt(reader, "random_seed", -1),
-                            Position = new Vector2(XmlUtil.GetFloat(reader, "x"),
-                                XmlUtil.GetFloat(reader, "y"))
+                            RandomSeed = XmlParserUtils.GetInt(reader, "random_seed", -1),
+                            Position = new Vector2(XmlParserUtils.GetFloat(reader, "x"),
+                                XmlParserUtils.GetFloat(reader, "y"))
                         };
                         tutor.Steps.Add(step);
                         break;
                     case "index":
-                        step.Candies.Add(new Index2D(XmlUtil.GetInt(reader, "x"), XmlUtil.GetInt(reader, "y")));
+                        step.Candies.Add(new Index2D(XmlParserUtils.GetInt(reader, "x"), XmlParserUtils.GetInt(reader, "y")));
                         break;
                     case "mask":
-                        step.Masks.Add(new Index2D(XmlUtil.GetInt(reader, "x"), XmlUtil.GetInt(reader, "y")));
+                        step.Masks.Add(new Index2D(XmlParserUtils.GetInt(reader, "x"), XmlParserUtils.GetInt(reader, "y")));
                         break;
                     case "booster":
                         // -1 is passed as the default when the step names no booster.
-                        step.BoosterToPress = XmlUtil.GetInt(reader, "index", -1);
+                        step.BoosterToPress = XmlParserUtils.GetInt(reader, "index", -1);
                         break;
                 }
             }

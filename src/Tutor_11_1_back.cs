@@ -8,7 +8,7 @@ public class Tutor_11_1_back : TutorBoosterInit
     {
         // The booster is found by its GameObject name, which is the enum value written as a
         // number.
-        boosterName = ((int)GameBoosterType.Napalm).ToString();
+        boosterName = ((int)Boosters.Hive).ToString();
         base.Init();
     }
 }

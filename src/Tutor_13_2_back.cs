@@ -7,7 +7,7 @@ public class Tutor_13_2_back : TutorBoosterComplete
     {
         // The booster is found by its GameObject name, which is the enum value written as a
         // number.
-        boosterName = ((int)GameBoosterType.Grind).ToString();
+        boosterName = ((int)Boosters.Manipulator).ToString();
         base.Init();
     }
 }

@@ -7,7 +7,7 @@ public class Tutor_9_2_back : TutorBoosterComplete
     {
         // The booster is found by its GameObject name, which is the enum value written as a
         // number.
-        boosterName = ((int)GameBoosterType.Hummer).ToString();
+        boosterName = ((int)Boosters.Mixer).ToString();
         base.Init();
     }
 }

@@ -24,7 +24,7 @@ public class TwistCandyMatcher : BaseCandyMatcher
 		ProcessInvolvedCandies(field, candyIndex, minX, maxX, minY, maxY, indexesForRemove, specialCandies, cellsToProcess);
 		
 		var command = new PlayEffectCommand(twistCandy.Disposition == Disposition.Horisontal
-			? PlayEffectCommand.Effects.TwistHorizontalBlow
+			? PlayEffectCommand.Effects.TwistHorisontalBlow
 			: PlayEffectCommand.Effects.TwistVerticalBlow, candyIndex);
 		
 		var addScore = new DestroyItemsCommand(indexesForRemove, new DestroyItemsCommand.RemoveSource(DestroyItemsCommand.RemoveSources.Twist, candyIndex, GameplaySettingsProvider.Instnace.ScoresValues.BaseRemoveRegularCandyScore));

@@ -233,7 +233,7 @@ public class UniversalGameStateController: BaseGameStateController
     /// </summary>
     public override GameState ProcessGameState()
     {
-        if (_levelProvider.LevelStats.GameStatus != GameState.None)
+        if (_levelProvider.LevelStats.GameStatus != GameState.Playing)
         {
             return _levelProvider.LevelStats.GameStatus;
         }

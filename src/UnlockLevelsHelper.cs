@@ -12,7 +12,7 @@ public static class UnlockLevelsHelper
 
 		for (int i = 1; i <= unlockToIndex + 1; i++)
 		{
-			LevelInfo levelInfo = (i <= unlockToIndex)? new LevelInfo(i, score, stars, true, false, 0) : new LevelInfo(i);
+			LevelInfo levelInfo = (i <= unlockToIndex)? new LevelInfo(i, score, stars, true, false, 0) : new LevelInfo(i, 0, 0);
 			levelInfoList.Add(levelInfo);
 		}
 		
@@ -37,7 +37,7 @@ public static class UnlockLevelsHelper
 				var levelInfo = GameDbController.Instance.GetLevelInfo(pair.Key);
 				if (levelInfo != null && levelInfo.StarsCount > 0)
 				{
-					GameDbController.Instance.UpdateLevelInfo(new LevelInfo(pair.Key + 1));
+					GameDbController.Instance.UpdateLevelInfo(new LevelInfo(pair.Key + 1, 0, 0));
 				}
 			}
 		}

@@ -79,7 +79,7 @@ public class VersionChecker : MonoBehaviour
 	{
 		TaskManager.Instance.AddTask(new RunActionTask(() =>
 			{
-				PopupCheckVersion.Show((_availableVersion - _currentVersion >= DeltaVersionToForceUpdate) ? VersionType.critical : VersionType.regular);
+				PopupCheckVersion.Show((_availableVersion - _currentVersion >= DeltaVersionToForceUpdate) ? VersionType.Critical : VersionType.Update);
 			}), ShowDialogDelay);
 	}
 

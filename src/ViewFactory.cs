@@ -247,7 +247,7 @@ public class ViewFactory : MonoBehaviour
 
     private static BaseCandyView CreateTwistCandyView(TwistCandy candy)
     {
-        return CreateCandyView(candy.Disposition == TwistCandyDisposition.Vertical ? "TwistVertical/" : "TwistHorisontal/"
+        return CreateCandyView(candy.Disposition == Disposition.Vertical ? "TwistVertical/" : "TwistHorisontal/"
             , "Twist" + candy.Color+"Candy");
     }
 

@@ -161,7 +161,7 @@ public class WaitingActionCandyFieldState : BaseMovingCandyFieldState
 		else
 		{
             // This checks whether the game ended while the state was waiting for the player.
-            if (_levelProvider.LevelStats.GameStatus != GameStatuses.Undefined)//Если игра завершилась во время ожидания действия пользователя
+            if (_levelProvider.LevelStats.GameStatus != GameState.Playing)//Если игра завершилась во время ожидания действия пользователя
                 return new GameEndingCandyFieldState(_field, _levelProvider);
 		}
         return this;

@@ -27,7 +27,7 @@ public class WindowGame : BaseWindow
         // placed in the scene.
         tween.to = _back.transform.localPosition;
         _back.transform.localPosition = tween.from = position;
-        CreateGroup<PartBooster>((int)BoosterType.Max);
+        CreateGroup<PartBooster>((int)Boosters.Hive + 1);
         _boosters = Body.GetComponentsInChildren<PartBooster>();
 		_timeProgress = Body.transform.Find("Background").Find("TimeProgress").GetComponent<UISprite> ();
     }
@@ -221,7 +221,7 @@ public class WindowGame : BaseWindow
            TweenColor timeLimit = UITweener.Begin<TweenColor>(Labels["TargetValue"].gameObject, 0.3f);
 		    timeLimit.to = Color.red;
            
-           TweenScale tween = TweenManager.TweenScaleStart(Labels["TargetValue"].gameObject, UITweener.Method.Linear,0.3f, new Vector3(2,2,1));
+           TweenScale tween = (TweenScale)TweenManager.TweenScaleStart(Labels["TargetValue"].gameObject, UITweener.Method.Linear,0.3f, new Vector3(2,2,1));
            tween.style = UITweener.Style.PingPong;
 	    }
 	    else
@@ -229,7 +229,7 @@ public class WindowGame : BaseWindow
            TweenColor timeLimit = UITweener.Begin<TweenColor>(Labels["TargetValue"].gameObject, 0.3f);
 		    timeLimit.to = Color.white;
            
-           TweenScale tween = TweenManager.TweenScaleStart(Labels["TargetValue"].gameObject, UITweener.Method.Linear,  0.1f, Vector3.one);
+           TweenScale tween = (TweenScale)TweenManager.TweenScaleStart(Labels["TargetValue"].gameObject, UITweener.Method.Linear,  0.1f, Vector3.one);
            tween.style = UITweener.Style.Once;
 	    }
     }

@@ -27,7 +27,7 @@ public class WindowMap : BaseWindow
         // The container stays hidden until Show and is hidden again in Close.
         _mapParent.SetActive(false);
         
-        _mapScroller = new MapScroller(FindObjectOfType<MapCamera>().GetComponent<Camera>(), FindObjectOfType<UICamera>().GetComponent<Camera>(), islands, Labels["CommingSoonLabel"].transform.parent);
+        _mapScroller = new MapScroller(Object.FindObjectOfType<MapCamera>().GetComponent<Camera>(), Object.FindObjectOfType<UICamera>().GetComponent<Camera>(), islands, Labels["CommingSoonLabel"].transform.parent);
         
 		GameObject panel = Body.transform.Find("Panel").gameObject;
 		_tween = panel.GetComponent<TweenPosition>();

@@ -28,4 +28,16 @@ public static class XmlParserUtils
         // A missing attribute gives -1. A present but unparsable value makes Double.Parse throw.
         value = (attr != null ? (float) System.Double.Parse(attr) : -1);
     }
+
+    public static int GetInt(XmlReader reader, string attribute, int def = 0)
+    {
+        var attr = reader[attribute];
+        return attr != null ? int.Parse(attr, System.Globalization.CultureInfo.InvariantCulture) : def;
+    }
+
+    public static float GetFloat(XmlReader reader, string attribute, float def = 0f)
+    {
+        var attr = reader[attribute];
+        return attr != null ? float.Parse(attr, System.Globalization.CultureInfo.InvariantCulture) : def;
+    }
 }

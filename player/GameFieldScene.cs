@@ -1,0 +1,75 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    // The GameField scene: one level, as the Unity project placed it. A cell is one world unit
+    // (_fieldDimensions 9 x 9) and the field camera shows 9 cells across the 720-pixel screen, so a
+    // cell is 80 pixels and cell (x, y) is at pixel (360 + 80 (x - 4), 640 + 80 (4 - y)).
+    internal static class GameFieldScene
+    {
+        public static void Build()
+        {
+            Scenes.Place<GUIStarter>("GUIStarter", c =>
+            {
+                c.StartScene = Scenes.Gui;
+                c.GameScene = "GameField";
+                c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
+                c.GameWindow = "WindowGame";
+            });
+            Scenes.Place<AudioManager>("AudioManager", c => c.Clips = Array.ConvertAll(
+                new[] { "button_click", "window_open", "window_close", "level_finish", "game_loose", "scorecard", "star_score",
+                    "match_3", "automatch1", "automatch2", "automatch3", "automatch4", "automatch5", "fish_fall", "candy_wright",
+                    "candy_wrong", "candy_mix", "goal_end", "bonus_collected", "use_bear", "twist_activate", "timer_out" },
+                n => Resources.Load<AudioClip>("Audio/" + n)));
+            Scenes.Place<GameBackgroundMelodyPlayer>("GameMelody", c =>
+                c.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Audio/GameMelody"));
+            Scenes.Place<PauseOnSuspend>("PauseOnSuspend");
+            Scenes.Place<GameNotificationsManager>("GameNotificationsManager");
+
+            Scenes.Place<GameCamera>("FieldCamera", c =>
+            {
+                c.gameObject.AddComponent<Camera>().orthographicSize = 8f;
+                c.gameObject.AddComponent<tk2dCamera>();
+                c.gameObject.AddComponent<CameraResolutionScaler>();
+                c.transform.position = new Vector3(0f, 0f, -10f);
+            });
+            Scenes.Place<BoostersCamera>("BoostersCamera", c => c.gameObject.AddComponent<Camera>().orthographicSize = 8f);
+            Scenes.Place<BackgroundLoader>("Background", c =>
+            {
+                c.gameObject.AddComponent<SpriteRenderer>();
+                c.BackgroundsForChapters = new[] { "Sprites/Backgrounds/Chapter1", "Sprites/Backgrounds/Chapter2" };
+                c.transform.position = new Vector3(0f, 0f, 10f);
+            });
+
+            Scenes.Place<GameTweenManager>("GameTweenManager", c =>
+            {
+                foreach (var f in typeof(GameTweenManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (f.FieldType == typeof(AnimationCurve))
+                        f.SetValue(c, new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+            });
+            Scenes.Place<ObjectsPoolInitializer>("ObjectsPoolInitializer", c => c.PooledObjects = Array.ConvertAll(
+                new[] { "Match3Effect", "SimpleDesroyEffect", "ScoreEffect" },
+                n => new PoolRecord { ResourcePath = "Prefabs/Effects/" + n, StartAmount = 2 }));
+            Scenes.Place<ViewFactory>("ViewFactory", c =>
+            {
+                foreach (var f in typeof(ViewFactory).GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (f.FieldType == typeof(GameObject))
+                        f.SetValue(c, Resources.Load<GameObject>("Prefabs/Cell/" + f.Name));
+            });
+            Scenes.Place<FieldBackBuilder>("FieldBack", c =>
+            {
+                c.CellPrefab = Resources.Load<GameObject>("Prefabs/Cell/CellPrefab");
+                c.CornerOuter = c.CornerOuter2 = c.ConerInner = c.VerticalLine = c.HorisontalLine =
+                    Resources.Load<GameObject>("Prefabs/Cell/Border");
+                c.DepthMask = Resources.Load<GameObject>("Prefabs/Cell/DepthMask");
+            });
+            Scenes.Place<CandyFieldView>("CandyFieldView", c => typeof(CandyFieldView)
+                .GetField("_fieldDimensions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, new Vector2(9f, 9f)));
+            Scenes.Place<CandyFieldController>("CandyFieldController");
+            Scenes.Place<LevelController>("LevelController");
+            Scenes.Place<GameTimeController>("GameTimeController");
+        }
+    }
+}

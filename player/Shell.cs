@@ -1,0 +1,166 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    // The typed commands of the start: click, press, release, touch, drag, key, type, wait, show, scene, quit.
+    public sealed class Shell
+    {
+        // Simulated seconds run after each input, so that what it starts can play out.
+        public const float SettleSeconds = 1f;
+
+        private readonly TextWriter _out;
+
+        public Shell(TextWriter output)
+        {
+            _out = output;
+        }
+
+        public bool Stopped { get; private set; }
+
+        public void Execute(string line)
+        {
+            string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                return;
+            string rest = line.Trim().Substring(words[0].Length).Trim();
+            try
+            {
+                switch (words[0])
+                {
+                    case "click": Send(rest, "OnPress", true, "OnPress", false, "OnClick", null); break;
+                    case "press": Send(rest, "OnPress", true); break;
+                    case "release": Send(rest, "OnPress", false, "OnClick", null); break;
+                    case "touch":
+                        Input.QueueTouch(Point(words, 1), TouchPhase.Began);
+                        Input.QueueTouch(Point(words, 1), TouchPhase.Ended);
+                        EngineLoop.Run(SettleSeconds);
+                        break;
+                    case "drag": Drag(Point(words, 1), Point(words, 3)); break;
+                    case "key": Key(words[1]); break;
+                    case "type":
+                        GUI.Type(int.Parse(words[1]), rest.Substring(words[1].Length).Trim());
+                        EngineLoop.Run(SettleSeconds);
+                        break;
+                    case "wait": EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                    case "show": Show(); break;
+                    case "scene":
+                        SceneManager.LoadScene(rest);
+                        EngineLoop.Run(SettleSeconds);
+                        break;
+                    case "quit":
+                        EngineLoop.Quit();
+                        Stopped = true;
+                        break;
+                    default: _out.WriteLine("unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                _out.WriteLine("bad command: " + line.Trim());
+            }
+        }
+
+        private static Vector2 Point(string[] words, int at)
+        {
+            return new Vector2(float.Parse(words[at], CultureInfo.InvariantCulture),
+                float.Parse(words[at + 1], CultureInfo.InvariantCulture));
+        }
+
+        private void Drag(Vector2 from, Vector2 to)
+        {
+            const int steps = 4;
+            Input.QueueTouch(from, TouchPhase.Began);
+            for (int i = 1; i <= steps; i++)
+                Input.QueueTouch(Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
+            Input.QueueTouch(to, TouchPhase.Ended);
+            EngineLoop.Run(SettleSeconds);
+        }
+
+        private void Key(string name)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(name, true, out key))
+            {
+                _out.WriteLine("unknown key: " + name);
+                return;
+            }
+            Input.QueueKey(key);
+            EngineLoop.Run(SettleSeconds);
+        }
+
+        // Sends the messages NGUI's camera sends on a touch of the object, given as pairs of name
+        // and argument; a Unity UI Button on it is clicked too.
+        private void Send(string name, params object[] messages)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go == null)
+            {
+                // Otherwise an immediate-mode GUI button of that text takes the click.
+                if ((string)messages[messages.Length - 2] == "OnClick" && GUI.Click(name))
+                    EngineLoop.Run(SettleSeconds);
+                else
+                    _out.WriteLine("no active object: " + name);
+                return;
+            }
+            for (int i = 0; i < messages.Length; i += 2)
+                go.SendMessage((string)messages[i], messages[i + 1], SendMessageOptions.DontRequireReceiver);
+            if ((string)messages[messages.Length - 2] == "OnClick")
+            {
+                var button = go.GetComponent<UnityEngine.UI.Button>();
+                if (button != null)
+                    button.Press();
+            }
+            EngineLoop.Run(SettleSeconds);
+        }
+
+        // Prints the active scene and its active objects, with what each shows: texts, sprites,
+        // and the components that take a click.
+        private void Show()
+        {
+            _out.WriteLine("scene " + SceneManager.GetActiveScene().name);
+            foreach (var root in EngineLoop.RootObjects.ToList())
+                Print(root.transform, 1);
+            foreach (var line in GUI.Drawn)
+                _out.WriteLine("  gui " + line.Replace("\n", "\n      "));
+        }
+
+        private void Print(Transform t, int depth)
+        {
+            if (t == null || !t.gameObject.activeSelf)
+                return;
+            string line = new string(' ', depth * 2) + t.name;
+            foreach (var c in t.gameObject.GetComponents<Component>())
+            {
+                if (c == null || c is Transform)
+                    continue;
+                string text = Value(c, "text");
+                string sprite = Value(c, "spriteName");
+                if (text != null)
+                    line += " \"" + text.Replace("\n", "\\n") + "\"";
+                else if (!string.IsNullOrEmpty(sprite))
+                    line += " <" + sprite + ">";
+                else if (c.GetType().Name == "UIButton" || c is UnityEngine.UI.Button)
+                    line += " [button]";
+            }
+            _out.WriteLine(line);
+            for (int i = 0; i < t.childCount; i++)
+                Print(t.GetChild(i), depth + 1);
+        }
+
+        private static string Value(Component c, string member)
+        {
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
+            var property = c.GetType().GetProperty(member, flags);
+            if (property != null && property.PropertyType == typeof(string))
+                return (string)property.GetValue(c);
+            var field = c.GetType().GetField(member, flags);
+            return field != null && field.FieldType == typeof(string) ? (string)field.GetValue(c) : null;
+        }
+    }
+}

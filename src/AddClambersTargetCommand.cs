@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no data; it tells the view that the level has a clamber target.
+/// </summary>
+public class AddClambersTargetCommand : ICommand
+{
+}

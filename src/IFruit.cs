@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the fruit candies that are collected in baskets.
+/// </summary>
+public interface IFruit : ICandy
+{
+}

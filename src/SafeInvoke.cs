@@ -1,0 +1,20 @@
+using System;
+
+public static class SafeInvokeExtensions
+{
+    public static void SafeInvoke<T>(this Action<T> action, T arg)
+    {
+        if (action != null)
+        {
+            action(arg);
+        }
+    }
+
+    public static void SafeInvoke<T1, T2, T3>(this Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+    {
+        if (action != null)
+        {
+            action(arg1, arg2, arg3);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): events are recorded in a list instead of being sent.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    public static class Analytics
+    {
+        internal static readonly List<KeyValuePair<string, IDictionary<string, object>>> Sent = new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+        public static bool enabled = true;
+        public static bool initializeOnStartup = true;
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+        {
+            if (!enabled) return AnalyticsResult.AnalyticsDisabled;
+            Sent.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData ?? new Dictionary<string, object>()));
+            return AnalyticsResult.Ok;
+        }
+    }
+
+    public static class AnalyticsEvent
+    {
+        public static AnalyticsResult LevelStart(int levelIndex, IDictionary<string, object> eventData = null) { return Level("level_start", levelIndex, eventData); }
+
+        public static AnalyticsResult LevelComplete(int levelIndex, IDictionary<string, object> eventData = null) { return Level("level_complete", levelIndex, eventData); }
+
+        public static AnalyticsResult LevelFail(int levelIndex, IDictionary<string, object> eventData = null) { return Level("level_fail", levelIndex, eventData); }
+
+        static AnalyticsResult Level(string name, int levelIndex, IDictionary<string, object> eventData)
+        {
+            var data = eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData);
+            data["level_index"] = levelIndex;
+            return Analytics.CustomEvent(name, data);
+        }
+    }
+}

@@ -1,0 +1,256 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Mono.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+// The application's own services: database, tasks, JSON and small utilities.
+public class AppTests
+{
+    private static GameDbController FreshDb()
+    {
+        // The controller is a singleton; dropping it makes the next use open the new data folder.
+        GameDbController.Instance.CloseAll();
+        return GameDbController.Instance;
+    }
+
+    [Fact]
+    public void Database_is_created_and_keeps_progress_across_a_reopen()
+    {
+        string dir = TestWorld.Fresh();
+        var db = FreshDb();
+        Assert.True(File.Exists(Path.Combine(dir, GameDbController.DataBaseName)));
+        Assert.Equal(30, db.GetMoney());
+        Assert.Equal(1, db.GetLastUnlockedLevelIndex());
+
+        db.AddMoney(20);
+        db.UpdateLevelInfo(new LevelInfo(1, 500, 2));
+        db.UpdateLevelInfo(new LevelInfo(2, 300, 3));
+        db.AddToInventory("booster1", 3);
+        db.PushString("money;5");
+        db.PushString("it's");
+        db.CloseAll();
+
+        db = GameDbController.Instance;
+        Assert.Equal(50, db.GetMoney());
+        Assert.Equal(5, db.GetTotalStars());
+        Assert.Equal(2, db.GetLastUnlockedLevelIndex());
+        Assert.Equal(500, db.GetLevelInfo(1).Score);
+        Assert.Equal(3, db.CountInInventory("booster1"));
+        Assert.Equal("money;5", db.PopString());
+        Assert.Equal("it's", db.PopString());
+        Assert.Null(db.PopString());
+    }
+
+    [Fact]
+    public void Closed_connection_reopens_and_bad_sql_throws()
+    {
+        TestWorld.Fresh();
+        var db = FreshDb();
+        db.Close();
+        Assert.Equal(40, db.AddMoney(10));
+        var access = new DbAccess();
+        access.OpenDB(GameDbController.DataBaseName);
+        Assert.Throws<SqliteException>(() => access.Execute("SELEC nothing"));
+        access.CloseSqlConnections();
+    }
+
+    [Fact]
+    public void Unsynced_events_number_themselves_and_clear_up_to_an_id()
+    {
+        TestWorld.Fresh();
+        var db = FreshDb();
+        db.PushUnsyncedEvent("a");
+        db.PushUnsyncedEvent("b");
+        int last = 0;
+        Assert.Equal(new[] {"a", "b"}, db.GetUnsyncedEvents(ref last));
+        db.PushUnsyncedEvent("c");
+        db.ClearUnsyncedEvents(last);
+        Assert.Equal(new[] {"c"}, db.GetUnsyncedEvents(ref last));
+        Assert.Equal(3, last);
+
+        db.SetAppFlag("it's set");
+        db.SetAppFlag("it's set");
+        Assert.True(db.IsAppFlagSet("it's set"));
+        Assert.False(db.IsAppFlagSet("other"));
+    }
+
+    [Fact]
+    public void Async_task_writes_from_its_thread_and_completes_on_the_main_thread()
+    {
+        TestWorld.Fresh();
+        var db = FreshDb();
+        int mainThread = Thread.CurrentThread.ManagedThreadId;
+        int completedOn = -1;
+        TaskManager.Instance.AddTask(new AsyncTask(() =>
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                db.AddMoney(1);
+            }
+            db.Close();
+        }, System.Threading.ThreadPriority.Normal), onComplete: t => completedOn = Thread.CurrentThread.ManagedThreadId);
+        var deadline = DateTime.Now.AddSeconds(20);
+        while (completedOn < 0 && DateTime.Now < deadline)
+        {
+            db.GetMoney();
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        Assert.Equal(mainThread, completedOn);
+        Assert.Equal(80, db.GetMoney());
+    }
+
+    [Fact]
+    public void Delayed_task_runs_after_its_delay_and_never_inside_AddTask()
+    {
+        TestWorld.Fresh();
+        int runs = 0;
+        ITask completed = null;
+        var task = new RunActionTask(() => runs++);
+        TaskManager.Instance.AddTask(task, 0.5f, t => completed = t);
+        Assert.Equal(0, runs);
+        EngineLoop.Run(0.45f);
+        Assert.Equal(0, runs);
+        EngineLoop.Run(0.1f);
+        Assert.Equal(1, runs);
+        Assert.Same(task, completed);
+    }
+
+    [Fact]
+    public void Unscaled_task_runs_while_time_is_stopped()
+    {
+        TestWorld.Fresh();
+        bool scaled = false, unscaled = false;
+        Time.timeScale = 0f;
+        TaskManager.Instance.AddTask(new RunActionTask(() => scaled = true), 0.2f);
+        TaskManager.Instance.AddTask(new RunActionTask(() => unscaled = true), 0.2f, null, TaskManager.TimeoutMode.Unscaled);
+        EngineLoop.Run(1f);
+        Assert.True(unscaled);
+        Assert.False(scaled);
+    }
+
+    [Fact]
+    public void Aborted_tasks_never_run_even_while_waiting()
+    {
+        TestWorld.Fresh();
+        var ran = new List<string>();
+        bool completed = false;
+        TaskManager.Instance.AddTask(new GameFieldActionTask(() => ran.Add("now")), 0f, t => completed = true);
+        TaskManager.Instance.AddTask(new GameFieldActionTask(() => ran.Add("later")), 0.3f);
+        TaskManager.Instance.AddTask(new RunActionTask(() => ran.Add("other")), 0.1f);
+        TaskManager.Instance.AbortAllTasksOfType(typeof(GameFieldActionTask));
+        EngineLoop.Run(1f);
+        Assert.Equal(new[] {"other"}, ran);
+        Assert.False(completed);
+    }
+
+    [Fact]
+    public void Gameplay_settings_json_is_read_by_its_parser()
+    {
+        TestWorld.Fresh();
+        var data = JSONToGameplaySettings.ParseGameplaySettings(
+            "{\"Scores\": {\"Match4PerCandyFactor\": 1.5, \"JellyRemoved\": 100},\n" +
+            " \"Bee\": {\"HiveBoosterBeesCount\": 5}, \"BonusResources\": {\"ContinueGameBonusMoves\": 5},\n" +
+            " \"Gameplay\": {\"ShopBonusLifesAvalilable\": true}}");
+        Assert.Equal(1.5f, data.Scores.Match4PerCandyFactor);
+        Assert.Equal(100, data.Scores.JellyRemoved);
+        Assert.Equal(5, data.Bee.HiveBoosterBeesCount);
+        Assert.Equal(5, data.BonusResources.ContinueGameBonusMoves);
+        Assert.True(data.Gameplay.ShopBonusLifesAvalilable);
+    }
+
+    [Fact]
+    public void Chest_drop_json_is_read_by_its_parser()
+    {
+        TestWorld.Fresh();
+        var meta = ChestsDropJSONParser.Get(
+            "{\"Settings\": {\"OpenDailyChestPeriodSeconds\": 86400},\"StarsForOpenChest\": {\"gold\": {\"Stars\": 12}}," +
+            "\"DropByChestSetup\": {\"gold\": {\"Profile\": \"rich\"}}," +
+            "\"DropProfiles\": {\"rich\": {\"MaxAwardsPerChest\": 3, \"DropAwards\": {\"money\": {\"Chance\": 0.25, \"Min\": 10, \"Max\": 50}}}}}");
+        Assert.Equal(86400, meta.Settings.OpenDailyChestPeriodSeconds);
+        Assert.Equal(12, meta.StarsForOpenChest["gold"].Stars);
+        Assert.Equal("rich", meta.DropByChestSetup["gold"].Profile);
+        var money = meta.DropProfiles["rich"].DropAwards["money"];
+        Assert.Equal(3, meta.DropProfiles["rich"].MaxAwardsPerChest);
+        Assert.Equal(0.25f, money.Chance);
+        Assert.Equal(50, money.Max);
+    }
+
+    [Fact]
+    public void Json_gives_plain_values_and_null_for_malformed_text()
+    {
+        var list = (ArrayList) JSON.JsonDecode(" [1e2, \"a\\u0041\\n\", false, null, {}] ");
+        Assert.Equal(new object[] {100.0, "aA\n", false, null}, list.Cast<object>().Take(4));
+        Assert.IsType<Hashtable>(list[4]);
+        Assert.Null(JSON.JsonDecode("{\"a\": 1,}"));
+        Assert.Null(JSON.JsonDecode("[1] 2"));
+        Assert.Null(JSON.JsonDecode("{\"a\": \"open"));
+    }
+
+    [Fact]
+    public void Seeded_random_lists_repeat_and_sub_lists_are_clamped()
+    {
+        TestWorld.Fresh();
+        var source = Enumerable.Range(0, 20).ToList();
+        UnityEngine.Random.InitState(7);
+        var first = DataUtils.RandomizeList(source);
+        UnityEngine.Random.InitState(7);
+        Assert.Equal(first, DataUtils.RandomizeList(source));
+        Assert.Equal(source, first.OrderBy(i => i));
+        Assert.Equal(Enumerable.Range(0, 20), source);
+        Assert.Equal(20, DataUtils.GetRandomSubList(source, 50).Count());
+        Assert.Equal(5, DataUtils.GetRandomSubList(source, 5).Distinct().Count());
+    }
+
+    [Fact]
+    public void Request_signature_uses_lowercase_md5()
+    {
+        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Md5Utils.GetMD5("abc"));
+    }
+
+    [Fact]
+    public void Every_coin_pack_is_a_store_product_with_a_payment_in_the_money_file()
+    {
+        TestWorld.Fresh();
+        var packages = PriceList.GetAllProducts().Select(p => p.Package).ToList();
+        foreach (MoneySet set in Enum.GetValues(typeof(MoneySet)))
+        {
+            string package = PriceList.GetMoneyInfo(set).Package;
+            Assert.Contains(package, packages);
+            Assert.Equal(set, PriceList.GetMoneySet(package));
+            Assert.NotNull(MoneyService.GetInapMeta(set));
+        }
+        Assert.Contains(AppModel.StartOffer.GetOfferPackage(), packages);
+        Assert.Contains(MoneyService.InfinityLifesInappId, packages);
+    }
+
+    [Fact]
+    public void Start_offer_clock_starts_once_and_a_purchase_ends_it()
+    {
+        TestWorld.Fresh();
+        var offer = new StartOfferABTest();
+        DateTime first = offer.FirstOpenTime;
+        Assert.Equal(first, new StartOfferABTest().FirstOpenTime);
+        Assert.True(offer.IsOfferShow && !offer.IsTimeOff);
+        Assert.True(offer.GetOfferAwards().Count >= 4 && offer.GetOfferAwards().All(a => a.JustNotify));
+        offer.SetOfferBuyed();
+        Assert.False(new StartOfferABTest().IsOfferShow);
+    }
+
+    [Fact]
+    public void Rating_is_not_asked_before_level_15_nor_after_rating()
+    {
+        TestWorld.Fresh();
+        var rating = new RatingABTest();
+        Assert.All(Enumerable.Range(0, 10), i => Assert.False(rating.Show()));
+        RatingABTest.IsStarted = true;
+        RatingABTest.IsSet = true;
+        Assert.All(Enumerable.Range(0, 10), i => Assert.False(rating.Show()));
+        Assert.Equal(0, RatingABTest.ShowCount);
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+// Facebook login, friends' progress, restore, promo codes and sharing through the game's own services,
+// with the Facebook and DynamoDB stand-ins answering.
+public class SocialTests : IDisposable
+{
+    public void Dispose()
+    {
+        foreach (var name in new[] { "GAME_FB_USER_ID", "GAME_FB_USER_NAME", "GAME_FB_FRIENDS_FILE", "GAME_DYNAMODB_FILE" })
+            Environment.SetEnvironmentVariable(name, null);
+    }
+
+    // The bootstrap's social objects, with Facebook user "me" (or none) whose friends are Ann and Bob.
+    private static string World(string userId, string cloudFile = null)
+    {
+        string dir = TestWorld.Fresh();
+        GameDbController.Instance.CloseAll();
+        File.WriteAllText(Path.Combine(dir, "friends.json"),
+            "[{\"id\":\"ann\",\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"picture\":\"ann.png\"},{\"id\":\"bob\",\"first_name\":\"Bob\",\"last_name\":\"Ray\"}]");
+        Environment.SetEnvironmentVariable("GAME_FB_USER_ID", userId);
+        Environment.SetEnvironmentVariable("GAME_FB_USER_NAME", "Me Tester");
+        Environment.SetEnvironmentVariable("GAME_FB_FRIENDS_FILE", Path.Combine(dir, "friends.json"));
+        Environment.SetEnvironmentVariable("GAME_DYNAMODB_FILE", cloudFile);
+        FB.LogOut();
+        new GameObject("GameDynamoDBProvider").AddComponent<GameDynamoDBProvider>();
+        new GameObject("FBBridge").AddComponent<FBBridge>().Requirements = new string[0];
+        return dir;
+    }
+
+    private static void LogIn()
+    {
+        SocialNetwork.GetNetwork("fb").Autorize();
+        EngineLoop.Run(0.5f);
+        Assert.True(SocialNetwork.Get.IsLoggedIn);
+    }
+
+    private static List<FriendsProgressBook> Cloud(string userId)
+    {
+        List<FriendsProgressBook> found = null;
+        GameDynamoDBProvider.Instance.GetFriendProgress(userId, -1, list => found = list, e => Assert.Fail(e));
+        EngineLoop.Run(0.1f);
+        return found;
+    }
+
+    [Fact]
+    public void Login_needs_a_set_user_and_logout_ends_the_session()
+    {
+        World(null);
+        string failed = null;
+        Action<string> onFail = id => failed = id;
+        SocialNetwork.OnUserAuthorizationFailed += onFail;
+        SocialNetwork.GetNetwork("fb").Autorize();
+        EngineLoop.Run(0.2f);
+        SocialNetwork.OnUserAuthorizationFailed -= onFail;
+        Assert.Equal("fb", failed);
+        Assert.False(FB.IsLoggedIn);
+
+        World("me");
+        LogIn();
+        Assert.Equal("fb", SocialNetwork.CurrentNetworkId);
+        Assert.Equal("me", SocialNetwork.Get.UserId);
+        SocialNetwork.Get.LogOut();
+        Assert.False(SocialNetwork.Get.IsLoggedIn);
+    }
+
+    [Fact]
+    public void Friends_progress_is_pulled_with_profiles_and_own_wins_are_pushed()
+    {
+        World("me");
+        GameDynamoDBProvider.Instance.PushLevelProgress("ann", 1, 900, 3, null);
+        GameDynamoDBProvider.Instance.PushLevelProgress("ann", 2, 500, 1, null);
+        new GameObject("SocialRemoteService").AddComponent<SocialRemoteService>();
+        EngineLoop.Frame();
+        LogIn();
+        EngineLoop.Run(1f);
+        Assert.Equal(500, GameDbController.Instance.GetFriendLevelInfo("ann", 2).Score);
+        Assert.Equal(2, GameDbController.Instance.GetFriendMaxFinishedLevel("ann"));
+        var ann = GameDbController.Instance.GetFriendInfo("ann");
+        Assert.Equal("Ann", ann.FirstName);
+        Assert.StartsWith("file://", ann.GetActualPhoto);
+        Assert.Equal("Bob", GameDbController.Instance.GetFriendInfo("bob").FirstName);
+
+        SyncGameDynamoDBService.Instance.SendUserLevelProgress(1, 700, 2);
+        SyncGameDynamoDBService.Instance.SendUserLevelProgress(1, 750, 3);
+        EngineLoop.Run(0.1f);
+        var mine = Cloud("me");
+        Assert.Single(mine);
+        Assert.Equal(750, mine[0].score);
+        Assert.Equal(2, Cloud("ann").Count);
+    }
+
+    [Fact]
+    public void Restore_brings_back_progress_and_lives_saved_from_another_device()
+    {
+        string cloud = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+        World("me", cloud);
+        LogIn();
+        SyncGameDynamoDBService.Instance.SendUserLevelProgress(1, 800, 3);
+        SyncGameDynamoDBService.Instance.SendUserLevelProgress(2, 600, 2);
+        PlayerLifes.AppendExtraLifes(3);
+        SyncGameDynamoDBService.Instance.SendUserItems();
+        EngineLoop.Run(0.5f);
+
+        World("me", cloud);
+        Assert.Null(GameDbController.Instance.GetLevelInfo(2));
+        LogIn();
+        bool? restored = null;
+        SyncGameDynamoDBService.Instance.RestoreUserProgress(ok => restored = ok);
+        EngineLoop.Run(0.5f);
+        Assert.True(restored);
+        Assert.Equal(800, GameDbController.Instance.GetLevelInfo(1).Score);
+        Assert.Equal(2, GameDbController.Instance.GetLevelInfo(2).StarsCount);
+        Assert.NotNull(GameDbController.Instance.GetLevelInfo(3));
+        Assert.Equal(3, PlayerLifes.BonusLifes);
+    }
+
+    [Fact]
+    public void Promo_code_gives_once_and_unknown_or_expired_codes_are_refused()
+    {
+        string dir = World(null);
+        File.WriteAllText(Path.Combine(dir, "dynamodb.json"), "{\"buttons_promo\":[" +
+            "{\"promoId\":\"lives\",\"bonusLives\":4,\"endDate\":\"2999.1.1\"}," +
+            "{\"promoId\":\"old\",\"bonusLives\":4,\"endDate\":\"2001.1.1\"}," +
+            "{\"promoId\":\"coins\",\"money\":50,\"autodelete\":1}]}");
+        int money = GameDbController.Instance.GetMoney();
+        var got = new List<PromoCodesService.PromoCodeStatus>();
+        foreach (var code in new[] { "lives", "lives", "nope", "old", "coins" })
+        {
+            PromoCodesService.ActivatePromoCode(code, got.Add);
+            EngineLoop.Run(0.1f);
+        }
+        Assert.Equal(new[]
+        {
+            PromoCodesService.PromoCodeStatus.ActivatedSuccessfullyNeedNotify,
+            PromoCodesService.PromoCodeStatus.AlreadyActivated,
+            PromoCodesService.PromoCodeStatus.NotFounded,
+            PromoCodesService.PromoCodeStatus.TimedOut,
+            PromoCodesService.PromoCodeStatus.ActivatedSuccessfully,
+        }, got);
+        Assert.Equal(4, PlayerLifes.BonusLifes);
+        Assert.Equal(money + 50, GameDbController.Instance.GetMoney());
+        Assert.DoesNotContain("coins", File.ReadAllText(Path.Combine(dir, "dynamodb.json")));
+    }
+
+    [Fact]
+    public void Invite_and_share_open_their_dialogs_with_the_game_texts()
+    {
+        World("me");
+        Translator.Init();
+        LogIn();
+        var log = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += onLog;
+        var answers = new List<bool>();
+        SocialNetwork.Get.ShowInviteFriendsDialog("https://fb.me/APP_LINK_ID", RemoteSettings.PostImageURL, answers.Add);
+        GameShareHelper.ShareGameLink(answers.Add);
+        GameShareHelper.ShareToFriend("bob", "Level 3", "won", answers.Add);
+        GameShareHelper.ShareToFriend("stranger", "Level 3", "won", answers.Add);
+        EngineLoop.Run(0.1f);
+        Application.logMessageReceived -= onLog;
+        Assert.Equal(new[] { true, true, true, false }, answers);
+        Assert.Contains(log, l => l.Contains(Translator.Translate("fb_invite_msg")) && l.Contains("ann,bob"));
+        Assert.Contains(log, l => l.Contains(Translator.Translate("game_name")) && l.Contains("-> bob"));
+    }
+}

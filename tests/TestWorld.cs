@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// Each test starts from an empty engine world with its own saved-state folder. The last test's
+// objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go).
+public static class TestWorld
+{
+    public static string Fresh()
+    {
+        foreach (var root in EngineLoop.RootObjects.ToList())
+            UnityEngine.Object.DestroyImmediate(root);
+        EngineLoop.Reset();
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        PlayerPrefs.Reload();
+        return dir;
+    }
+}
