@@ -18,10 +18,12 @@ namespace Player
                 c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
                 c.GameWindow = "WindowGame";
             });
-            Scenes.Place<AudioManager>("AudioManager", c => c.Clips = Array.ConvertAll(
-                new[] { "button_click", "window_open", "window_close", "level_finish", "game_loose", "scorecard", "star_score",
-                    "match_3", "automatch1", "automatch2", "automatch3", "automatch4", "automatch5", "fish_fall", "candy_wright",
-                    "candy_wrong", "candy_mix", "goal_end", "bonus_collected", "use_bear", "twist_activate", "timer_out" },
+            Scenes.Place<AudioManager>("AudioManager", c => c.Clips = Array.ConvertAll((
+                "GrabGems Hammering LargeHammerBlow automatch1 automatch2 automatch3 automatch4 automatch5 bomb_exp bomb_fuse " +
+                "bomb_pre_exp bonus_collected bow_exp button_click candy_mix candy_wright candy_wrong concrete_break crystal_strike " +
+                "fish_fall game_loose goal_end ice_exp joker_2 level_finish manipulator match_3 mixer mud_appear mud_disappear " +
+                "mud_strike scorecard star_score timer_out tree-roots twist_activate use_bear use_bear_twist use_double_bear " +
+                "window_close window_open").Split(' '),
                 n => Resources.Load<AudioClip>("Audio/" + n)));
             Scenes.Place<GameBackgroundMelodyPlayer>("GameMelody", c =>
                 c.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Audio/GameMelody"));

@@ -18,6 +18,12 @@ namespace Player
                 c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
                 c.GameWindow = "WindowGame";
             });
+            Scenes.Place<VersionChecker>("VersionChecker", c =>
+            {
+                c.AndroidVersionFileUrl = c.IosVersionFileUrl = ServerStart.Url + ServerStart.VersionFile;
+                c.DeltaVersionToForceUpdate = 1;
+                c.ShowDialogDelay = 1;
+            });
             Scenes.Place<AudioManager>("AudioManager", c => c.Clips = Array.ConvertAll(
                 new[] { "button_click", "window_open", "window_close" }, n => Resources.Load<AudioClip>("Audio/" + n)));
             Scenes.Place<GameBackgroundMelodyPlayer>("MenuMelody", c =>

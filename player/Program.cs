@@ -24,6 +24,7 @@ namespace Player
         // Loads the bootstrap scene as Unity does at launch and lets it settle.
         public static void Boot(bool limitedGame = false, int loadsTimes = -1, bool demoUnlock = false)
         {
+            ServerStart.Ensure();
             Scenes.Register(limitedGame, loadsTimes, demoUnlock);
             SceneManager.LoadScene(Scenes.Bootstrap);
             EngineLoop.Run(Shell.SettleSeconds);

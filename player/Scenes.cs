@@ -38,6 +38,13 @@ namespace Player
                 c.AutoDemoGameUnlock = demoUnlock;
             });
             Place<UnityAdInitializer>("UnityAdInitializer", c => c.AndroidAppId = "local");
+            Place<RemoteService>("RemoteService");
+            Place<LevelsUpdateService>("LevelsUpdateService", c =>
+            {
+                c.LevelsBundleUrl = ServerStart.Url + ServerStart.LevelsBundle;
+                c.Version = 1;
+            });
+            Place<LogExceptionsToServer>("LogExceptionsToServer");
         }
 
         // A scene object with its Inspector values; the engine sends Awake once the builder is done.

@@ -43,10 +43,7 @@ namespace Player
                         break;
                     case "drag": Drag(Point(words, 1), Point(words, 3)); break;
                     case "key": Key(words[1]); break;
-                    case "type":
-                        GUI.Type(int.Parse(words[1]), rest.Substring(words[1].Length).Trim());
-                        EngineLoop.Run(SettleSeconds);
-                        break;
+                    case "type": Type(words[1], rest.Substring(words[1].Length).Trim()); break;
                     case "wait": EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
                     case "show": Show(); break;
                     case "scene":
@@ -79,6 +76,27 @@ namespace Player
             for (int i = 1; i <= steps; i++)
                 Input.QueueTouch(Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
             Input.QueueTouch(to, TouchPhase.Ended);
+            EngineLoop.Run(SettleSeconds);
+        }
+
+        // Types into the N-th text field of the immediate-mode GUI, or into the label of the named
+        // object (an NGUI input shows what is typed in its label).
+        private void Type(string target, string text)
+        {
+            int field;
+            if (int.TryParse(target, out field))
+                GUI.Type(field, text);
+            else
+            {
+                GameObject go = GameObject.Find(target);
+                UILabel label = go == null ? null : go.GetComponent<UILabel>();
+                if (label == null)
+                {
+                    _out.WriteLine("no label to type into: " + target);
+                    return;
+                }
+                label.text = text;
+            }
             EngineLoop.Run(SettleSeconds);
         }
 

@@ -102,6 +102,8 @@ public class WindowMain : BaseWindow
 		{
 		    Manager.ShowWidget<PopupMoney>();
 		}
+		else
+		    SocialButtons.OnClick();
 	}
 	
 	private void HidePopupOptions(string name)

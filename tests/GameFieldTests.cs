@@ -6,7 +6,7 @@ using Xunit;
 
 // A level played from the menu as the start plays it: MainScreen Play, PopupTargets Play, the
 // GameField scene, and typed touches on the field (a cell is 80 pixels; see GameFieldScene).
-public class GameFieldTests
+public class GameFieldTests : System.IDisposable
 {
     private readonly StringWriter _out = new StringWriter();
     private Player.Shell _shell;
@@ -28,11 +28,22 @@ public class GameFieldTests
         db.AddMoney(money);
         if (!tutor)
             db.SetAppFlag("Tutor1", true);
-        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) _log.AppendLine(t + " " + c + "\n" + string.Join("\n", st.Split((char)10).Take(4))); };
+        Application.logMessageReceived += Log;
         Player.Program.Boot();
         EngineLoop.RegisterScene("GameField", Player.GameFieldScene.Build);
         _shell = new Player.Shell(_out);
         Do("click Play", "click Body/Play", "wait 3");
+    }
+
+    private void Log(string text, string stack, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+            _log.AppendLine(text + "\n" + stack);
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= Log;
     }
 
     private void Do(params string[] lines)
@@ -57,22 +68,32 @@ public class GameFieldTests
         return (360 + 80 * (i.x - 4)) + " " + (640 + 80 * (4 - i.y));
     }
 
+    // Drags from one cell to another and lets the field settle.
+    private void Swap(Index2D from, Index2D to, float wait = 3)
+    {
+        Do("drag " + Px(from) + " " + Px(to), "wait " + wait);
+    }
+
     // A swap that makes a match, as the field's own hint search finds it.
-    private static KeyValuePair<Index2D, Index2D> Move()
+    private void Move(float wait = 3)
     {
         List<KeyValuePair<Index2D, Index2D>> moves = null;
         EventsBus.Publish(new CheckCombinationsEvent(m => moves = m));
-        return moves.First(m => m.Key != m.Value);
+        var move = moves.First(m => m.Key != m.Value);
+        Swap(move.Key, move.Value, wait);
     }
 
     [Fact]
     public void PlayLoadsTheLevelAndShowsTheField()
     {
         Play();
-        Do("show");
-        File.WriteAllText("/tmp/h11-show.txt", _out.ToString() + _log);
         Assert.Equal("GameField", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.NotNull(AppModel.LevelModel);
+        Assert.Equal("Level 1", Text("WindowGame/LevelName"));
+        Assert.Equal("15", Text("WindowGame/TargetValue"));
+        Assert.Equal("0/600", Text("WindowGame/Targets/15/TargetAmount"));
+        Assert.Equal("0", Text("WindowGame/ScoreBar/Score"));
+        Assert.Equal(25, Object.FindObjectsOfType<OrdynaryCandyView>().Length);
+        Assert.Equal("", _log.ToString());
     }
 
     [Fact]
@@ -80,9 +101,7 @@ public class GameFieldTests
     {
         Play();
         int moves = Field.LevelStats.LeftMoves;
-        var move = Move();
-        Do("drag " + Px(move.Key) + " " + Px(move.Value), "wait 3");
-        File.WriteAllText("/tmp/h11-show2.txt", _out.ToString() + _log);
+        Move();
         Assert.Equal(moves - 1, Field.LevelStats.LeftMoves);
         Assert.True(Field.ActionsHub.Score > 0);
         Assert.Equal((moves - 1).ToString(), Text("WindowGame/TargetValue"));
@@ -93,8 +112,7 @@ public class GameFieldTests
     {
         for (int i = 0; i < 60 && !AppModel.LevelModel.GameIsEnding; i++)
         {
-            var move = Move();
-            Do("drag " + Px(move.Key) + " " + Px(move.Value), "wait 2");
+            Move(2);
         }
         Do("wait 20");
     }
@@ -104,8 +122,6 @@ public class GameFieldTests
     {
         Play();
         PlayOut();
-        Do("show");
-        File.WriteAllText("/tmp/h11-show3.txt", _out.ToString() + _log);
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupWin>());
         Assert.True(GameDbController.Instance.GetLevelInfo(1).StarsCount > 0);
         Assert.NotNull(GameDbController.Instance.GetLevelInfo(2));
@@ -120,11 +136,9 @@ public class GameFieldTests
     {
         Play(5);
         Assert.True(AppModel.LevelModel.Metadata.IsTimeLimitedLevel);
-        var move = Move();
-        Do("drag " + Px(move.Key) + " " + Px(move.Value), "wait 100");
+        Move(100);
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
-        Do("click PopupLastChance/Body/Close", "wait 2", "show");
-        File.WriteAllText("/tmp/h11-show4.txt", _out.ToString() + _log);
+        Do("click PopupLastChance/Body/Close", "wait 2");
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupFail>());
         Assert.Equal(1, GameDbController.Instance.GetLevelInfo(6).LooseCount);
         Do("click PopupFail/Body/Replay", "wait 2", "click PopupTargets/Body/Play", "wait 3");
@@ -136,13 +150,14 @@ public class GameFieldTests
     public void PauseStopsTheLevelAndBackResumesIt()
     {
         Play(1);
-        Do("click Pause", "show");
-        File.WriteAllText("/tmp/h11-show8.txt", _out.ToString() + _log);
+        Do("click Pause");
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupPause>());
         Assert.True(PauseController.Paused);
         Do("click PopupPause/Body/Back", "wait 1");
         Assert.False(WindowManager.Instance.IsWidgedShowed<PopupPause>());
         Assert.False(PauseController.Paused);
+        EngineLoop.Pause(true);
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupPause>());
     }
 
     [Fact]
@@ -158,11 +173,9 @@ public class GameFieldTests
     public void TheLastChanceBuysTimeForCoins()
     {
         Play(5, 1000);
-        var move = Move();
-        Do("drag " + Px(move.Key) + " " + Px(move.Value), "wait 100");
+        Move(100);
         int money = GameDbController.Instance.GetMoney();
-        Do("click PopupLastChance/Body/Buy", "wait 2", "show");
-        File.WriteAllText("/tmp/h11-show5.txt", _out.ToString() + _log);
+        Do("click PopupLastChance/Body/Buy", "wait 2");
         Assert.True(GameDbController.Instance.GetMoney() < money);
         Assert.False(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
         Assert.True(AppModel.LevelModel.ViewTimeLeft > 0);
@@ -171,13 +184,9 @@ public class GameFieldTests
     [Fact]
     public void TheRetakeBoosterReshufflesAndTakesOneFromTheInventory()
     {
-        TestWorld.Fresh();
-        Play();
+        Play(1);
         GameDbController.Instance.AddToInventory("bonus3", 1);
-        Do("wait 1");
-        var before = Field.LevelStats.LeftMoves;
-        Do("click WindowGame/Boosters/2", "wait 3", "show");
-        File.WriteAllText("/tmp/h11-show6.txt", _out.ToString() + _log);
+        Do("wait 1", "click WindowGame/Boosters/2", "wait 3");
         Assert.Equal(0, GameDbController.Instance.CountInInventory("bonus3"));
     }
 
@@ -185,25 +194,27 @@ public class GameFieldTests
     public void TheTutorialStepWaitsForItsMove()
     {
         Play(tutor: true);
-        Do("click TutorMessage/Body/Ok", "wait 1", "show");
-        File.WriteAllText("/tmp/h11-show7.txt", _out.ToString() + _log);
+        Do("click TutorMessage/Body/Ok", "wait 1");
         Assert.Equal(Translator.Translate("tutor_1_2"), Text("TutorMessage/Body/Message"));
-        Do("drag " + Px(new Index2D(4, 5)) + " " + Px(new Index2D(4, 6)), "wait 3");
+        Swap(new Index2D(4, 5), new Index2D(4, 6));
         Assert.Null(GameObject.Find("TutorMessage"));
         Assert.True(TutorManager.IsTutorialFinished(1));
         Assert.Equal(14, Field.LevelStats.LeftMoves);
     }
 
+    // Two taps within the double-tap time, queued as `touch` queues them (two `touch` lines are a
+    // settle second apart).
     [Fact]
     public void ADoubleTapActivatesTheCandy()
     {
         Play();
         var tapped = new List<Index2D>();
-        EventsBus.AddEventListener(typeof(ActivateActionEvent), e => tapped.Add(((ActivateActionEvent)e).ActivateCandyIndex));
-        var at = new Vector2(360 + 80 * 2, 640 - 80 * 1);
+        System.Action<IEvent> listener = e => tapped.Add(((ActivateActionEvent)e).ActivateCandyIndex);
+        EventsBus.AddEventListener(typeof(ActivateActionEvent), listener);
         foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended, TouchPhase.Began, TouchPhase.Ended })
-            Input.QueueTouch(at, phase);
+            Input.QueueTouch(new Vector2(520, 560), phase);
         Do("wait 1");
+        EventsBus.RemoveEventListener(listener);
         Assert.Equal(new[] { new Index2D(6, 5) }, tapped);
     }
 
@@ -215,6 +226,39 @@ public class GameFieldTests
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupBooster>());
         Do("click PopupBooster/Inapps/0", "wait 3");
         Assert.True(GameDbController.Instance.GetMoney() < 1030);
-        File.WriteAllText("/tmp/h11-show9.txt", _out.ToString() + _log);
+        Assert.Equal(0, GameDbController.Instance.CountInInventory("bonus5"));
+    }
+
+    // The mixer and the manipulator take the next tap on the field: one changes the candy, the
+    // other removes it.
+    [Theory]
+    [InlineData(0, "bonus2")]
+    [InlineData(1, "bonus1")]
+    public void ATwoStepBoosterAppliesToTheTappedCandy(int slot, string id)
+    {
+        Play(1);
+        GameDbController.Instance.AddToInventory(id, 1);
+        Do("wait 1", "click WindowGame/Boosters/" + slot, "touch " + Px(new Index2D(4, 4)), "wait 3");
+        Assert.Equal(0, GameDbController.Instance.CountInInventory(id));
+    }
+
+    // Each level's cells, candies and goals load and take swaps with no exception.
+    [Theory]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(7)]
+    [InlineData(8)]
+    [InlineData(9)]
+    [InlineData(10)]
+    public void EachLevelPlays(int level)
+    {
+        Play(level - 1);
+        Assert.Equal(level.ToString(), AppModel.LevelModel.Metadata.Id);
+        for (int i = 0; i < 3; i++)
+            Move();
+        Assert.Equal("", _log.ToString());
     }
 }

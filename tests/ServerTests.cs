@@ -106,12 +106,16 @@ public class ServerTests : IDisposable
         Edit("me", u => { u["Money"] = (int)u["Money"] + 100; u["Levels"]["2"] = new JsonArray(700, 2); });
         GameDbController.Instance.AddMoney(30);
         GameDbController.Instance.UpdateLevelInfo(new LevelInfo(1, 1000, 3));
+        PlayerLifes.Lifes = 3;
+        double refill = PlayerLifes.TimeToFullLifesRestore;
         SyncGameService.Instance.Synchronize();
         Until(() => _syncs == 2);
         Assert.Equal(start + 180, (int)User("me")["Money"]);
         Assert.Equal(start + 180, GameDbController.Instance.GetMoney());
         Assert.Equal("[1000,3]", User("me")["Levels"]["1"].ToJsonString());
         Assert.Equal(700, GameDbController.Instance.GetLevelInfo(2).Score);
+        Assert.Equal(3, PlayerLifes.Lifes);
+        Assert.InRange(PlayerLifes.TimeToFullLifesRestore, refill - 5, refill + 1);
 
         var forged = new FormUrlEncodedContent(new Dictionary<string, string>
             { { "uid", "me" }, { "key", RemoteService.ServerAuthTocken }, { "c", "Mail" }, { "a", "get" }, { "sig_key", "0" } });

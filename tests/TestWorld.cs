@@ -15,6 +15,7 @@ public static class TestWorld
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         PlayerPrefs.Reload();
         return dir;
     }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's legacy Animation, AnimationState and AnimationClip: nothing is posed; each state keeps its
 // time on simulated Time.time, so isPlaying turns false once a non-looping clip's length (1 s unless the clip says
 // otherwise) has passed. With playAutomatically the default clip counts as started when the component was made.
-// A prefab can list further clips in the stand-in field `animations`.
+// A prefab can list further clips in the stand-in field `animations`, and the default clip's animation events
+// ("time:Method", sent to this object as the clip's time passes them) in the stand-in field `events`.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,6 +96,8 @@ namespace UnityEngine
         public bool playAutomatically = true;
         public WrapMode wrapMode;
         public AnimationClip[] animations;
+        public string[] events;
+        [NonSerialized] float eventsDone = -1f;
 
         [NonSerialized] List<AnimationState> states;
         readonly List<string> queue = new List<string>();
@@ -127,6 +130,18 @@ namespace UnityEngine
 
         void Advance()
         {
+            var d = events != null && clip != null ? Find(clip.name, false) : null;
+            if (d != null && d.enabled)
+            {
+                float t = Math.Min(d.time, d.length), from = eventsDone;
+                eventsDone = t;
+                foreach (var e in events)
+                {
+                    var p = e.Split(':');
+                    float at = float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture);
+                    if (at > from && at <= t) gameObject.SendMessage(p[1], null, SendMessageOptions.DontRequireReceiver);
+                }
+            }
             float end = 0f;
             bool ended = false;
             foreach (var s in states)
@@ -175,7 +190,11 @@ namespace UnityEngine
             foreach (var o in states)
                 if (o != s) o.enabled = false;
             queue.Clear();
-            if (!s.enabled) s.Start(Time.time);
+            if (!s.enabled)
+            {
+                s.Start(Time.time);
+                eventsDone = -1f;
+            }
             return true;
         }
 
