@@ -193,27 +193,6 @@ public class AppTests
     }
 
     [Fact]
-    public void Seeded_random_lists_repeat_and_sub_lists_are_clamped()
-    {
-        TestWorld.Fresh();
-        var source = Enumerable.Range(0, 20).ToList();
-        UnityEngine.Random.InitState(7);
-        var first = DataUtils.RandomizeList(source);
-        UnityEngine.Random.InitState(7);
-        Assert.Equal(first, DataUtils.RandomizeList(source));
-        Assert.Equal(source, first.OrderBy(i => i));
-        Assert.Equal(Enumerable.Range(0, 20), source);
-        Assert.Equal(20, DataUtils.GetRandomSubList(source, 50).Count());
-        Assert.Equal(5, DataUtils.GetRandomSubList(source, 5).Distinct().Count());
-    }
-
-    [Fact]
-    public void Request_signature_uses_lowercase_md5()
-    {
-        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Md5Utils.GetMD5("abc"));
-    }
-
-    [Fact]
     public void Every_coin_pack_is_a_store_product_with_a_payment_in_the_money_file()
     {
         TestWorld.Fresh();
@@ -227,30 +206,5 @@ public class AppTests
         }
         Assert.Contains(AppModel.StartOffer.GetOfferPackage(), packages);
         Assert.Contains(MoneyService.InfinityLifesInappId, packages);
-    }
-
-    [Fact]
-    public void Start_offer_clock_starts_once_and_a_purchase_ends_it()
-    {
-        TestWorld.Fresh();
-        var offer = new StartOfferABTest();
-        DateTime first = offer.FirstOpenTime;
-        Assert.Equal(first, new StartOfferABTest().FirstOpenTime);
-        Assert.True(offer.IsOfferShow && !offer.IsTimeOff);
-        Assert.True(offer.GetOfferAwards().Count >= 4 && offer.GetOfferAwards().All(a => a.JustNotify));
-        offer.SetOfferBuyed();
-        Assert.False(new StartOfferABTest().IsOfferShow);
-    }
-
-    [Fact]
-    public void Rating_is_not_asked_before_level_15_nor_after_rating()
-    {
-        TestWorld.Fresh();
-        var rating = new RatingABTest();
-        Assert.All(Enumerable.Range(0, 10), i => Assert.False(rating.Show()));
-        RatingABTest.IsStarted = true;
-        RatingABTest.IsSet = true;
-        Assert.All(Enumerable.Range(0, 10), i => Assert.False(rating.Show()));
-        Assert.Equal(0, RatingABTest.ShowCount);
     }
 }

@@ -209,7 +209,7 @@ public class GameFieldTests : System.IDisposable
     {
         Play();
         var tapped = new List<Index2D>();
-        System.Action<IEvent> listener = e => tapped.Add(((ActivateActionEvent)e).ActivateCandyIndex);
+        EventsBus.Handler listener = e => tapped.Add(((ActivateActionEvent)e).ActivateCandyIndex);
         EventsBus.AddEventListener(typeof(ActivateActionEvent), listener);
         foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended, TouchPhase.Began, TouchPhase.Ended })
             Input.QueueTouch(new Vector2(520, 560), phase);
