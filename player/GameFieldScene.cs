@@ -11,13 +11,7 @@ namespace Player
     {
         public static void Build()
         {
-            Scenes.Place<GUIStarter>("GUIStarter", c =>
-            {
-                c.StartScene = Scenes.Gui;
-                c.GameScene = "GameField";
-                c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
-                c.GameWindow = "WindowGame";
-            });
+            Scenes.PlaceGuiStarter();
             Scenes.Place<AudioManager>("AudioManager", c => c.Clips = Array.ConvertAll((
                 "GrabGems Hammering LargeHammerBlow automatch1 automatch2 automatch3 automatch4 automatch5 bomb_exp bomb_fuse " +
                 "bomb_pre_exp bonus_collected bow_exp button_click candy_mix candy_wright candy_wrong concrete_break crystal_strike " +
@@ -41,19 +35,23 @@ namespace Player
             Scenes.Place<BackgroundLoader>("Background", c =>
             {
                 c.gameObject.AddComponent<SpriteRenderer>();
-                c.BackgroundsForChapters = new[] { "Sprites/Backgrounds/Chapter1", "Sprites/Backgrounds/Chapter2" };
+                c.BackgroundsForChapters = new[] { "Sprites/Backgrounds/Chapter1", "Sprites/Backgrounds/Chapter2", "Sprites/Backgrounds/Chapter3" };
                 c.transform.position = new Vector3(0f, 0f, 10f);
             });
 
+            // Plain curves: linear from start to end over the duration each tween gives.
             Scenes.Place<GameTweenManager>("GameTweenManager", c =>
             {
                 foreach (var f in typeof(GameTweenManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
                     if (f.FieldType == typeof(AnimationCurve))
                         f.SetValue(c, new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+                // The bounce after a fall goes up and back.
+                c._candiesBounceUpCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
             });
             Scenes.Place<ObjectsPoolInitializer>("ObjectsPoolInitializer", c => c.PooledObjects = Array.ConvertAll(
                 new[] { "Match3Effect", "SimpleDesroyEffect", "ScoreEffect" },
                 n => new PoolRecord { ResourcePath = "Prefabs/Effects/" + n, StartAmount = 2 }));
+            // The cell, fruit and marker prefabs, each in Prefabs/Cell under its field's name.
             Scenes.Place<ViewFactory>("ViewFactory", c =>
             {
                 foreach (var f in typeof(ViewFactory).GetFields(BindingFlags.Public | BindingFlags.Instance))

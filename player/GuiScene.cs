@@ -11,13 +11,7 @@ namespace Player
     {
         public static void Build()
         {
-            Scenes.Place<GUIStarter>("GUIStarter", c =>
-            {
-                c.StartScene = Scenes.Gui;
-                c.GameScene = "GameField";
-                c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
-                c.GameWindow = "WindowGame";
-            });
+            Scenes.PlaceGuiStarter();
             Scenes.Place<VersionChecker>("VersionChecker", c =>
             {
                 c.AndroidVersionFileUrl = c.IosVersionFileUrl = ServerStart.Url + ServerStart.VersionFile;

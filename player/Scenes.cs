@@ -9,6 +9,7 @@ namespace Player
     {
         public const string Bootstrap = "Bootstrap";
         public const string Gui = "GUI";
+        public const string GameField = "GameField";
 
         // limitedGame and loadsTimes are SceneLoader's run limit, off by default as in its code;
         // demoUnlock is ShowConsoleButton's AutoDemoGameUnlock, off as placed.
@@ -16,6 +17,7 @@ namespace Player
         {
             EngineLoop.RegisterScene(Bootstrap, () => BuildBootstrap(limitedGame, loadsTimes, demoUnlock));
             EngineLoop.RegisterScene(Gui, GuiScene.Build);
+            EngineLoop.RegisterScene(GameField, GameFieldScene.Build);
             DebugScenes.Register();
         }
 
@@ -45,6 +47,18 @@ namespace Player
                 c.Version = 1;
             });
             Place<LogExceptionsToServer>("LogExceptionsToServer");
+        }
+
+        // GUIStarter, placed alike in the GUI and GameField scenes; GAME_START_WINDOW may name WindowMap.
+        internal static void PlaceGuiStarter()
+        {
+            Place<GUIStarter>("GUIStarter", c =>
+            {
+                c.StartScene = Gui;
+                c.GameScene = GameField;
+                c.StartWindow = Environment.GetEnvironmentVariable("GAME_START_WINDOW") ?? "WindowMain";
+                c.GameWindow = "WindowGame";
+            });
         }
 
         // A scene object with its Inspector values; the engine sends Awake once the builder is done.

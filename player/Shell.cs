@@ -37,8 +37,11 @@ namespace Player
                     case "press": Send(rest, "OnPress", true); break;
                     case "release": Send(rest, "OnPress", false, "OnClick", null); break;
                     case "touch":
-                        Input.QueueTouch(Point(words, 1), TouchPhase.Began);
-                        Input.QueueTouch(Point(words, 1), TouchPhase.Ended);
+                        for (int i = words.Length > 3 ? int.Parse(words[3]) : 1; i > 0; i--)
+                        {
+                            Input.QueueTouch(Point(words, 1), TouchPhase.Began);
+                            Input.QueueTouch(Point(words, 1), TouchPhase.Ended);
+                        }
                         EngineLoop.Run(SettleSeconds);
                         break;
                     case "drag": Drag(Point(words, 1), Point(words, 3)); break;

@@ -95,7 +95,6 @@ public class DataFilesTests
     public void A_price_a_setting_a_chest_drop_and_a_collection_read_back_as_written()
     {
         TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
         Assert.Equal(20, MoneyService.GetPrice("booster4"));
         Assert.Equal(80, MoneyService.GetPrice("booster4", 5));
         Assert.Equal(10, MoneyService.GetPrice("life"));

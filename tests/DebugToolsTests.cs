@@ -14,7 +14,6 @@ public class DebugToolsTests : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", "1");
         TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
         Player.Program.Boot();
     }
 

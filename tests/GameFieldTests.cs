@@ -10,7 +10,6 @@ public class GameFieldTests : System.IDisposable
 {
     private readonly StringWriter _out = new StringWriter();
     private Player.Shell _shell;
-
     private readonly System.Text.StringBuilder _log = new System.Text.StringBuilder();
 
     // Plays the level after `won` levels already won, with `money` coins added and level 1's
@@ -18,8 +17,6 @@ public class GameFieldTests : System.IDisposable
     private void Play(int won = 0, int money = 0, bool tutor = false)
     {
         TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
-        TutorManager.Instance.Clear();
         var db = GameDbController.Instance;
         for (int i = 1; i <= won; i++)
             db.UpdateLevelInfo(new LevelInfo(i, 100, 3));
@@ -30,7 +27,6 @@ public class GameFieldTests : System.IDisposable
             db.SetAppFlag("Tutor1", true);
         Application.logMessageReceived += Log;
         Player.Program.Boot();
-        EngineLoop.RegisterScene("GameField", Player.GameFieldScene.Build);
         _shell = new Player.Shell(_out);
         Do("click Play", "click Body/Play", "wait 3");
     }
@@ -62,6 +58,8 @@ public class GameFieldTests : System.IDisposable
         get { return Object.FindObjectOfType<CandyFieldController>(); }
     }
 
+    private static readonly Index2D[] Cells = Enumerable.Range(0, 81).Select(i => new Index2D(i % 9, i / 9)).ToArray();
+
     // The screen pixel of a cell's centre.
     private static string Px(Index2D i)
     {
@@ -74,17 +72,22 @@ public class GameFieldTests : System.IDisposable
         Do("drag " + Px(from) + " " + Px(to), "wait " + wait);
     }
 
-    // A swap that makes a match, as the field's own hint search finds it.
-    private void Move(float wait = 3)
+    // The swaps that make a match, as the field's own hint search finds them.
+    private static List<KeyValuePair<Index2D, Index2D>> Moves()
     {
         List<KeyValuePair<Index2D, Index2D>> moves = null;
         EventsBus.Publish(new CheckCombinationsEvent(m => moves = m));
-        var move = moves.First(m => m.Key != m.Value);
+        return moves;
+    }
+
+    private void Move(float wait = 3)
+    {
+        var move = Moves().First(m => m.Key != m.Value);
         Swap(move.Key, move.Value, wait);
     }
 
     [Fact]
-    public void PlayLoadsTheLevelAndShowsTheField()
+    public void PlayLoadsTheLevelShowsTheFieldAndHintsAfterIdleTime()
     {
         Play();
         Assert.Equal("GameField", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -94,6 +97,8 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal("0", Text("WindowGame/ScoreBar/Score"));
         Assert.Equal(25, Object.FindObjectsOfType<OrdynaryCandyView>().Length);
         Assert.Equal("", _log.ToString());
+        Do("wait 6");
+        Assert.Contains(Object.FindObjectsOfType<TweenScale>(), t => t.enabled && t.GetComponent<BaseCandyView>() != null);
     }
 
     [Fact]
@@ -105,6 +110,23 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal(moves - 1, Field.LevelStats.LeftMoves);
         Assert.True(Field.ActionsHub.Score > 0);
         Assert.Equal((moves - 1).ToString(), Text("WindowGame/TargetValue"));
+        var views = Object.FindObjectOfType<CandyFieldView>().CandyViews;
+        foreach (var i in Cells.Where(i => views[i] != null))
+            Assert.Equal(i, GameFieldHelper.WorldToIndex(views[i].transform.position, new Vector2(9, 9)));
+    }
+
+    [Fact]
+    public void ASwapWithNoMatchSwapsBack()
+    {
+        Play();
+        var moves = Moves();
+        var views = Object.FindObjectOfType<CandyFieldView>().CandyViews;
+        var a = Cells.First(i => i.x < 8 && views[i] != null && views[i.x + 1, i.y] != null &&
+            !moves.Any(m => m.Key == i || m.Value == i || m.Key.Equals(new Index2D(i.x + 1, i.y))));
+        var candy = views[a];
+        Swap(a, new Index2D(a.x + 1, a.y));
+        Assert.Same(candy, views[a]);
+        Assert.Equal(15, Field.LevelStats.LeftMoves);
     }
 
     // Swaps that match until the level ends.
@@ -191,7 +213,7 @@ public class GameFieldTests : System.IDisposable
     }
 
     [Fact]
-    public void TheTutorialStepWaitsForItsMove()
+    public void TheTutorialStepWaitsForItsMoveAndASpecialCandyGoesOff()
     {
         Play(tutor: true);
         Do("click TutorMessage/Body/Ok", "wait 1");
@@ -200,22 +222,13 @@ public class GameFieldTests : System.IDisposable
         Assert.Null(GameObject.Find("TutorMessage"));
         Assert.True(TutorManager.IsTutorialFinished(1));
         Assert.Equal(14, Field.LevelStats.LeftMoves);
-    }
-
-    // Two taps within the double-tap time, queued as `touch` queues them (two `touch` lines are a
-    // settle second apart).
-    [Fact]
-    public void ADoubleTapActivatesTheCandy()
-    {
-        Play();
-        var tapped = new List<Index2D>();
-        EventsBus.Handler listener = e => tapped.Add(((ActivateActionEvent)e).ActivateCandyIndex);
-        EventsBus.AddEventListener(typeof(ActivateActionEvent), listener);
-        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended, TouchPhase.Began, TouchPhase.Ended })
-            Input.QueueTouch(new Vector2(520, 560), phase);
-        Do("wait 1");
-        EventsBus.RemoveEventListener(listener);
-        Assert.Equal(new[] { new Index2D(6, 5) }, tapped);
+        // The tutorial's seeded field makes twists; a double tap sets one off.
+        var views = Object.FindObjectOfType<CandyFieldView>().CandyViews;
+        var twist = Cells.First(i => views[i] is TwistCandyView);
+        int score = Field.ActionsHub.Score, twists = Object.FindObjectsOfType<TwistCandyView>().Length;
+        Do("touch " + Px(twist) + " 2", "wait 2");
+        Assert.True(Field.ActionsHub.Score > score);
+        Assert.True(Object.FindObjectsOfType<TwistCandyView>().Length < twists);
     }
 
     [Fact]

@@ -14,7 +14,6 @@ public class MenuTests
     private static GameDbController FreshDb()
     {
         TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
         return GameDbController.Instance;
     }
 

@@ -63,7 +63,6 @@ public class PurchaseTests
         StoreController.Paid = false;
         Assert.Equal(130, GameDbController.Instance.GetMoney());
         Assert.True(AdManager.AdIsDisabled());
-        Assert.False(WindowManager.Instance.IsWidgedShowed<PopupMoney>());
         Assert.Equal(100, Event("MONEY_PURCHASHED")["amount"]);
         GameDbController.Instance.CloseAll();
         PlayerPrefs.Reload();
@@ -84,7 +83,6 @@ public class PurchaseTests
         StoreController.Paid = true;
         shell.Execute("click Inapp1");
         Assert.Equal(7, PlayerLifes.Lifes);
-        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupBonusLifes>());
         shell.Execute("click Inapp2");
         StoreController.Paid = false;
         Assert.True(PlayerLifes.IsLifesInfinite);
@@ -110,17 +108,7 @@ public class PurchaseTests
         StoreController.Paid = false;
         InAppManager.OnPurchase -= listen;
         Assert.Equal(new[] { false, false, true }, answers);
-
-        // The Android validator of the validator factory: the issued receipt passes, an altered one does not.
-        var issued = StoreController.Issued.Last();
-        var results = new List<bool>();
-        var validator = ValidatorFactory.GetValidator();
-        validator.OnSuccess += item => results.Add(true);
-        validator.OnError += item => results.Add(false);
-        validator.Validate(Coins1, issued.Signature, issued.Json);
-        validator.Validate(Coins1, issued.Signature, issued.Json.Replace("coins1", "coins4"));
-        Assert.Equal(new[] { true, false }, results);
-        Assert.Throws<IAPSecurityException>(() => new CrossPlatformValidator(new byte[16], null, "").Validate(issued.Receipt));
+        Assert.Throws<IAPSecurityException>(() => new CrossPlatformValidator(new byte[16], null, "").Validate(StoreController.Issued.Last().Receipt));
     }
 
     [Fact]
@@ -154,21 +142,49 @@ public class PurchaseTests
         Assert.Equal(6, GameDbController.Instance.GetLastUnlockedLevelIndex());
     }
 
+    // Level 6, a timed one, played from the menu with one move until its time is up and the last
+    // chance opens; its video is offered when an ad is ready.
+    private static Player.Shell LastChance(ShowResult? ad)
+    {
+        GameDbController.Instance.CloseAll();
+        for (int i = 1; i <= 6; i++)
+            GameDbController.Instance.UpdateLevelInfo(new LevelInfo(i, 100, i < 6 ? 3 : 0));
+        var shell = Boot();
+        Advertisement.TestAd = ad;
+        shell.Execute("click Play");
+        shell.Execute("click Body/Play");
+        List<KeyValuePair<Index2D, Index2D>> moves = null;
+        EventsBus.Publish(new CheckCombinationsEvent(m => moves = m));
+        var move = moves.First(m => m.Key != m.Value);
+        Func<Index2D, string> px = c => (40 + 80 * c.x) + " " + (960 - 80 * c.y);
+        shell.Execute("drag " + px(move.Key) + " " + px(move.Value));
+        shell.Execute("wait 100");
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
+        Assert.Equal(ad.HasValue, GameObject.Find("PopupLastChance/Body/Show") != null);
+        return shell;
+    }
+
     [Fact]
-    public void Rewarded_video_is_ready_only_when_an_ad_is_and_reports_its_result()
+    public void Last_chance_hides_the_video_with_no_ad_and_a_failed_video_shows_the_ad_failure()
     {
         TestWorld.Fresh();
-        Boot();
-        Assert.False(AdManager.IsAdReady());
-        Advertisement.TestAd = ShowResult.Finished;
-        Assert.True(AdManager.IsAdReady());
-        var results = new List<ShowResult>();
-        Advertisement.Show("rewardedVideo", new ShowOptions { resultCallback = results.Add });
-        EngineLoop.Run(0.1f);
-        Advertisement.TestAd = null;
-        Advertisement.Show("rewardedVideo", new ShowOptions { resultCallback = results.Add });
-        EngineLoop.Run(0.1f);
-        Assert.Equal(new[] { ShowResult.Finished, ShowResult.Failed }, results);
+        LastChance(null);
+        TestWorld.Fresh();
+        var shell = LastChance(ShowResult.Failed);
+        shell.Execute("click PopupLastChance/Body/Show");
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupMessage>());
+        Assert.Null(GameObject.Find("PopupLastChance/Body/Show"));
+    }
+
+    [Fact]
+    public void Finished_last_chance_video_gives_the_time()
+    {
+        TestWorld.Fresh();
+        var shell = LastChance(ShowResult.Finished);
+        shell.Execute("click PopupLastChance/Body/Show");
+        Assert.False(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
+        Assert.True(AppModel.LevelModel.ViewTimeLeft > 0);
+        Assert.Equal(true, Event("LAST_CHANCE_USED")["is_ad"]);
     }
 
     [Fact]

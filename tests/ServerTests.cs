@@ -28,7 +28,6 @@ public class ServerTests : IDisposable
     private void World(string user, bool keepServer = false)
     {
         string dir = TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
         FB.LogOut();
         // Login listeners left by earlier tests' destroyed objects (SocialRemoteService's connect bonus) are let go.
         foreach (var field in typeof(SocialNetwork).GetFields(BindingFlags.Static | BindingFlags.NonPublic))

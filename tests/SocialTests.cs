@@ -19,7 +19,6 @@ public class SocialTests : IDisposable
     private static string World(string userId, string cloudFile = null)
     {
         string dir = TestWorld.Fresh();
-        GameDbController.Instance.CloseAll();
         File.WriteAllText(Path.Combine(dir, "friends.json"),
             "[{\"id\":\"ann\",\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"picture\":\"ann.png\"},{\"id\":\"bob\",\"first_name\":\"Bob\",\"last_name\":\"Ray\"}]");
         Environment.SetEnvironmentVariable("GAME_FB_USER_ID", userId);

@@ -4,7 +4,8 @@ using System.Linq;
 using UnityEngine;
 
 // Each test starts from an empty engine world with its own saved-state folder. The last test's
-// objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go).
+// objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go), and the
+// game's plain singletons that hold the last folder's database or tutorial let go too.
 public static class TestWorld
 {
     public static string Fresh()
@@ -17,6 +18,8 @@ public static class TestWorld
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         PlayerPrefs.Reload();
+        GameDbController.Instance.CloseAll();
+        TutorManager.Instance.Clear();
         return dir;
     }
 }

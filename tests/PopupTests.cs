@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+// The map's and options' popups (mail, promo code, shop, start offer, rating), driven by typed commands.
+public class PopupTests : IDisposable
+{
+    public void Dispose()
+    {
+        foreach (var name in new[] { "GAME_START_WINDOW", "GAME_FB_USER_ID", "GAME_SERVER_URL" })
+            Environment.SetEnvironmentVariable(name, null);
+    }
+
+    private static void Do(params string[] lines)
+    {
+        var shell = new Player.Shell(new StringWriter());
+        foreach (var line in lines)
+            shell.Execute(line);
+    }
+
+    private static bool Shown<T>() where T : IWidget
+    {
+        return WindowManager.Instance.IsWidgedShowed<T>();
+    }
+
+    private static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<UILabel>().text;
+    }
+
+    // The server stand-in answers on its own thread, so frames run until it has.
+    private static void Until(Func<bool> done)
+    {
+        var end = DateTime.UtcNow.AddSeconds(20);
+        while (!done() && DateTime.UtcNow < end)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        Assert.True(done());
+    }
+
+    private static string Map()
+    {
+        string dir = TestWorld.Fresh();
+        Environment.SetEnvironmentVariable("GAME_START_WINDOW", "WindowMap");
+        return dir;
+    }
+
+    [Fact]
+    public void Mail_accepts_gifts_and_answers_requests_from_the_server()
+    {
+        string dir = Map();
+        string users = Path.Combine(dir, "server", "users");
+        Directory.CreateDirectory(users);
+        File.WriteAllText(Path.Combine(users, "me.json"), "{\"Inbox\":[{\"itemType\":1,\"userId\":\"ann\"},{\"itemType\":1,\"userId\":\"bob\"}]," +
+            "\"Requests\":[{\"itemType\":1,\"userId\":\"ann\"},{\"itemType\":1,\"userId\":\"bob\"}]}");
+        FB.LogOut();
+        foreach (var field in typeof(SocialNetwork).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(null, null);
+        Environment.SetEnvironmentVariable("GAME_FB_USER_ID", "me");
+        Player.Program.Boot();
+        Do("click Settings", "click FB");
+        Until(() => MailService.ActualMail != null && MailService.ActualMail.Inbox.Count == 2);
+        Do("click PopupOptions/Body/Back");
+        PlayerLifes.Lifes = 2;
+        Do("click WindowMap/Panel/Mail");
+        Assert.True(Shown<PopupMail>());
+        Assert.Equal("Send", Text("PopupMail/Body/List/Box/3/Button/BtnLabel"));
+        Do("click PopupMail/Body/List/Box/0");
+        Until(() => PlayerLifes.Lifes == 3);
+        Do("click AcceptAll");
+        Until(() => PlayerLifes.Lifes == 4 && MailService.ActualMail.Inbox.Count == 0);
+        Do("click SendAll");
+        Until(() => MailService.ActualMail.Requests.Count == 0 && File.ReadAllText(Path.Combine(users, "bob.json")).Contains("\"me\""));
+        Assert.False(Shown<PopupMail>());
+    }
+
+    [Fact]
+    public void Promo_code_typed_in_options_gives_its_award_once()
+    {
+        string dir = TestWorld.Fresh();
+        GameDbController.Instance.CloseAll();
+        File.WriteAllText(Path.Combine(dir, "dynamodb.json"), "{\"buttons_promo\":[{\"promoId\":\"coins\",\"money\":50}]}");
+        Player.Program.Boot();
+        int money = GameDbController.Instance.GetMoney();
+        Do("click Settings", "click Promo", "type PopupPromo/Input/InputLabel Co Ins", "click Yes");
+        Assert.Equal(money + 50, GameDbController.Instance.GetMoney());
+        Assert.True(Shown<PopupAwards>());
+        Do("click Award", "click Promo", "type PopupPromo/Input/InputLabel coins", "click Yes");
+        Assert.Equal(money + 50, GameDbController.Instance.GetMoney());
+        Assert.Equal(Translator.Translate("AlreadyActivated"), Text("PopupMessage/Message"));
+    }
+
+    [Fact]
+    public void Shop_lists_its_placeholder_items_in_pages_and_closes()
+    {
+        Map();
+        Player.Program.Boot();
+        Do("click Shop");
+        Assert.True(Shown<PopupShop>());
+        Assert.Equal(72, GameObject.Find("PopupShop").GetComponentsInChildren<PartShop>().Length);
+        Assert.Equal("21", Text("PopupShop/Pages/2/21/ItemLabel"));
+        Do("click PopupShop/Close");
+        Assert.False(Shown<PopupShop>());
+    }
+
+    [Fact]
+    public void Start_offer_shows_and_an_unpaid_purchase_credits_nothing()
+    {
+        Map();
+        Player.Program.Boot();
+        var db = GameDbController.Instance;
+        int money = db.GetMoney(), boosters = db.CountInInventory("booster1");
+        Do("click Offer");
+        Assert.True(Shown<PopupOffer>());
+        Assert.Single(new[] { "Gold", "Retake" }, n => GameObject.Find("PopupOffer/Body/Background/" + n) != null);
+        Assert.StartsWith("2 " + Translator.Translate("offerDay"), Text("PopupOffer/Body/TimeLabel"));
+        Do("click Buy");
+        Assert.Equal(money, db.GetMoney());
+        Assert.Equal(boosters, db.CountInInventory("booster1"));
+        Assert.True(Shown<PopupOffer>());
+        Assert.True(AppModel.StartOffer.IsOfferShow);
+    }
+
+    [Fact]
+    public void Rating_asks_every_third_call_after_level_15_until_rated()
+    {
+        TestWorld.Fresh();
+        Player.Program.Boot();
+        PlayerPrefs.SetInt("RatingABIndex", 0);
+        RatingABTest.IsStarted = true;
+        var rating = new RatingABTest();
+        Assert.False(rating.Show() || rating.Show());
+        Assert.True(rating.Show());
+        EngineLoop.Run(1f);
+        Assert.True(Shown<PopupRating>());
+        Assert.Equal(Translator.Translate("ratingMessage"), Text("PopupRating/Message"));
+        Do("click PopupRating/Yes");
+        Assert.False(Shown<PopupRating>());
+        Assert.True(RatingABTest.IsSet);
+        Assert.False(rating.Show() || rating.Show() || rating.Show());
+    }
+}
