@@ -141,19 +141,47 @@ namespace Player
         }
 
         // Prints the active scene and its active objects, with what each shows: texts, sprites,
-        // and the components that take a click.
+        // and the components that take a click; then the game field and the immediate-mode GUI.
         private void Show()
         {
             _out.WriteLine("scene " + SceneManager.GetActiveScene().name);
             foreach (var root in EngineLoop.RootObjects.ToList())
                 Print(root.transform, 1);
+            PrintField();
             foreach (var line in GUI.Drawn)
                 _out.WriteLine("  gui " + line.Replace("\n", "\n      "));
         }
 
+        // The game field as a grid of its candies' sprite names, top row first ("." is no candy).
+        private void PrintField()
+        {
+            var view = UnityEngine.Object.FindObjectOfType<CandyFieldView>();
+            if (view == null || view.CandyViews == null)
+                return;
+            var candies = view.CandyViews;
+            _out.WriteLine("  field");
+            for (int y = 0; y < candies.Height; y++)
+            {
+                var row = new string[candies.Width];
+                for (int x = 0; x < candies.Width; x++)
+                {
+                    var candy = candies[x, y];
+                    row[x] = candy == null || candy.gameObject == null ? "." : Sprite(candy.gameObject) ?? candy.gameObject.name;
+                }
+                if (row.Any(name => name != "."))
+                    _out.WriteLine("    " + string.Join(" ", row));
+            }
+        }
+
+        private static string Sprite(GameObject go)
+        {
+            return go.GetComponents<Component>().Select(c => Value(c, "spriteName")).FirstOrDefault(n => !string.IsNullOrEmpty(n));
+        }
+
         private void Print(Transform t, int depth)
         {
-            if (t == null || !t.gameObject.activeSelf)
+            // The field's candies and cells are printed as a grid.
+            if (t == null || !t.gameObject.activeSelf || t.GetComponent<CandyFieldView>() != null || t.name == "FieldBack")
                 return;
             string line = new string(' ', depth * 2) + t.name;
             foreach (var c in t.gameObject.GetComponents<Component>())
