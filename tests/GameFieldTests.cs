@@ -270,8 +270,9 @@ public class GameFieldTests : System.IDisposable
     {
         Play(level - 1);
         Assert.Equal(level.ToString(), AppModel.LevelModel.Metadata.Id);
-        for (int i = 0; i < 3; i++)
+        // Three swaps, or fewer where the level already ended (no move is offered then).
+        for (int i = 0; i < 3 && Moves() != null; i++)
             Move();
-        Assert.Equal("", _log.ToString());
+        Assert.True(_log.Length == 0, _log.ToString());
     }
 }

@@ -195,7 +195,8 @@ public class ServerTests : IDisposable
         DownloadBundlesService.Instance.CancelDownloadAssetBundle(task);
         task.Md5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(File.ReadAllBytes(bundle)));
         DownloadBundlesService.Instance.DownloadAssetBundle(task);
-        Until(() => downloaded == new FileInfo(bundle).Length);
+        string got = Path.Combine(saved, "levels.unity3d");
+        Until(() => downloaded > 0 && File.Exists(got) && File.ReadAllBytes(got).AsSpan().SequenceEqual(File.ReadAllBytes(bundle)));
 
         var service = new GameObject("LevelsUpdateService").AddComponent<LevelsUpdateService>();
         service.LevelsBundleUrl = _url + Player.ServerStart.LevelsBundle;

@@ -5,7 +5,8 @@ using UnityEngine;
 
 // Each test starts from an empty engine world with its own saved-state folder. The last test's
 // objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go), and the
-// game's plain singletons that hold the last folder's database or tutorial let go too.
+// game's plain singletons that hold the last folder's database or tutorial, and the signed-in
+// Facebook user, let go too.
 public static class TestWorld
 {
     public static string Fresh()
@@ -13,6 +14,8 @@ public static class TestWorld
         foreach (var root in EngineLoop.RootObjects.ToList())
             UnityEngine.Object.DestroyImmediate(root);
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(1);
+        Facebook.Unity.FB.LogOut();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
