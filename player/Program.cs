@@ -27,7 +27,7 @@ namespace Player
             ServerStart.Ensure();
             Scenes.Register(limitedGame, loadsTimes, demoUnlock);
             SceneManager.LoadScene(Scenes.Bootstrap);
-            EngineLoop.Run(Shell.SettleSeconds);
+            Shell.Run(Shell.SettleSeconds);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -23,6 +24,17 @@ namespace Player
 
         public bool Stopped { get; private set; }
 
+        // Runs frames for that much simulated time, a millisecond of real time apart, so that what
+        // answers on other threads (the server stand-in, downloads) keeps pace as on a device.
+        internal static void Run(float seconds)
+        {
+            for (int n = (int)Math.Ceiling(seconds / EngineLoop.FrameTime - 0.001); n > 0 && !EngineLoop.HasQuit; n--)
+            {
+                EngineLoop.Frame();
+                Thread.Sleep(1);
+            }
+        }
+
         public void Execute(string line)
         {
             string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -42,16 +54,16 @@ namespace Player
                             Input.QueueTouch(Point(words, 1), TouchPhase.Began);
                             Input.QueueTouch(Point(words, 1), TouchPhase.Ended);
                         }
-                        EngineLoop.Run(SettleSeconds);
+                        Run(SettleSeconds);
                         break;
                     case "drag": Drag(Point(words, 1), Point(words, 3)); break;
                     case "key": Key(words[1]); break;
                     case "type": Type(words[1], rest.Substring(words[1].Length).Trim()); break;
-                    case "wait": EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                    case "wait": Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
                     case "show": Show(); break;
                     case "scene":
                         SceneManager.LoadScene(rest);
-                        EngineLoop.Run(SettleSeconds);
+                        Run(SettleSeconds);
                         break;
                     case "quit":
                         EngineLoop.Quit();
@@ -79,7 +91,7 @@ namespace Player
             for (int i = 1; i <= steps; i++)
                 Input.QueueTouch(Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
             Input.QueueTouch(to, TouchPhase.Ended);
-            EngineLoop.Run(SettleSeconds);
+            Run(SettleSeconds);
         }
 
         // Types into the N-th text field of the immediate-mode GUI, or into the label of the named
@@ -100,7 +112,7 @@ namespace Player
                 }
                 label.text = text;
             }
-            EngineLoop.Run(SettleSeconds);
+            Run(SettleSeconds);
         }
 
         private void Key(string name)
@@ -112,7 +124,7 @@ namespace Player
                 return;
             }
             Input.QueueKey(key);
-            EngineLoop.Run(SettleSeconds);
+            Run(SettleSeconds);
         }
 
         // Sends the messages NGUI's camera sends on a touch of the object, given as pairs of name
@@ -124,7 +136,7 @@ namespace Player
             {
                 // Otherwise an immediate-mode GUI button of that text takes the click.
                 if ((string)messages[messages.Length - 2] == "OnClick" && GUI.Click(name))
-                    EngineLoop.Run(SettleSeconds);
+                    Run(SettleSeconds);
                 else
                     _out.WriteLine("no active object: " + name);
                 return;
@@ -137,7 +149,7 @@ namespace Player
                 if (button != null)
                     button.Press();
             }
-            EngineLoop.Run(SettleSeconds);
+            Run(SettleSeconds);
         }
 
         // Prints the active scene and its active objects, with what each shows: texts, sprites,

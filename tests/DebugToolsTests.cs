@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -20,6 +22,7 @@ public class DebugToolsTests : IDisposable
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", _debugBuild);
+        Environment.SetEnvironmentVariable("GAME_FB_USER_ID", null);
     }
 
     private static string Run(params string[] lines)
@@ -120,5 +123,56 @@ public class DebugToolsTests : IDisposable
         string label = GUI.Drawn.Single(l => l.StartsWith("label \"FPS: "));
         // 50 frames a simulated second; the script counts the frame that closes its window too.
         Assert.InRange(int.Parse(label.Substring(12).TrimEnd('"')), 50, 52);
+    }
+
+    [Fact]
+    public void Remote_test_scene_signs_in_synchronizes_reads_mail_and_sends_lives_through_the_server()
+    {
+        // A fresh start with no login listeners left by earlier tests' objects; the server keeps mail from Ann.
+        string users = Path.Combine(TestWorld.Fresh(), "server", "users");
+        foreach (var field in typeof(SocialNetwork).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(null, null);
+        Directory.CreateDirectory(users);
+        File.WriteAllText(Path.Combine(users, "me.json"), "{\"Inbox\":[{\"itemType\":1,\"userId\":\"ann\"}]}");
+        // Facebook is the network an earlier session's login left chosen; the scene's Login signs in to it.
+        SocialNetwork.SetDefaultSocialNetwork("fb");
+        Player.Program.Boot();
+        Environment.SetEnvironmentVariable("GAME_FB_USER_ID", "me");
+        var log = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += onLog;
+        Func<string, string> user = id => File.Exists(Path.Combine(users, id + ".json")) ? File.ReadAllText(Path.Combine(users, id + ".json")) : "";
+
+        Run("scene TestRemote", "click 1. Login");
+        Until(() => user("me").Contains("\"PendingBonus\":0") && user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
+        Assert.Contains("\"AuthKey\":\"" + RemoteService.ServerAuthTocken + "\"", user("me"));
+        Assert.Contains("gui label \"User id : me\"", Run("show"));
+        GameDbController.Instance.AddMoney(30);
+        Run("click 2. Sycnhronize");
+        Until(() => user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
+        Run("click 4. Get Mail");
+        Until(() => log.Contains("Mail getted. Inbox:"));
+        Assert.Equal("ann", MailService.ActualMail.Inbox[0].UserId);
+        Run("click 5. Request Lifes");
+        Until(() => user("me").Contains("\"LifeRequestUsers\":[\"10000001\",\"10000002\"]"));
+        Run("click 5. Present Lifes");
+        Until(() => user("me").Contains("\"LifePresented\":[\"10000001\",\"10000002\"]"));
+        Application.logMessageReceived -= onLog;
+        Assert.Contains("\"Inbox\":[{\"itemType\":1,\"userId\":\"me\"", user("10000002"));
+        Assert.Contains("\"Requests\":[{\"itemType\":1,\"userId\":\"me\"", user("10000001"));
+        Assert.Contains("id : 10000002", log);
+    }
+
+    // The server stand-in answers on its own thread, so frames run until it has.
+    private static void Until(Func<bool> done)
+    {
+        var end = DateTime.UtcNow.AddSeconds(20);
+        while (!done() && DateTime.UtcNow < end)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        Assert.True(done());
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Rank = System.Func<System.Collections.Generic.KeyValuePair<Index2D, Index2D>, int>;
 
 // A level played from the menu as the start plays it: MainScreen Play, PopupTargets Play, the
 // GameField scene, and typed touches on the field (a cell is 80 pixels; see GameFieldScene).
@@ -13,8 +14,8 @@ public class GameFieldTests : System.IDisposable
     private readonly System.Text.StringBuilder _log = new System.Text.StringBuilder();
 
     // Plays the level after `won` levels already won, with `money` coins added and level 1's
-    // tutorial done unless `tutor`.
-    private void Play(int won = 0, int money = 0, bool tutor = false)
+    // tutorial done unless `tutor`; `edit` changes the level's data before Play.
+    private void Play(int won = 0, int money = 0, bool tutor = false, System.Action<LevelMetadata> edit = null)
     {
         TestWorld.Fresh();
         var db = GameDbController.Instance;
@@ -28,7 +29,9 @@ public class GameFieldTests : System.IDisposable
         Application.logMessageReceived += Log;
         Player.Program.Boot();
         _shell = new Player.Shell(_out);
-        Do("click Play", "click Body/Play", "wait 3");
+        Do("click Play");
+        edit?.Invoke(AppModel.LevelModel.Metadata);
+        Do("click Body/Play", "wait 3");
     }
 
     private void Log(string text, string stack, LogType type)
@@ -80,9 +83,10 @@ public class GameFieldTests : System.IDisposable
         return moves;
     }
 
-    private void Move(float wait = 3)
+    // The first move (ranked lowest by `rank`).
+    private void Move(float wait = 3, Rank rank = null)
     {
-        var move = Moves().First(m => m.Key != m.Value);
+        var move = Moves().Where(m => m.Key != m.Value).OrderBy(rank ?? (m => 0)).First();
         Swap(move.Key, move.Value, wait);
     }
 
@@ -274,5 +278,114 @@ public class GameFieldTests : System.IDisposable
         for (int i = 0; i < 3 && Moves() != null; i++)
             Move();
         Assert.True(_log.Length == 0, _log.ToString());
+    }
+
+    private static bool Shown<T>() where T : IWidget
+    {
+        return WindowManager.Instance.IsWidgedShowed<T>();
+    }
+
+    private static CandyField Model
+    {
+        get { return (CandyField)typeof(CandyFieldController).GetField("_candyField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Field); }
+    }
+
+    private void PlayOn(Rank rank = null)
+    {
+        for (int i = 0; i < 200 && Field.LevelStats.GameStatus == GameState.Playing && Moves() != null; i++)
+            Move(2, rank);
+        Do("wait 30");
+    }
+
+    // Level 2 is lost: the last chance adds moves, once; PopupFail's Close leaves (Replay: level 6).
+    [Fact]
+    public void RunningOutOfMovesOffersTheLastChanceThenFails()
+    {
+        Play(1, 1000);
+        PlayOn();
+        Assert.True(Shown<PopupLastChance>());
+        Do("click PopupLastChance/Body/Buy", "wait 2");
+        Assert.True(GameDbController.Instance.GetMoney() < 1030);
+        Assert.True(Field.LevelStats.LeftMoves > 0);
+        PlayOn();
+        Assert.True(Shown<PopupFail>());
+        Assert.Equal(1, GameDbController.Instance.GetLevelInfo(2).LooseCount);
+        Do("click PopupFail/Body/Close", "wait 3");
+        Assert.Equal("GUI", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Theory]
+    [InlineData("Replay")]
+    [InlineData("Close")]
+    public void TheWinPopupReplaysOrCloses(string button)
+    {
+        Play();
+        PlayOut();
+        Do("click PopupWin/Body/" + button, "wait 3");
+        Assert.True(button == "Replay" ? Shown<PopupTargets>() : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GUI");
+    }
+
+    [Fact]
+    public void ThePausePopupShowsHelpAndReplays()
+    {
+        Play(1);
+        Do("click Pause", "click PopupPause/Body/Help", "wait 1");
+        Assert.True(Shown<PopupHelp>());
+        Do("key escape", "wait 1", "click PopupPause/Body/Replay", "click PopupExit/Yes", "wait 2");
+        Assert.True(Shown<PopupTargets>());
+        Assert.Equal(1, GameDbController.Instance.GetLevelInfo(2).LooseCount);
+    }
+
+    // Level 1's candies laid with no move: the field reshuffles them (CheckStatusFieldState).
+    [Fact]
+    public void AFieldWithNoMoveLeftIsReshuffled()
+    {
+        System.Func<Index2D, int> colour = i => (i.y % 2 * 2 + i.x) % 4;
+        Play(edit: m => { foreach (var i in Cells.Where(i => m.SlotsMap[i.y][i.x].ItemType == SlotsItmes.Candy)) m.SlotsMap[i.y][i.x] = new SlotMetadata(colour(i)); });
+        Assert.Contains(Cells, i => Model.Candies[i] is BaseColoredCandy c && (int)c.Color != colour(i));
+        Assert.NotEmpty(Moves());
+        Assert.Equal(GameState.Playing, Field.LevelStats.GameStatus);
+    }
+
+    // A cell beside (row 4) or under (row 5) the line that the swap makes loses a layer.
+    [Theory]
+    [InlineData(CellTypesBinary.CREAM, 4, typeof(IceCell), 1)]
+    [InlineData(CellTypesBinary.GUM4, 4, typeof(GumCell), 4)]
+    [InlineData(CellTypesBinary.JELLY1, 5, typeof(JellyCell), 1)]
+    [InlineData(CellTypesBinary.LOCK, 5, typeof(LockedCell), 1)]
+    [InlineData(CellTypesBinary.PAINT, 4, typeof(CrystalCell), 1, 1, 1)]
+    [InlineData(CellTypesBinary.POPCORN, 4, typeof(PopcornCell), 1)]
+    [InlineData(CellTypesBinary.POPCORN_FACTORY, 4, typeof(PopcornCell), 0, 1, 1)]
+    [InlineData(CellTypesBinary.FILLER, 5, typeof(FillerCell), 1, 4, 81)]
+    [InlineData(CellTypesBinary.CANNON_LOCK_1, 4, typeof(CannonLockCell), 1)]
+    [InlineData(CellTypesBinary.CANNON, 4, typeof(JellyCell), 0, 1, 1)]
+    [InlineData(CellTypesBinary.NORMAL, 4, typeof(ClamberLockCell), 0, 1, 1, 62)]
+    [InlineData(CellTypesBinary.INGREDIENT_OUT, 5, typeof(BaseFruit), 1, 0, -1, 80)]
+    public void ACellBehavesAsItsCodeSays(int bit, int y, System.Type type, int layers, int lo = 0, int hi = -1, int slot = -1)
+    {
+        Play(edit: m => { m.CellsMap[y][5] = new CellMetadata(1 << CellTypesBinary.NORMAL | 1 << bit); if (slot >= 0) m.SlotsMap[4][5] = new SlotMetadata(slot); });
+        int Count(ICell c) => c == null ? 0 : (type.IsInstanceOfType(c) ? 1 : 0) + Count(c.GetChild);
+        int All() => Cells.Sum(i => Count(Model.Cells[i]) + (type.IsInstanceOfType(Model.Candies[i]) ? 1 : 0));
+        Assert.Equal(layers, All());
+        Swap(new Index2D(4, 5), new Index2D(4, 6));
+        Assert.InRange(All(), lo, hi < 0 ? layers - 1 : hi);
+    }
+
+    // Each mode's targets count and end the level (PartTarget never counts the score: the score
+    // label does). Moves below a fruit go first.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(7)]
+    [InlineData(12)]
+    public void EachModesTargetsCountAndEndTheLevel(int level)
+    {
+        Play(level - 1);
+        System.Func<string> targets = () => string.Join(",", GameObject.Find("WindowGame").GetComponentsInChildren<UILabel>().Where(l => l.name == (level == 1 ? "Score" : "TargetAmount")).Select(l => l.text));
+        string start = targets();
+        PlayOn(m => -Cells.Count(f => Model.Candies[f] is IFruit && (m.Key.x == f.x && m.Key.y > f.y || m.Value.x == f.x && m.Value.y > f.y)));
+        Assert.NotEqual(start, targets());
+        Assert.True(Field.LevelStats.GameStatus == GameState.Win ? Shown<PopupWin>() || Shown<PopupAwards>() : Shown<PopupLastChance>());
     }
 }

@@ -166,4 +166,53 @@ public class SocialTests : IDisposable
         Assert.Contains(log, l => l.Contains(Translator.Translate("fb_invite_msg")) && l.Contains("ann,bob"));
         Assert.Contains(log, l => l.Contains(Translator.Translate("game_name")) && l.Contains("-> bob"));
     }
+
+    // The main window's login and logout (which asks first); the pre-level popup's login fills its records with Ann's
+    // progress, the win popup's too, and the level won is pushed to the cloud.
+    [Fact]
+    public void Main_window_logs_in_and_out_and_the_records_and_a_won_level_meet_the_cloud()
+    {
+        World("me");
+        foreach (var root in new[] { "GameDynamoDBProvider", "FBBridge" })
+            UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
+        foreach (var field in typeof(SocialNetwork).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(null, null);
+        GameDbController.Instance.SetAppFlag("Tutor1", true);
+        Player.Program.Boot();
+        GameDynamoDBProvider.Instance.PushLevelProgress("ann", 1, 900, 3, null);
+        var shell = new Player.Shell(new StringWriter());
+        Action<string[]> run = lines => Array.ForEach(lines, shell.Execute);
+        Func<string, string> records = popup => string.Join(" ", Array.ConvertAll(
+            GameObject.Find(popup + "/Panel/Records").GetComponentsInChildren<UILabel>(), l => l.text));
+        run(new[] { "click WindowMain/Panel/FB", "click Award" });
+        Assert.True(FB.IsLoggedIn);
+        Assert.Null(GameObject.Find("WindowMain/Panel/FB"));
+        run(new[] { "click WindowMain/Panel/SocialExit", "click PopupExit/No" });
+        Assert.True(FB.IsLoggedIn);
+        run(new[] { "click WindowMain/Panel/SocialExit", "click PopupExit/Yes" });
+        Assert.False(FB.IsLoggedIn);
+        Assert.NotNull(GameObject.Find("WindowMain/Panel/FB"));
+        Assert.Null(GameObject.Find("WindowMain/Panel/SocialExit"));
+        run(new[] { "click Play" });
+        Assert.Equal("1 Player 0", records("PopupTargets"));
+        run(new[] { "click PopupTargets/Panel/FB" });
+        Assert.Equal("1 Ann 900 2 Player 0", records("PopupTargets"));
+
+        // Level 1 played to a win with the swaps the field's hint search finds (a cell is 80 pixels).
+        run(new[] { "click PopupTargets/Body/Play", "wait 3" });
+        Func<Index2D, string> px = c => (360 + 80 * (c.x - 4)) + " " + (640 + 80 * (4 - c.y));
+        for (int i = 0; i < 60 && !AppModel.LevelModel.GameIsEnding; i++)
+        {
+            List<KeyValuePair<Index2D, Index2D>> moves = null;
+            EventsBus.Publish(new CheckCombinationsEvent(m => moves = m));
+            var move = moves.Find(m => !m.Key.Equals(m.Value));
+            run(new[] { "drag " + px(move.Key) + " " + px(move.Value), "wait 2" });
+        }
+        run(new[] { "wait 20" });
+        int score = GameDbController.Instance.GetLevelInfo(1).Score;
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupWin>());
+        Assert.Equal(score >= 900 ? "1 Player " + score + " 2 Ann 900" : "1 Ann 900 2 Player " + score, records("PopupWin"));
+        Assert.Equal(score, Cloud("me").Find(p => p.levelId == 1).score);
+    }
 }
