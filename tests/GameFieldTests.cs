@@ -347,28 +347,31 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal(GameState.Playing, Field.LevelStats.GameStatus);
     }
 
-    // A cell beside (row 4) or under (row 5) the line that the swap makes loses a layer.
+    // A cell beside (row 4) or under (row 5) the line that the swap makes loses a layer: the field's
+    // count of `type` goes from `layers` to lo..hi (hi -1: fewer). A `slot` candy sits above the cell.
     [Theory]
     [InlineData(CellTypesBinary.CREAM, 4, typeof(IceCell), 1)]
     [InlineData(CellTypesBinary.GUM4, 4, typeof(GumCell), 4)]
     [InlineData(CellTypesBinary.JELLY1, 5, typeof(JellyCell), 1)]
     [InlineData(CellTypesBinary.LOCK, 5, typeof(LockedCell), 1)]
-    [InlineData(CellTypesBinary.PAINT, 4, typeof(CrystalCell), 1, 1, 1)]
+    [InlineData(CellTypesBinary.PAINT, 4, typeof(CrystalCell), 1, 1, 1)] // never breaks
     [InlineData(CellTypesBinary.POPCORN, 4, typeof(PopcornCell), 1)]
-    [InlineData(CellTypesBinary.POPCORN_FACTORY, 4, typeof(PopcornCell), 0, 1, 1)]
-    [InlineData(CellTypesBinary.FILLER, 5, typeof(FillerCell), 1, 4, 81)]
+    [InlineData(CellTypesBinary.POPCORN_FACTORY, 4, typeof(PopcornCell), 0, 1, 1)] // spawns one a move
+    [InlineData(CellTypesBinary.FILLER, 5, typeof(FillerCell), 1, 4, 81)] // spreads over the line
     [InlineData(CellTypesBinary.CANNON_LOCK_1, 4, typeof(CannonLockCell), 1)]
-    [InlineData(CellTypesBinary.CANNON, 4, typeof(JellyCell), 0, 1, 1)]
-    [InlineData(CellTypesBinary.NORMAL, 4, typeof(ClamberLockCell), 0, 1, 1, 62)]
-    [InlineData(CellTypesBinary.INGREDIENT_OUT, 5, typeof(BaseFruit), 1, 0, -1, 80)]
+    [InlineData(CellTypesBinary.CANNON, 4, typeof(JellyCell), 0, 1, 1)] // shoots a jelly a move
+    [InlineData(CellTypesBinary.NORMAL, 5, typeof(ClamberLockCell), 0, 1, 1, 62)] // climbs, locking its old cell
+    [InlineData(CellTypesBinary.NORMAL, 6, typeof(BeeCandy), 1, 0, -1, 70)] // goes off in the line
+    [InlineData(CellTypesBinary.INGREDIENT_OUT, 5, typeof(BaseFruit), 1, 0, -1, 80)] // takes the fruit falling in
     public void ACellBehavesAsItsCodeSays(int bit, int y, System.Type type, int layers, int lo = 0, int hi = -1, int slot = -1)
     {
-        Play(edit: m => { m.CellsMap[y][5] = new CellMetadata(1 << CellTypesBinary.NORMAL | 1 << bit); if (slot >= 0) m.SlotsMap[4][5] = new SlotMetadata(slot); });
+        Play(edit: m => { m.CellsMap[y][5] = new CellMetadata(1 << CellTypesBinary.NORMAL | 1 << bit); if (slot >= 0) m.SlotsMap[y - 1][5] = new SlotMetadata(slot); });
         int Count(ICell c) => c == null ? 0 : (type.IsInstanceOfType(c) ? 1 : 0) + Count(c.GetChild);
         int All() => Cells.Sum(i => Count(Model.Cells[i]) + (type.IsInstanceOfType(Model.Candies[i]) ? 1 : 0));
         Assert.Equal(layers, All());
         Swap(new Index2D(4, 5), new Index2D(4, 6));
         Assert.InRange(All(), lo, hi < 0 ? layers - 1 : hi);
+        Assert.True(_log.Length == 0, _log.ToString());
     }
 
     // Each mode's targets count and end the level (PartTarget never counts the score: the score
