@@ -145,34 +145,22 @@ public class DebugToolsTests : IDisposable
         Func<string, string> user = id => File.Exists(Path.Combine(users, id + ".json")) ? File.ReadAllText(Path.Combine(users, id + ".json")) : "";
 
         Run("scene TestRemote", "click 1. Login");
-        Until(() => user("me").Contains("\"PendingBonus\":0") && user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
+        TestWorld.Until(() => user("me").Contains("\"PendingBonus\":0") && user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
         Assert.Contains("\"AuthKey\":\"" + RemoteService.ServerAuthTocken + "\"", user("me"));
         Assert.Contains("gui label \"User id : me\"", Run("show"));
         GameDbController.Instance.AddMoney(30);
         Run("click 2. Sycnhronize");
-        Until(() => user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
+        TestWorld.Until(() => user("me").Contains("\"Money\":" + GameDbController.Instance.GetMoney() + ","));
         Run("click 4. Get Mail");
-        Until(() => log.Contains("Mail getted. Inbox:"));
+        TestWorld.Until(() => log.Contains("Mail getted. Inbox:"));
         Assert.Equal("ann", MailService.ActualMail.Inbox[0].UserId);
         Run("click 5. Request Lifes");
-        Until(() => user("me").Contains("\"LifeRequestUsers\":[\"10000001\",\"10000002\"]"));
+        TestWorld.Until(() => user("me").Contains("\"LifeRequestUsers\":[\"10000001\",\"10000002\"]"));
         Run("click 5. Present Lifes");
-        Until(() => user("me").Contains("\"LifePresented\":[\"10000001\",\"10000002\"]"));
+        TestWorld.Until(() => user("me").Contains("\"LifePresented\":[\"10000001\",\"10000002\"]"));
         Application.logMessageReceived -= onLog;
         Assert.Contains("\"Inbox\":[{\"itemType\":1,\"userId\":\"me\"", user("10000002"));
         Assert.Contains("\"Requests\":[{\"itemType\":1,\"userId\":\"me\"", user("10000001"));
         Assert.Contains("id : 10000002", log);
-    }
-
-    // The server stand-in answers on its own thread, so frames run until it has.
-    private static void Until(Func<bool> done)
-    {
-        var end = DateTime.UtcNow.AddSeconds(20);
-        while (!done() && DateTime.UtcNow < end)
-        {
-            EngineLoop.Frame();
-            Thread.Sleep(1);
-        }
-        Assert.True(done());
     }
 }

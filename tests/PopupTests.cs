@@ -32,18 +32,6 @@ public class PopupTests : IDisposable
         return GameObject.Find(path).GetComponent<UILabel>().text;
     }
 
-    // The server stand-in answers on its own thread, so frames run until it has.
-    private static void Until(Func<bool> done)
-    {
-        var end = DateTime.UtcNow.AddSeconds(20);
-        while (!done() && DateTime.UtcNow < end)
-        {
-            EngineLoop.Frame();
-            Thread.Sleep(1);
-        }
-        Assert.True(done());
-    }
-
     private static string Map()
     {
         string dir = TestWorld.Fresh();
@@ -66,18 +54,18 @@ public class PopupTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_FB_USER_ID", "me");
         Player.Program.Boot();
         Do("click Settings", "click FB");
-        Until(() => MailService.ActualMail != null && MailService.ActualMail.Inbox.Count == 2);
+        TestWorld.Until(() => MailService.ActualMail != null && MailService.ActualMail.Inbox.Count == 2);
         Do("click PopupOptions/Body/Back");
         PlayerLifes.Lifes = 2;
         Do("click WindowMap/Panel/Mail");
         Assert.True(Shown<PopupMail>());
         Assert.Equal("Send", Text("PopupMail/Body/List/Box/3/Button/BtnLabel"));
         Do("click PopupMail/Body/List/Box/0");
-        Until(() => PlayerLifes.Lifes == 3);
+        TestWorld.Until(() => PlayerLifes.Lifes == 3);
         Do("click AcceptAll");
-        Until(() => PlayerLifes.Lifes == 4 && MailService.ActualMail.Inbox.Count == 0);
+        TestWorld.Until(() => PlayerLifes.Lifes == 4 && MailService.ActualMail.Inbox.Count == 0);
         Do("click SendAll");
-        Until(() => MailService.ActualMail.Requests.Count == 0 && File.ReadAllText(Path.Combine(users, "bob.json")).Contains("\"me\""));
+        TestWorld.Until(() => MailService.ActualMail.Requests.Count == 0 && File.ReadAllText(Path.Combine(users, "bob.json")).Contains("\"me\""));
         Assert.False(Shown<PopupMail>());
     }
 

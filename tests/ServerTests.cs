@@ -52,18 +52,7 @@ public class ServerTests : IDisposable
         EngineLoop.Frame();
         SyncGameService.Instance.OnSycnhronized += () => _syncs++;
         SocialNetwork.GetNetwork("fb").Autorize();
-        Until(() => _syncs == 1 && Claimed(SocialNetwork.Get.UserId));
-    }
-
-    private static void Until(Func<bool> done)
-    {
-        var end = DateTime.UtcNow.AddSeconds(20);
-        while (!done() && DateTime.UtcNow < end)
-        {
-            EngineLoop.Frame();
-            Thread.Sleep(1);
-        }
-        Assert.True(done());
+        TestWorld.Until(() => _syncs == 1 && Claimed(SocialNetwork.Get.UserId));
     }
 
     // The day's bonus given by the server and added here.
@@ -108,7 +97,7 @@ public class ServerTests : IDisposable
         PlayerLifes.Lifes = 3;
         double refill = PlayerLifes.TimeToFullLifesRestore;
         SyncGameService.Instance.Synchronize();
-        Until(() => _syncs == 2);
+        TestWorld.Until(() => _syncs == 2);
         Assert.Equal(start + 180, (int)User("me")["Money"]);
         Assert.Equal(start + 180, GameDbController.Instance.GetMoney());
         Assert.Equal("[1000,3]", User("me")["Levels"]["1"].ToJsonString());
@@ -128,7 +117,7 @@ public class ServerTests : IDisposable
         LogIn();
         MailService.PresentLife(new[] { "me" }, null);
         MailService.RequestLife(new[] { "me" }, null);
-        Until(() => Count("me", "Requests") == 1);
+        TestWorld.Until(() => Count("me", "Requests") == 1);
 
         World("me", keepServer: true);
         LogIn();
@@ -136,15 +125,15 @@ public class ServerTests : IDisposable
         Assert.Single(MailService.ActualMail.Inbox);
         Mail fetched = null;
         MailService.GetMail(mail => fetched = mail);
-        Until(() => fetched != null);
+        TestWorld.Until(() => fetched != null);
         Assert.Same(fetched, MailService.ActualMail);
         Assert.Equal("ann", MailService.ActualMail.Requests[0].UserId);
         MailService.AcceptInboxItem(MailService.ActualMail.Inbox[0]);
-        Until(() => PlayerLifes.Lifes == 3);
+        TestWorld.Until(() => PlayerLifes.Lifes == 3);
         Assert.Equal(0, Count("me", "Inbox"));
 
         MailService.FlushRequest(MailService.ActualMail.Requests[0]);
-        Until(() => MailService.ActualMail.Requests.Count == 0);
+        TestWorld.Until(() => MailService.ActualMail.Requests.Count == 0);
         Assert.Equal(1, Count("ann", "Inbox"));
         Assert.Equal(0, Count("me", "Requests"));
     }
@@ -160,7 +149,7 @@ public class ServerTests : IDisposable
         Edit("me", u => u["LastBonusDay"] = (int)u["LastBonusDay"] - 1);
         UnityEngine.Object.DestroyImmediate(GameObject.Find("RemoteService"));
         new GameObject("RemoteService").AddComponent<RemoteService>();
-        Until(() => _syncs == 2 && Claimed("me"));
+        TestWorld.Until(() => _syncs == 2 && Claimed("me"));
         Assert.Equal(2, (int)User("me")["BonusDay"]);
         Assert.Equal(start + 150, GameDbController.Instance.GetMoney());
         Assert.Equal(start + 150, (int)User("me")["Money"]);
@@ -175,7 +164,7 @@ public class ServerTests : IDisposable
         var checker = new GameObject("VersionChecker").AddComponent<VersionChecker>();
         checker.AndroidVersionFileUrl = _url + Player.ServerStart.VersionFile;
         checker.DeltaVersionToForceUpdate = 1;
-        Until(() => WindowManager.Instance.IsWidgedShowed<PopupCheckVersion>());
+        TestWorld.Until(() => WindowManager.Instance.IsWidgedShowed<PopupCheckVersion>());
         Assert.Equal(9f, VersionChecker.AvailableVersion);
         Assert.NotNull(GameObject.Find("PopupCheckVersion/Yes"));
         Assert.Null(GameObject.Find("PopupCheckVersion/No"));
@@ -196,11 +185,11 @@ public class ServerTests : IDisposable
         task.Md5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(File.ReadAllBytes(bundle)));
         DownloadBundlesService.Instance.DownloadAssetBundle(task);
         string got = Path.Combine(saved, "levels.unity3d");
-        Until(() => downloaded > 0 && File.Exists(got) && File.ReadAllBytes(got).AsSpan().SequenceEqual(File.ReadAllBytes(bundle)));
+        TestWorld.Until(() => downloaded > 0 && File.Exists(got) && File.ReadAllBytes(got).AsSpan().SequenceEqual(File.ReadAllBytes(bundle)));
 
         var service = new GameObject("LevelsUpdateService").AddComponent<LevelsUpdateService>();
         service.LevelsBundleUrl = _url + Player.ServerStart.LevelsBundle;
-        Until(() => LevelsUpdateService.IsBundleReady);
+        TestWorld.Until(() => LevelsUpdateService.IsBundleReady);
         Assert.Contains("level_12.json", LevelDataLoader.GetAllLevels());
         Assert.True(LevelDataLoader.IsHaveLevel(12));
         Assert.True(LevelDataLoader.SetupLevelModel(12));
@@ -213,7 +202,7 @@ public class ServerTests : IDisposable
         new GameObject("LogExceptionsToServer").AddComponent<LogExceptionsToServer>();
         Debug.LogError("Server test failure 42");
         string log = Path.Combine(_server, "log.txt");
-        Until(() => File.Exists(log) && File.ReadAllText(log).Contains("Server test failure 42"));
+        TestWorld.Until(() => File.Exists(log) && File.ReadAllText(log).Contains("Server test failure 42"));
         Assert.StartsWith("0 " + TrackedBundleVersion.current.version + " Error: ", File.ReadAllText(log));
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
+using Xunit;
 
 // Each test starts from an empty engine world with its own saved-state folder. The last test's
 // objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go), and the
@@ -24,5 +26,18 @@ public static class TestWorld
         GameDbController.Instance.CloseAll();
         TutorManager.Instance.Clear();
         return dir;
+    }
+
+    // What answers on another thread (the server stand-in) does so in real time: frames run until
+    // it has, for 20 seconds at most.
+    public static void Until(Func<bool> done)
+    {
+        var end = DateTime.UtcNow.AddSeconds(20);
+        while (!done() && DateTime.UtcNow < end)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        Assert.True(done());
     }
 }
