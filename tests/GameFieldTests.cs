@@ -374,6 +374,18 @@ public class GameFieldTests : System.IDisposable
         Assert.True(_log.Length == 0, _log.ToString());
     }
 
+    // Level 6's portal: the match under its exit (5,1) pulls the three candies above its entry (3,7) across.
+    [Fact]
+    public void CandiesFallingIntoAPortalComeOutOfItsExit()
+    {
+        Play(5, edit: m => AppModel.LevelModel.Metadata.SlotsMap = Enumerable.Range(0, 9).Select(y => Enumerable.Range(0, 9).Select(x => new SlotMetadata(x == 5 && y > 4 && y < 7 ? 0 : (x + y % 2 * 2) % 4)).ToArray()).ToArray());
+        var entry = new[] { 7, 6, 5 }.Select(y => Model.Candies[new Index2D(3, y)]).ToArray();
+        Assert.All(entry, Assert.NotNull);
+        Swap(new Index2D(5, 7), new Index2D(6, 7));
+        Assert.Equal(entry, new[] { 3, 2, 1 }.Select(y => Model.Candies[new Index2D(5, y)]));
+        Assert.True(_log.Length == 0, _log.ToString());
+    }
+
     // Each mode's targets count and end the level (PartTarget never counts the score: the score
     // label does). Moves below a fruit go first.
     [Theory]
