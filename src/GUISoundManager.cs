@@ -5,7 +5,7 @@ public static class GUISoundManager
 {
     private static void PlaySound(string clipName)
     {
-        if (!GameplaySettings.IsSoundOn || AudioManager.Instance == null) return;
+        if (!GameplaySettings.IsSoundOn) return;
         AudioManager.Instance.PlayClip(clipName);
     }
 

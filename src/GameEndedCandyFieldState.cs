@@ -80,7 +80,7 @@ public class GameEndedCandyFieldState : BaseCandyFieldState
     private void OnLastChanceActivated()
     {
         _bonusResourceAdded = true;
-        // Setting the status back to Game, together with the flag, lets the level continue; each
+        // Setting the status back to Playing, together with the flag, lets the level continue; each
         // use also raises the usage counter.
         _levelProvider.LevelStats.GameStatus = GameState.Playing;
         _levelProvider.LevelStats.LastChanceUsed = true;

@@ -59,13 +59,13 @@ public class SyncData
                     // [0, 3] and ["x", 2] are dropped. The entry key itself must still be numeric.
                     if (userLvlInfo != null && userLvlInfo.Count >= 2 && userLvlInfo[0] != null)
                     {
-                        int score = 0;
-                        int stars = 0;
-                        int.TryParse(userLvlInfo[0].ToString(), out score);
-                        int.TryParse(userLvlInfo[1].ToString(), out stars);
-                        if (score > 0 && stars > 0)
+                        int sector = 0;
+                        int stage = 0;
+                        int.TryParse(userLvlInfo[0].ToString(), out sector);
+                        int.TryParse(userLvlInfo[1].ToString(), out stage);
+                        if (sector > 0 && stage > 0)
                         {    
-                            info.Add(new LevelInfo(int.Parse(userLvlKey.ToString()), score, stars, true, false, 0));
+                            info.Add(new LevelInfo(int.Parse(userLvlKey.ToString()), sector, stage, true, false, 0));
                         }
                         
                     }

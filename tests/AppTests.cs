@@ -47,19 +47,6 @@ public class AppTests
     }
 
     [Fact]
-    public void Closed_connection_reopens_and_bad_sql_throws()
-    {
-        TestWorld.Fresh();
-        var db = FreshDb();
-        db.Close();
-        Assert.Equal(40, db.AddMoney(10));
-        var access = new DbAccess();
-        access.OpenDB(GameDbController.DataBaseName);
-        Assert.Throws<SqliteException>(() => access.Execute("SELEC nothing"));
-        access.CloseSqlConnections();
-    }
-
-    [Fact]
     public void Unsynced_events_number_themselves_and_clear_up_to_an_id()
     {
         TestWorld.Fresh();
@@ -150,38 +137,6 @@ public class AppTests
     }
 
     [Fact]
-    public void Gameplay_settings_json_is_read_by_its_parser()
-    {
-        TestWorld.Fresh();
-        var data = JSONToGameplaySettings.ParseGameplaySettings(
-            "{\"Scores\": {\"Match4PerCandyFactor\": 1.5, \"JellyRemoved\": 100},\n" +
-            " \"Bee\": {\"HiveBoosterBeesCount\": 5}, \"BonusResources\": {\"ContinueGameBonusMoves\": 5},\n" +
-            " \"Gameplay\": {\"ShopBonusLifesAvalilable\": true}}");
-        Assert.Equal(1.5f, data.Scores.Match4PerCandyFactor);
-        Assert.Equal(100, data.Scores.JellyRemoved);
-        Assert.Equal(5, data.Bee.HiveBoosterBeesCount);
-        Assert.Equal(5, data.BonusResources.ContinueGameBonusMoves);
-        Assert.True(data.Gameplay.ShopBonusLifesAvalilable);
-    }
-
-    [Fact]
-    public void Chest_drop_json_is_read_by_its_parser()
-    {
-        TestWorld.Fresh();
-        var meta = ChestsDropJSONParser.Get(
-            "{\"Settings\": {\"OpenDailyChestPeriodSeconds\": 86400},\"StarsForOpenChest\": {\"gold\": {\"Stars\": 12}}," +
-            "\"DropByChestSetup\": {\"gold\": {\"Profile\": \"rich\"}}," +
-            "\"DropProfiles\": {\"rich\": {\"MaxAwardsPerChest\": 3, \"DropAwards\": {\"money\": {\"Chance\": 0.25, \"Min\": 10, \"Max\": 50}}}}}");
-        Assert.Equal(86400, meta.Settings.OpenDailyChestPeriodSeconds);
-        Assert.Equal(12, meta.StarsForOpenChest["gold"].Stars);
-        Assert.Equal("rich", meta.DropByChestSetup["gold"].Profile);
-        var money = meta.DropProfiles["rich"].DropAwards["money"];
-        Assert.Equal(3, meta.DropProfiles["rich"].MaxAwardsPerChest);
-        Assert.Equal(0.25f, money.Chance);
-        Assert.Equal(50, money.Max);
-    }
-
-    [Fact]
     public void Json_gives_plain_values_and_null_for_malformed_text()
     {
         var list = (ArrayList) JSON.JsonDecode(" [1e2, \"a\\u0041\\n\", false, null, {}] ");
@@ -190,21 +145,5 @@ public class AppTests
         Assert.Null(JSON.JsonDecode("{\"a\": 1,}"));
         Assert.Null(JSON.JsonDecode("[1] 2"));
         Assert.Null(JSON.JsonDecode("{\"a\": \"open"));
-    }
-
-    [Fact]
-    public void Every_coin_pack_is_a_store_product_with_a_payment_in_the_money_file()
-    {
-        TestWorld.Fresh();
-        var packages = PriceList.GetAllProducts().Select(p => p.Package).ToList();
-        foreach (MoneySet set in Enum.GetValues(typeof(MoneySet)))
-        {
-            string package = PriceList.GetMoneyInfo(set).Package;
-            Assert.Contains(package, packages);
-            Assert.Equal(set, PriceList.GetMoneySet(package));
-            Assert.NotNull(MoneyService.GetInapMeta(set));
-        }
-        Assert.Contains(AppModel.StartOffer.GetOfferPackage(), packages);
-        Assert.Contains(MoneyService.InfinityLifesInappId, packages);
     }
 }

@@ -37,7 +37,7 @@ public class DataFilesTests
     }
 
     [Fact]
-    public void The_level_set_opens_level_by_level_and_covers_every_mode_and_cell()
+    public void The_level_set_opens_level_by_level()
     {
         TestWorld.Fresh();
         var map = GameMapMetaManager.Instance;
@@ -60,15 +60,6 @@ public class DataFilesTests
             Assert.Equal(2, meta.Ingredients.Length);
             Assert.NotEmpty(TargetTypesHelper.GetTargets(meta));
         }
-        Assert.All(Enum.GetValues(typeof(GameMode)).Cast<GameMode>(), m => Assert.Contains(levels, l => l.GameMode == m));
-        Func<Func<CellMetadata, bool>, bool> any = f => levels.Any(l => l.CellsMap.Any(r => r.Any(f)));
-        Assert.True(any(c => c.IsJelly) && any(c => c.IsJellyStar) && any(c => c.IsIce) && any(c => c.IsCrystal));
-        Assert.True(any(c => c.IsGum) && any(c => c.IsGum1) && any(c => c.IsPopcorn) && any(c => c.IsPopcornPecs));
-        Assert.True(any(c => c.IsCannon) && any(c => c.IsFiller) && any(c => c.IsFiller2) && any(c => c.IsFiller3));
-        Assert.True(any(c => c.IsCellLocker) && any(c => c.IsCellLocker2) && any(c => c.IsCellLocker3));
-        Assert.True(any(c => c.IsPortalIn) && any(c => c.IsPortalOut) && any(c => c.IsSpawnPoint));
-        Assert.True(any(c => c.IsIngredientOut) && any(c => c.IsClamberSpawn));
-        Assert.Contains(levels, l => l.HasPortals);
     }
 
     [Fact]

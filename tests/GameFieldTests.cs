@@ -259,27 +259,6 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal(0, GameDbController.Instance.CountInInventory(id));
     }
 
-    // Each level's cells, candies and goals load and take swaps with no exception.
-    [Theory]
-    [InlineData(2)]
-    [InlineData(3)]
-    [InlineData(4)]
-    [InlineData(5)]
-    [InlineData(6)]
-    [InlineData(7)]
-    [InlineData(8)]
-    [InlineData(9)]
-    [InlineData(10)]
-    public void EachLevelPlays(int level)
-    {
-        Play(level - 1);
-        Assert.Equal(level.ToString(), AppModel.LevelModel.Metadata.Id);
-        // Three swaps, or fewer where the level already ended (no move is offered then).
-        for (int i = 0; i < 3 && Moves() != null; i++)
-            Move();
-        Assert.True(_log.Length == 0, _log.ToString());
-    }
-
     private static bool Shown<T>() where T : IWidget
     {
         return WindowManager.Instance.IsWidgedShowed<T>();

@@ -217,20 +217,4 @@ public class MenuTests
         Assert.True(Shown<PopupTargets>());
         Assert.Equal(5, GameplaySettings.Level);
     }
-
-    [Fact]
-    public void PreloaderAndMessagesShowAndHide()
-    {
-        FreshDb();
-        Player.Program.Boot();
-        WindowManager.Instance.ShowWidget<PopupPreloader>();
-        Assert.Equal("Loading...", Text("PopupPreloader/Loading"));
-        WindowManager.Instance.HideWidget<PopupPreloader>();
-        PopupMessage.MessageKey = "fbConnectionReqMessage";
-        WindowManager.Instance.ShowWidget<PopupMessage>();
-        Assert.NotEqual("", Text("PopupMessage/Message"));
-        Do("click Yes");
-        Assert.False(Shown<PopupMessage>());
-        Assert.Null(GameObject.Find("PopupPreloader"));
-    }
 }

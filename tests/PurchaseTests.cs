@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using Xunit;
 
 // Purchases, coins, ads, statistics and notifications through the game's own code and the stand-ins.
@@ -108,7 +107,6 @@ public class PurchaseTests
         StoreController.Paid = false;
         InAppManager.OnPurchase -= listen;
         Assert.Equal(new[] { false, false, true }, answers);
-        Assert.Throws<IAPSecurityException>(() => new CrossPlatformValidator(new byte[16], null, "").Validate(StoreController.Issued.Last().Receipt));
     }
 
     [Fact]

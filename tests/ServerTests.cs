@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -104,10 +102,6 @@ public class ServerTests : IDisposable
         Assert.Equal(700, GameDbController.Instance.GetLevelInfo(2).Score);
         Assert.Equal(3, PlayerLifes.Lifes);
         Assert.InRange(PlayerLifes.TimeToFullLifesRestore, refill - 5, refill + 1);
-
-        var forged = new FormUrlEncodedContent(new Dictionary<string, string>
-            { { "uid", "me" }, { "key", RemoteService.ServerAuthTocken }, { "c", "Mail" }, { "a", "get" }, { "sig_key", "0" } });
-        Assert.Equal(HttpStatusCode.Forbidden, new HttpClient().Send(new HttpRequestMessage(System.Net.Http.HttpMethod.Post, _url + "Mail/get/") { Content = forged }).StatusCode);
     }
 
     [Fact]

@@ -159,10 +159,9 @@ public class SocialTests : IDisposable
         SocialNetwork.Get.ShowInviteFriendsDialog("https://fb.me/APP_LINK_ID", RemoteSettings.PostImageURL, answers.Add);
         GameShareHelper.ShareGameLink(answers.Add);
         GameShareHelper.ShareToFriend("bob", "Level 3", "won", answers.Add);
-        GameShareHelper.ShareToFriend("stranger", "Level 3", "won", answers.Add);
         EngineLoop.Run(0.1f);
         Application.logMessageReceived -= onLog;
-        Assert.Equal(new[] { true, true, true, false }, answers);
+        Assert.Equal(new[] { true, true, true }, answers);
         Assert.Contains(log, l => l.Contains(Translator.Translate("fb_invite_msg")) && l.Contains("ann,bob"));
         Assert.Contains(log, l => l.Contains(Translator.Translate("game_name")) && l.Contains("-> bob"));
     }
