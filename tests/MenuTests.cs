@@ -132,6 +132,12 @@ public class MenuTests
         Assert.False(Shown<PopupOptions>());
     }
 
+    // The help's content position: 0 shows page 1, -1000 page 2, -2000 page 3.
+    internal static float Page()
+    {
+        return GameObject.Find("PopupHelp/Body/Scroll/Content").transform.localPosition.x;
+    }
+
     [Fact]
     public void HelpOpensFromOptionsWithItsPages()
     {
@@ -140,6 +146,8 @@ public class MenuTests
         Do("click Settings", "click Help");
         Assert.True(Shown<PopupHelp>());
         Assert.NotNull(GameObject.Find("PopupHelp/Body/Points/2"));
+        Assert.Equal(new[] { 0f, -1000f, -2000f, -2000f, -1000f }, new[] { "wait 0", "drag 600 600 200 600", "drag 600 600 200 600",
+            "drag 600 600 200 600", "drag 200 600 600 600" }.Select(d => { Do(d); return Page(); }));
         Do("click PopupHelp/Body/Close");
         Assert.False(Shown<PopupHelp>());
         Assert.True(Shown<PopupOptions>());
@@ -216,5 +224,22 @@ public class MenuTests
         Do("touch 210 640");
         Assert.True(Shown<PopupTargets>());
         Assert.Equal(5, GameplaySettings.Level);
+    }
+
+    [Fact]
+    public void CreditsStartWindowShowsTheVersionAndOpensItsLinks()
+    {
+        FreshDb();
+        Environment.SetEnvironmentVariable("GAME_START_WINDOW", "WindowCredits");
+        try { Player.Program.Boot(); }
+        finally { Environment.SetEnvironmentVariable("GAME_START_WINDOW", null); }
+        Assert.Equal("Version " + TrackedBundleVersion.current.version, Text("WindowCredits/Scroll/Version"));
+        var log = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += onLog;
+        Do("click License", "click Privacy");
+        Application.logMessageReceived -= onLog;
+        Assert.Equal(new[] { "OpenURL: " + Translator.Translate("terms_of_service"), "OpenURL: " + Translator.Translate("privacy_policy") },
+            log.Where(l => l.StartsWith("OpenURL")));
     }
 }
