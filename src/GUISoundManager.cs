@@ -1,11 +1,13 @@
 /// <summary>
 /// Interface sounds, played by clip name like GameSoundsManager and silent while sound is off.
+/// Unlike the field's sounds, they are silent where no AudioManager is awake: the debug test scenes
+/// open popups (a login's award) and have none, and the start window opens before it wakes.
 /// </summary>
 public static class GUISoundManager
 {
     private static void PlaySound(string clipName)
     {
-        if (!GameplaySettings.IsSoundOn) return;
+        if (!GameplaySettings.IsSoundOn || AudioManager.Instance == null) return;
         AudioManager.Instance.PlayClip(clipName);
     }
 

@@ -226,6 +226,35 @@ public class MenuTests
         Assert.Equal(5, GameplaySettings.Level);
     }
 
+    // The map follows a drag; the bonus level after level 3 opens for coins; Money opens the coins popup; Back goes to the main window.
+    [Fact]
+    public void MapDragsAndABonusLevelUnlocksForCoinsAndBackLeaves()
+    {
+        var db = FreshDb();
+        Stars(db, 3, 1);
+        Environment.SetEnvironmentVariable("GAME_START_WINDOW", "WindowMap");
+        try { Player.Program.Boot(); }
+        finally { Environment.SetEnvironmentVariable("GAME_START_WINDOW", null); }
+        var camera = GameObject.Find("MapCamera").transform;
+        float y = camera.position.y;
+        Do("drag 40 900 40 600");
+        Assert.True(camera.position.y > y + 300);
+        // The bonus level sits at world (250, 560); the camera's y is at the screen's middle.
+        Func<string> touchBonus = () => "touch 610 " + (560 - camera.position.y + 640);
+        Do("drag 40 300 40 1200");
+        Do(touchBonus());
+        Assert.True(Shown<PopupLock>());
+        Do("click Open");
+        Assert.Equal(10, db.GetMoney());
+        Do(touchBonus());
+        Assert.True(Shown<PopupTargets>());
+        Assert.Equal(1001, GameplaySettings.Level);
+        Do("click PopupTargets/Body/Close", "click WindowMap/Panel/Money");
+        Assert.True(Shown<PopupMoney>());
+        Do("click PopupMoney/Close", "click WindowMap/Panel/Back");
+        Assert.IsType<WindowMain>(WindowManager.Instance.CurrentWindow);
+    }
+
     [Fact]
     public void CreditsStartWindowShowsTheVersionAndOpensItsLinks()
     {

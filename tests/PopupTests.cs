@@ -98,8 +98,9 @@ public class PopupTests : IDisposable
         Assert.False(Shown<PopupShop>());
     }
 
+    // Unpaid, the offer stays and credits nothing; paid (the test's own call), its awards come once, with +3 lives and ads off.
     [Fact]
-    public void Start_offer_shows_and_an_unpaid_purchase_credits_nothing()
+    public void Start_offer_credits_nothing_unpaid_and_its_awards_once_paid()
     {
         Map();
         Player.Program.Boot();
@@ -114,6 +115,17 @@ public class PopupTests : IDisposable
         Assert.Equal(boosters, db.CountInInventory("booster1"));
         Assert.True(Shown<PopupOffer>());
         Assert.True(AppModel.StartOffer.IsOfferShow);
+        UnityEngine.Purchasing.StoreController.Paid = true;
+        try { Do("click Buy"); }
+        finally { UnityEngine.Purchasing.StoreController.Paid = false; }
+        Do("click Award", "click Award", "click Award", "click Award", "click Award");
+        Assert.False(Shown<PopupAwards>());
+        Assert.Equal(money + 300, db.GetMoney());
+        Assert.Equal(boosters + 3, db.CountInInventory("booster1"));
+        Assert.Equal(3, PlayerLifes.BonusLifes);
+        Assert.True(AdManager.AdIsDisabled());
+        Assert.False(AppModel.StartOffer.IsOfferShow);
+        Assert.Null(GameObject.Find("WindowMap/Panel/Offer"));
     }
 
     [Fact]
