@@ -173,13 +173,24 @@ public class MenuTests
     [Fact]
     public void ChestWithEnoughStarsOpensAndDropsItsContents()
     {
-        Stars(FreshDb(), 3, 3);
+        Stars(FreshDb(), 4, 3);
+        // After three daily chests this one drops by the basic profile: up to two cards.
+        PlayerPrefs.SetInt("DailyChestsOpenedCountKey", 3);
         Player.Program.Boot();
         Assert.Equal("5/5", GameObject.Find("ChestStarsCount").GetComponent<UnityEngine.UI.Text>().text);
+        // The drop is random: from this seed, one award and two cards.
+        UnityEngine.Random.InitState(1);
         Do("click ClosedBox");
-        Assert.Equal(1, ChestService.OpenedChestsCount);
+        Assert.Equal(4, ChestService.OpenedChestsCount);
         Assert.NotNull(GameObject.Find("OpenedBox"));
-        Assert.True(Shown<PopupAwards>() || GameDbController.Instance.UnshowedCollectionItemsCount() > 0);
+        Assert.True(Shown<PopupAwards>());
+        var drops = GameObject.Find("DropCollectionsPoint").transform;
+        Assert.Equal(2, drops.childCount);
+        // Once the awards are taken, a click on a dropped card picks it up: it grows, fades and goes.
+        Do("click Award", "click CollectionDropItem(Clone)");
+        Assert.Equal(1, drops.childCount);
+        Do("click CollectionDropItem(Clone)");
+        Assert.Equal(0, drops.childCount);
     }
 
     [Fact]

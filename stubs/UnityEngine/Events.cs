@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners and
+// persistent ones (a target and a public method name, set in a prefab description, copied by Instantiate).
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
+        internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         protected void Add(Delegate d) { (listeners ?? (listeners = new List<Delegate>())).Add(d); }
         protected void Remove(Delegate d) { listeners?.Remove(d); }
@@ -22,11 +24,25 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+
+        // As Unity: the persistent calls (a no-argument method of a live target) first, then the runtime listeners.
+        public void Invoke()
+        {
+            foreach (var c in persistentCalls.ToArray())
+                if (c.target != null) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.methodName))();
+            foreach (UnityAction a in Snapshot()) a();
+        }
     }
 
     [Serializable]

@@ -1,4 +1,6 @@
 // Stand-in for Unity's prefab assets: builds a GameObject template (not live) from an XML description in Resources.
+// A UnityEvent field's attribute lists its persistent calls as `path:Component.Method`, separated by ';'
+// (e.g. <Component type="Button" onClick=".:CollectionDropItemUIController.Grab" />).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,6 +134,17 @@ namespace UnityEngine
                 var c = t.gameObject.GetComponent(type);
                 if (c == null) throw new Exception(file + ": " + v + " has no " + type.Name);
                 return c;
+            }
+            if (typeof(Events.UnityEvent).IsAssignableFrom(type))
+            {
+                var ev = (Events.UnityEvent)Activator.CreateInstance(type);
+                foreach (var call in v.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int colon = call.LastIndexOf(':'), dot = call.LastIndexOf('.');
+                    var target = (Object)Parse(call.Substring(0, colon).Trim(), FindType(call.Substring(colon + 1, dot - colon - 1)), root, file);
+                    ev.persistentCalls.Add(new Events.PersistentCall { target = target, methodName = call.Substring(dot + 1) });
+                }
+                return ev;
             }
             if (type.IsValueType)
             {
