@@ -140,6 +140,32 @@ public class PurchaseTests
         Assert.Equal(6, GameDbController.Instance.GetLastUnlockedLevelIndex());
     }
 
+    // A booster bought in the pre-level popup is on again when the popup reopens and the level starts with it (level
+    // 1's 15 moves and 5 more); one bought and switched off is off on reopening and the level leaves it in stock.
+    [Fact]
+    public void A_booster_bought_before_a_level_stays_on_and_one_switched_off_stays_off_and_in_stock()
+    {
+        TestWorld.Fresh();
+        GameDbController.Instance.SetAppFlag("Tutor1", true);
+        var shell = Boot();
+        Action<string[]> run = lines => Array.ForEach(lines, shell.Execute);
+        Func<bool> on = () => GameObject.Find("PopupTargets/Body/Bonuses/0").GetComponent<UIToggle>().value;
+        var buy = new[] { "click Play", "click PopupTargets/Body/Bonuses/0", "click PopupBooster/Inapps/0" };
+        var reopen = new[] { "click PopupTargets/Body/Close", "click Play" };
+        run(buy.Concat(reopen).ToArray());
+        Assert.True(on());
+        run(new[] { "click PopupTargets/Body/Play", "wait 2" });
+        Assert.Equal("20", Label("WindowGame/TargetValue"));
+        Assert.Equal(0, GameDbController.Instance.CountInInventory("booster1"));
+
+        run(new[] { "click WindowGame/Pause", "click PopupPause/Body/Map", "click PopupExit/Yes", "wait 2" });
+        run(buy.Concat(new[] { "click PopupTargets/Body/Bonuses/0" }).Concat(reopen).ToArray());
+        Assert.False(on());
+        run(new[] { "click PopupTargets/Body/Play", "wait 2" });
+        Assert.Equal("15", Label("WindowGame/TargetValue"));
+        Assert.Equal(1, GameDbController.Instance.CountInInventory("booster1"));
+    }
+
     // Level 6, a timed one, played from the menu with one move until its time is up and the last
     // chance opens; its video is offered when an ad is ready.
     private static Player.Shell LastChance(ShowResult? ad)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
@@ -11,16 +12,16 @@ public class SocialTests : IDisposable
 {
     public void Dispose()
     {
-        foreach (var name in new[] { "GAME_FB_USER_ID", "GAME_FB_USER_NAME", "GAME_FB_FRIENDS_FILE", "GAME_DYNAMODB_FILE" })
+        foreach (var name in new[] { "GAME_FB_USER_ID", "GAME_FB_USER_NAME", "GAME_FB_FRIENDS_FILE", "GAME_DYNAMODB_FILE", "GAME_START_WINDOW" })
             Environment.SetEnvironmentVariable(name, null);
     }
 
-    // The bootstrap's social objects, with Facebook user "me" (or none) whose friends are Ann and Bob.
+    // The bootstrap's social objects, with Facebook user "me" (or none) whose friends are Ann and Bob (with pictures).
     private static string World(string userId, string cloudFile = null)
     {
         string dir = TestWorld.Fresh();
         File.WriteAllText(Path.Combine(dir, "friends.json"),
-            "[{\"id\":\"ann\",\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"picture\":\"ann.png\"},{\"id\":\"bob\",\"first_name\":\"Bob\",\"last_name\":\"Ray\"}]");
+            "[{\"id\":\"ann\",\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"picture\":\"ann.png\"},{\"id\":\"bob\",\"first_name\":\"Bob\",\"last_name\":\"Ray\",\"picture\":\"bob.png\"}]");
         Environment.SetEnvironmentVariable("GAME_FB_USER_ID", userId);
         Environment.SetEnvironmentVariable("GAME_FB_USER_NAME", "Me Tester");
         Environment.SetEnvironmentVariable("GAME_FB_FRIENDS_FILE", Path.Combine(dir, "friends.json"));
@@ -29,6 +30,18 @@ public class SocialTests : IDisposable
         new GameObject("GameDynamoDBProvider").AddComponent<GameDynamoDBProvider>();
         new GameObject("FBBridge").AddComponent<FBBridge>().Requirements = new string[0];
         return dir;
+    }
+
+    // The game started in the world's folder, as the start does, with nothing of the last run left.
+    private static Player.Shell Start()
+    {
+        foreach (var root in EngineLoop.RootObjects.ToList())
+            UnityEngine.Object.DestroyImmediate(root);
+        foreach (var field in typeof(SocialNetwork).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(null, null);
+        Player.Program.Boot();
+        return new Player.Shell(new StringWriter());
     }
 
     private static void LogIn()
@@ -172,15 +185,9 @@ public class SocialTests : IDisposable
     public void Main_window_logs_in_and_out_and_the_records_and_a_won_level_meet_the_cloud()
     {
         World("me");
-        foreach (var root in new[] { "GameDynamoDBProvider", "FBBridge" })
-            UnityEngine.Object.DestroyImmediate(GameObject.Find(root));
-        foreach (var field in typeof(SocialNetwork).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
-            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
-                field.SetValue(null, null);
         GameDbController.Instance.SetAppFlag("Tutor1", true);
-        Player.Program.Boot();
+        var shell = Start();
         GameDynamoDBProvider.Instance.PushLevelProgress("ann", 1, 900, 3, null);
-        var shell = new Player.Shell(new StringWriter());
         Action<string[]> run = lines => Array.ForEach(lines, shell.Execute);
         Func<string, string> records = popup => string.Join(" ", Array.ConvertAll(
             GameObject.Find(popup + "/Panel/Records").GetComponentsInChildren<UILabel>(), l => l.text));
@@ -213,5 +220,38 @@ public class SocialTests : IDisposable
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupWin>());
         Assert.Equal(score >= 900 ? "1 Player " + score + " 2 Ann 900" : "1 Ann 900 2 Player " + score, records("PopupWin"));
         Assert.Equal(score, Cloud("me").Find(p => p.levelId == 1).score);
+    }
+
+    // Ann's and Bob's progress and pictures come with the login; on the next start the map shows each photo at the
+    // friend's highest level (2 and 3), with no exception, and level 1's records show both photos in their rows.
+    [Fact]
+    public void Friends_photos_show_on_the_next_start_map_and_in_the_records()
+    {
+        string dir = World("me");
+        var png = new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 100, 0, 0, 0, 100 };
+        File.WriteAllBytes(Path.Combine(dir, "ann.png"), png);
+        File.WriteAllBytes(Path.Combine(dir, "bob.png"), png);
+        GameDynamoDBProvider.Instance.PushLevelProgress("ann", 1, 900, 3, null);
+        GameDynamoDBProvider.Instance.PushLevelProgress("ann", 2, 500, 1, null);
+        GameDynamoDBProvider.Instance.PushLevelProgress("bob", 1, 700, 2, null);
+        GameDynamoDBProvider.Instance.PushLevelProgress("bob", 3, 600, 1, null);
+        Start().Execute("click WindowMain/Panel/FB");
+        Assert.Equal(3, GameDbController.Instance.GetFriendMaxFinishedLevel("bob"));
+
+        var errors = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+        Application.logMessageReceived += onLog;
+        Environment.SetEnvironmentVariable("GAME_START_WINDOW", "WindowMap");
+        var shell = Start();
+        Func<int, string> onMap = level => GameObject.Find("Level_" + level + "/AvatarAnim/Avatar/New Game Object")?.GetComponent<tk2dSprite>().spriteName;
+        Func<int, string> inRow = row => GameObject.Find("PopupTargets/Panel/Records/0/" + row + "/Avatar")?.GetComponent<UITexture>().mainTexture?.name;
+        string ann = new Uri(Path.Combine(dir, "ann.png")).AbsoluteUri, bob = new Uri(Path.Combine(dir, "bob.png")).AbsoluteUri;
+        TestWorld.Until(() => onMap(3) == bob);
+        Assert.Equal(ann, onMap(2));
+        shell.Execute("click Level_1");
+        TestWorld.Until(() => inRow(1) == bob);
+        Assert.Equal(ann, inRow(0));
+        Application.logMessageReceived -= onLog;
+        Assert.Empty(errors);
     }
 }
