@@ -119,16 +119,37 @@ public class SocialTests : IDisposable
         EngineLoop.Run(0.5f);
 
         World("me", cloud);
+        var shell = Start();
+        Array.ForEach(new[] { "click WindowMain/Panel/FB", "click Award" }, shell.Execute);
         Assert.Null(GameDbController.Instance.GetLevelInfo(2));
-        LogIn();
-        bool? restored = null;
-        SyncGameDynamoDBService.Instance.RestoreUserProgress(ok => restored = ok);
-        EngineLoop.Run(0.5f);
-        Assert.True(restored);
+        Array.ForEach(new[] { "click Settings", "click Restore" }, shell.Execute);
+        Assert.Equal(Translator.Translate("restoreProgressSuccessMessage"), GameObject.Find("PopupMessage/Message").GetComponent<UILabel>().text);
         Assert.Equal(800, GameDbController.Instance.GetLevelInfo(1).Score);
         Assert.Equal(2, GameDbController.Instance.GetLevelInfo(2).StarsCount);
         Assert.NotNull(GameDbController.Instance.GetLevelInfo(3));
         Assert.Equal(3, PlayerLifes.BonusLifes);
+    }
+
+    // PopupLifes' Request asks every friend once a day (lives are added at once); then only the invite is left.
+    [Fact]
+    public void Lives_are_asked_of_each_friend_once_a_day_then_the_invite_is_offered()
+    {
+        World("me");
+        var shell = Start();
+        var log = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += onLog;
+        Array.ForEach(new[] { "click WindowMain/Panel/FB", "click Award" }, shell.Execute);
+        PlayerLifes.Lifes = 2;
+        Array.ForEach(new[] { "click WindowMain/Panel/Lifes", "click PopupLifes/Buttons/Request" }, shell.Execute);
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupRequest>());
+        Array.ForEach(new[] { "click PopupRequest/Body/Request", "wait 1" }, shell.Execute);
+        Assert.False(WindowManager.Instance.IsWidgedShowed<PopupRequest>());
+        Assert.Equal(4, PlayerLifes.Lifes);
+        Array.ForEach(new[] { "click PopupLifes/Buttons/Request", "click FBInvite" }, shell.Execute);
+        Application.logMessageReceived -= onLog;
+        Assert.Null(GameObject.Find("PopupRequest/Body/Request"));
+        Assert.Contains(log, l => l.Contains(Translator.Translate("fb_invite_msg")));
     }
 
     [Fact]
