@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 
 namespace Player
 {
-    // The typed commands of the start: click, press, release, touch, drag, key, type, wait, show, scene, quit.
+    // The typed commands of the start: click, press, release, touch, drag, key, type, wait, show, scene,
+    // suspend, resume, quit.
     public sealed class Shell
     {
         // Simulated seconds run after each input, so that what it starts can play out.
@@ -63,6 +64,11 @@ namespace Player
                     case "show": Show(); break;
                     case "scene":
                         SceneManager.LoadScene(rest);
+                        Run(SettleSeconds);
+                        break;
+                    case "suspend": EngineLoop.Pause(true); break;
+                    case "resume":
+                        EngineLoop.Pause(false);
                         Run(SettleSeconds);
                         break;
                     case "quit":
@@ -128,7 +134,7 @@ namespace Player
         }
 
         // Sends the messages NGUI's camera sends on a touch of the object, given as pairs of name
-        // and argument; a Unity UI Button on it is clicked too.
+        // and argument, if it has an enabled collider; a Unity UI Button on it is clicked too.
         private void Send(string name, params object[] messages)
         {
             GameObject go = GameObject.Find(name);
@@ -141,14 +147,19 @@ namespace Player
                     _out.WriteLine("no active object: " + name);
                 return;
             }
-            for (int i = 0; i < messages.Length; i += 2)
-                go.SendMessage((string)messages[i], messages[i + 1], SendMessageOptions.DontRequireReceiver);
-            if ((string)messages[messages.Length - 2] == "OnClick")
+            var collider = go.GetComponent<Collider>();
+            var button = go.GetComponent<UnityEngine.UI.Button>();
+            if (collider != null && collider.enabled)
+                for (int i = 0; i < messages.Length; i += 2)
+                    go.SendMessage((string)messages[i], messages[i + 1], SendMessageOptions.DontRequireReceiver);
+            else if (button == null || !button.interactable)
             {
-                var button = go.GetComponent<UnityEngine.UI.Button>();
-                if (button != null)
-                    button.Press();
+                _out.WriteLine("nothing to click: " + name + (button != null ? " (its button is not interactable)"
+                    : collider != null ? " (its collider is disabled)" : " (it has no collider)"));
+                return;
             }
+            if (button != null && (string)messages[messages.Length - 2] == "OnClick")
+                button.Press();
             Run(SettleSeconds);
         }
 
@@ -178,11 +189,18 @@ namespace Player
                 for (int x = 0; x < candies.Width; x++)
                 {
                     var candy = candies[x, y];
-                    row[x] = candy == null || candy.gameObject == null ? "." : Sprite(candy.gameObject) ?? candy.gameObject.name;
+                    row[x] = candy == null || candy.gameObject == null ? "." : (Sprite(candy.gameObject) ?? candy.gameObject.name) + Hint(candy.gameObject);
                 }
                 if (row.Any(name => name != "."))
                     _out.WriteLine("    " + string.Join(" ", row));
             }
+        }
+
+        // "*" on a candy that the hint is pulsing (HintTween's ping-pong scale).
+        private static string Hint(GameObject go)
+        {
+            var pulse = go.GetComponent<TweenScale>();
+            return pulse != null && pulse.enabled && pulse.style == UITweener.Style.PingPong ? "*" : "";
         }
 
         private static string Sprite(GameObject go)
@@ -206,6 +224,8 @@ namespace Player
                     line += " \"" + text.Replace("\n", "\\n") + "\"";
                 else if (!string.IsNullOrEmpty(sprite))
                     line += " <" + sprite + ">";
+                else if (c is UIToggle)
+                    line += ((UIToggle)c).value ? " [on]" : " [off]";
                 else if (c.GetType().Name == "UIButton" || c is UnityEngine.UI.Button)
                     line += " [button]";
             }

@@ -24,6 +24,7 @@ public class DefaultTouchControl : BaseTouchControl
 
         if (index == _lastTapIndex && Time.time - _lastTapTime <= DoubleTapTime)
         {
+            EventsBus.Publish(new HideHintEvent());
             TouchInfo = new GameTouchInfo(index, InputUtils.TouchDirection.Undefined, true);
             _lastTapIndex = NoIndex;
             StartIndex = NoIndex;
@@ -44,6 +45,7 @@ public class DefaultTouchControl : BaseTouchControl
             return;
         }
 
+        EventsBus.Publish(new HideHintEvent());
         TouchInfo = new GameTouchInfo(StartIndex, touch.Direction, false);
         StartIndex = NoIndex;
         _lastTapIndex = NoIndex;

@@ -101,8 +101,21 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal("0", Text("WindowGame/ScoreBar/Score"));
         Assert.Equal(25, Object.FindObjectsOfType<OrdynaryCandyView>().Length);
         Assert.Equal("", _log.ToString());
-        Do("wait 6");
-        Assert.Contains(Object.FindObjectsOfType<TweenScale>(), t => t.enabled && t.GetComponent<BaseCandyView>() != null);
+        Do("wait 6", "show");
+        Assert.Equal(2, Hinted());
+        Move(wait: 0.5f);
+        Do("show");
+        Assert.Equal(0, Hinted());
+        Do("wait 6", "show");
+        Assert.Equal(2, Hinted());
+    }
+
+    // The candies marked as hinted in the last `show`'s field grid.
+    private int Hinted()
+    {
+        string shown = _out.ToString();
+        _out.GetStringBuilder().Clear();
+        return shown.Substring(shown.LastIndexOf("  field\n")).Count(c => c == '*');
     }
 
     [Fact]
@@ -276,11 +289,11 @@ public class GameFieldTests : System.IDisposable
         Do("wait 30");
     }
 
-    // Level 2 is lost: the last chance adds moves, once; PopupFail's Close leaves (Replay: level 6).
+    // Level 2, with more jelly to clear than it has, is lost: the last chance adds moves, once; PopupFail's Close leaves (Replay: level 6).
     [Fact]
     public void RunningOutOfMovesOffersTheLastChanceThenFails()
     {
-        Play(1, 1000);
+        Play(1, 1000, edit: m => m.LightUpItems[0].Quantity = 99);
         PlayOn();
         Assert.True(Shown<PopupLastChance>());
         Do("click PopupLastChance/Body/Buy", "wait 2");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -18,7 +17,7 @@ public class PurchaseTests
     {
         GameDbController.Instance.CloseAll();
         StoreController.Paid = false;
-        Advertisement.TestAd = null;
+        Environment.SetEnvironmentVariable("GAME_AD_RESULT", null);
         Analytics.Sent.Clear();
         ELANManager.Scheduled.Clear();
         Player.Program.Boot();
@@ -141,14 +140,14 @@ public class PurchaseTests
     }
 
     // Level 6, a timed one, played from the menu with one move until its time is up and the last
-    // chance opens; its video is offered when an ad is ready.
-    private static Player.Shell LastChance(ShowResult? ad)
+    // chance opens; its video is offered when the device has an ad (GAME_AD_RESULT: how it ends).
+    private static Player.Shell LastChance(string ad)
     {
         GameDbController.Instance.CloseAll();
         for (int i = 1; i <= 6; i++)
             GameDbController.Instance.UpdateLevelInfo(new LevelInfo(i, 100, i < 6 ? 3 : 0));
         var shell = Boot();
-        Advertisement.TestAd = ad;
+        Environment.SetEnvironmentVariable("GAME_AD_RESULT", ad);
         shell.Execute("click Play");
         shell.Execute("click Body/Play");
         List<KeyValuePair<Index2D, Index2D>> moves = null;
@@ -158,7 +157,7 @@ public class PurchaseTests
         shell.Execute("drag " + px(move.Key) + " " + px(move.Value));
         shell.Execute("wait 100");
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
-        Assert.Equal(ad.HasValue, GameObject.Find("PopupLastChance/Body/Show") != null);
+        Assert.Equal(ad != null, GameObject.Find("PopupLastChance/Body/Show") != null);
         return shell;
     }
 
@@ -168,7 +167,7 @@ public class PurchaseTests
         TestWorld.Fresh();
         LastChance(null);
         TestWorld.Fresh();
-        var shell = LastChance(ShowResult.Failed);
+        var shell = LastChance("failed");
         shell.Execute("click PopupLastChance/Body/Show");
         Assert.True(WindowManager.Instance.IsWidgedShowed<PopupMessage>());
         Assert.Null(GameObject.Find("PopupLastChance/Body/Show"));
@@ -178,7 +177,7 @@ public class PurchaseTests
     public void Finished_last_chance_video_gives_the_time()
     {
         TestWorld.Fresh();
-        var shell = LastChance(ShowResult.Finished);
+        var shell = LastChance("finished");
         shell.Execute("click PopupLastChance/Body/Show");
         Assert.False(WindowManager.Instance.IsWidgedShowed<PopupLastChance>());
         Assert.True(AppModel.LevelModel.ViewTimeLeft > 0);
@@ -202,17 +201,21 @@ public class PurchaseTests
     }
 
     [Fact]
-    public void Missing_lives_schedule_the_restored_notification_and_turning_them_off_clears_it()
+    public void Suspended_in_a_level_with_lives_missing_schedules_the_restored_notification_and_resumed_cancels_it_and_pauses()
     {
         TestWorld.Fresh();
-        Boot();
+        GameDbController.Instance.SetAppFlag("Tutor1", true);
+        var shell = Boot();
+        shell.Execute("click Play");
+        shell.Execute("click Body/Play");
         PlayerLifes.Lifes = 0;
-        EngineLoop.Pause(true);
+        shell.Execute("suspend");
         var scheduled = Assert.Single(ELANManager.Scheduled);
         Assert.InRange(scheduled.fireTime.Hour, GameNotificationService.MinHourInDayToNotifications, GameNotificationService.MaxHourInDayToNotifications);
         Assert.True(scheduled.fireTime > DateTime.Now.AddHours(2.4));
         Assert.Equal(Translator.Translate(GameNotificationService.LifesRestoredTitleKey), scheduled.title);
-        GameNotificationService.IsDisabled = true;
+        shell.Execute("resume");
         Assert.Empty(ELANManager.Scheduled);
+        Assert.True(WindowManager.Instance.IsWidgedShowed<PopupPause>());
     }
 }

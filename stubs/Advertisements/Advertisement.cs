@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): a device with no ad to show, so IsReady is false
-// and Show reports Failed, unless a test's own call sets Advertisement.TestAd: then an ad is ready and
-// Show reports that result.
+// and Show reports Failed, unless the setting GAME_AD_RESULT (finished, skipped or failed) gives the
+// device an ad: then an ad is ready and Show reports that it ended so.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -14,8 +14,15 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        // Set only by a test's own call: the result of the ad that is then ready to show.
-        internal static ShowResult? TestAd;
+        // How the device's ad ends, as GAME_AD_RESULT says; unset, the device has no ad.
+        static ShowResult? Ad
+        {
+            get
+            {
+                ShowResult result;
+                return Enum.TryParse(Environment.GetEnvironmentVariable("GAME_AD_RESULT"), true, out result) ? result : (ShowResult?)null;
+            }
+        }
 
         public static bool debugMode;
 
@@ -30,13 +37,13 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId = null)
         {
-            return isInitialized && TestAd.HasValue;
+            return isInitialized && Ad.HasValue;
         }
 
         public static void Show(string placementId = null, ShowOptions showOptions = null)
         {
-            var result = IsReady(placementId) ? TestAd.Value : ShowResult.Failed;
-            if (result == ShowResult.Failed)
+            var result = IsReady(placementId) ? Ad.Value : ShowResult.Failed;
+            if (!IsReady(placementId))
                 Debug.LogWarning("Unity Ads: no ad ready for placement " + (placementId ?? "(default)"));
             if (showOptions != null && showOptions.resultCallback != null)
             {

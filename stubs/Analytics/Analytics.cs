@@ -1,5 +1,6 @@
-// Stand-in for Unity Analytics (UnityEngine.Analytics): events are recorded in a list instead of being sent.
+// Stand-in for Unity Analytics (UnityEngine.Analytics): events are recorded in a list and logged instead of being sent.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Analytics
 {
@@ -15,7 +16,9 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
         {
             if (!enabled) return AnalyticsResult.AnalyticsDisabled;
-            Sent.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData ?? new Dictionary<string, object>()));
+            var data = eventData ?? new Dictionary<string, object>();
+            Sent.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, data));
+            Debug.Log("Analytics event " + customEventName + ": " + string.Join(", ", data.Select(kv => kv.Key + "=" + kv.Value)));
             return AnalyticsResult.Ok;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the ELAN local notifications plugin for Android (ELANNotification, ELANManager): there is
-// no device, so what is scheduled is kept in ELANManager.Scheduled and what is cancelled leaves it.
+// no device, so what is scheduled is kept in ELANManager.Scheduled and what is cancelled leaves it; each is logged.
 using System;
 using System.Collections.Generic;
 
@@ -20,6 +20,7 @@ public class ELANNotification
     {
         fireTime = DateTime.Now.AddSeconds(delay);
         ELANManager.Scheduled.Add(this);
+        ELANManager.Log("scheduled", this);
     }
 }
 
@@ -29,11 +30,18 @@ public static class ELANManager
 
     public static void CancelRepeatingNotification()
     {
+        Scheduled.FindAll(n => n.repetition > 0).ForEach(n => Log("cancelled", n));
         Scheduled.RemoveAll(n => n.repetition > 0);
     }
 
     public static void CancelAllNotifications()
     {
+        Scheduled.ForEach(n => Log("cancelled", n));
         Scheduled.Clear();
+    }
+
+    internal static void Log(string what, ELANNotification n)
+    {
+        UnityEngine.Debug.Log("Notification " + what + ": \"" + n.title + "\" in " + n.delay + " s");
     }
 }

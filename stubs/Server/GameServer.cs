@@ -97,9 +97,13 @@ public static class GameServer
                 Reply(context, 200, "{\"success\":0}");
                 return;
             }
+            // A user's key, once given, is kept: each of their devices goes on signing with it.
             var user = Load(dir, id);
-            user.AuthKey = Guid.NewGuid().ToString("N");
-            Save(dir, id, user);
+            if (user.AuthKey == null)
+            {
+                user.AuthKey = Guid.NewGuid().ToString("N");
+                Save(dir, id, user);
+            }
             Reply(context, 200, Out(new Dictionary<string, object> { { "success", 1 }, { "authkey", user.AuthKey } }));
             return;
         }

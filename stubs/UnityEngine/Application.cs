@@ -39,7 +39,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
-        public static void Quit() { EngineLoop.Quit(); }
+        public static void Quit() { EngineLoop.RequestQuit(); }
 
         [Obsolete("Use Application.logMessageReceived")]
         public static void RegisterLogCallback(LogCallback handler) { legacyCallback = handler; }

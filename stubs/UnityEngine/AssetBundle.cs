@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.AssetBundle and Caching: a bundle file is a zip whose entries are TextAssets
-// named by their paths; LoadAsset finds an asset by its path or by its file name. Nothing is cached on disk.
+// named by their paths (a file that is not one loads no bundle); LoadAsset finds an asset by its path or by its
+// file name. Nothing is cached on disk.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,20 +13,23 @@ namespace UnityEngine
         internal readonly byte[] data;
         internal readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-        internal AssetBundle(byte[] data)
+        AssetBundle(byte[] data)
         {
             this.data = data;
-            try
-            {
-                using (var zip = new ZipArchive(new MemoryStream(data)))
-                    foreach (var entry in zip.Entries)
-                    {
-                        var bytes = new MemoryStream();
-                        using (var s = entry.Open()) s.CopyTo(bytes);
-                        assets[entry.FullName] = new TextAsset(Path.GetFileNameWithoutExtension(entry.Name), bytes.ToArray());
-                    }
-            }
-            catch (InvalidDataException) { }
+            using (var zip = new ZipArchive(new MemoryStream(data)))
+                foreach (var entry in zip.Entries)
+                {
+                    var bytes = new MemoryStream();
+                    using (var s = entry.Open()) s.CopyTo(bytes);
+                    assets[entry.FullName] = new TextAsset(Path.GetFileNameWithoutExtension(entry.Name), bytes.ToArray());
+                }
+        }
+
+        // The bundle in a downloaded file; as in Unity, null when the file is not a bundle.
+        internal static AssetBundle Load(byte[] data, string name)
+        {
+            try { return new AssetBundle(data) { name = name }; }
+            catch (InvalidDataException) { return null; }
         }
 
         public string[] GetAllAssetNames() { return new List<string>(assets.Keys).ToArray(); }

@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static string pendingScene;
+        static bool quitRequested;
         internal static int templateDepth, deferDepth;
         internal static Scene activeScene;
 
@@ -60,6 +61,7 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadNow(name);
             }
+            if (quitRequested) Quit();
         }
 
         public static void Pause(bool paused)
@@ -67,6 +69,9 @@ namespace UnityEngine
             foreach (var mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Send(mb, "OnApplicationPause", paused);
         }
+
+        // Application.Quit: as in Unity, the player quits once the current frame is over.
+        internal static void RequestQuit() { quitRequested = true; }
 
         public static void Quit()
         {
@@ -88,7 +93,7 @@ namespace UnityEngine
             pendingScene = null;
             templateDepth = deferDepth = 0;
             activeScene = default(Scene);
-            HasQuit = false;
+            HasQuit = quitRequested = false;
             Time.Reset();
             Resources.ClearCache();
             Input.Reset();

@@ -96,7 +96,7 @@ namespace UnityEngine
         {
             get
             {
-                if (bundle == null && isDone && failure == null && data.Length > 0) bundle = new AssetBundle(data) { name = url };
+                if (bundle == null && isDone && failure == null && data.Length > 0) bundle = AssetBundle.Load(data, url);
                 return bundle;
             }
         }
