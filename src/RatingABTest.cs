@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Asks for a rating once the player has passed level 15 and has not rated yet: every third call
-/// of Show in group 0, every fifth in group 1. The group is drawn once and kept.
+/// Asks for a rating on every call of Show once the player has passed level 15 and has not rated
+/// yet. The A/B group is drawn once and kept for the statistics.
 /// </summary>
 public class RatingABTest
 {
     private const string ABIndexKey = "RatingABIndex";
     private const string ShowCountKey = "RatingShowCount";
-    private const string CallsCountKey = "RatingCallsCount";
     private const string IsSetKey = "RatingIsSet";
     private const string IsStartedKey = "RatingIsStarted";
 
@@ -44,12 +43,6 @@ public class RatingABTest
     public bool Show()
     {
         if (!IsStarted || IsSet)
-        {
-            return false;
-        }
-        int calls = PlayerPrefs.GetInt(CallsCountKey, 0) + 1;
-        PlayerPrefs.SetInt(CallsCountKey, calls);
-        if (calls % (ABIndex == 0 ? 3 : 5) != 0)
         {
             return false;
         }

@@ -235,6 +235,25 @@ public class GameFieldTests : System.IDisposable
         Assert.True(Object.FindObjectsOfType<TwistCandyView>().Length < twists);
     }
 
+    // Level 10's tutorial (its win gives the first in-game booster, the manipulator): only that
+    // booster takes a press, then the shown candy takes its use, and play goes on.
+    [Fact]
+    public void TheBoosterTutorialPressesItsBoosterAndUsesItOnTheShownCandy()
+    {
+        Play(9);
+        Assert.Equal(Translator.Translate("tutor_10_1"), Text("TutorMessage/Body/Message"));
+        Assert.Equal(new[] { "1" }, Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.name));
+        Do("click TutorMessage/1", "wait 1");
+        Assert.Equal(Translator.Translate("tutor_10_2"), Text("TutorMessage/Body/Message"));
+        var candy = Model.Candies[new Index2D(4, 3)];
+        Do("touch " + Px(new Index2D(4, 3)), "wait 6");
+        Assert.Null(GameObject.Find("TutorMessage"));
+        Assert.True(TutorManager.IsTutorialFinished(10));
+        Assert.DoesNotContain(candy, Cells.Select(i => Model.Candies[i]));
+        Move();
+        Assert.Equal(29, Field.LevelStats.LeftMoves);
+    }
+
     [Fact]
     public void ABoosterOutOfStockOffersToBuyOne()
     {

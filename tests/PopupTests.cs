@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Facebook.Unity;
@@ -116,22 +118,48 @@ public class PopupTests : IDisposable
         Assert.True(AppModel.StartOffer.IsOfferShow);
     }
 
-    [Fact]
-    public void Rating_asks_every_third_call_after_level_15_until_rated()
+    // Opens a level's PopupTargets with `open`, plays it to its end by the field's own hints, and
+    // waits for PopupWin.
+    private static void Win(string open)
     {
-        TestWorld.Fresh();
+        Do(open, "click PopupTargets/Body/Play", "wait 3");
+        for (int i = 0; i < 60 && !AppModel.LevelModel.GameIsEnding; i++)
+        {
+            List<KeyValuePair<Index2D, Index2D>> moves = null;
+            EventsBus.Publish(new CheckCombinationsEvent(m => moves = m));
+            var move = moves.First(m => m.Key != m.Value);
+            Do(string.Format("drag {0} {1} {2} {3}", 40 + 80 * move.Key.x, 960 - 80 * move.Key.y, 40 + 80 * move.Value.x, 960 - 80 * move.Value.y), "wait 2");
+        }
+        Do("wait 20");
+        Assert.True(Shown<PopupWin>());
+    }
+
+    // Level 15 ends the last sector, behind a lock that 1-star levels do not open: its win's Next
+    // goes back to the map, and the next win's Next asks once; Yes rates in the store.
+    [Fact]
+    public void Winning_level_15_makes_the_next_wins_Next_ask_for_a_rating_that_Yes_gives_in_the_store()
+    {
+        Map();
+        var db = GameDbController.Instance;
+        for (int i = 1; i <= 14; i++)
+            db.UpdateLevelInfo(new LevelInfo(i, 100, 1));
+        db.UpdateLevelInfo(new LevelInfo(15, 0, 0));
+        string urls = "";
+        Application.LogCallback log = (text, stack, type) => urls += text.StartsWith("OpenURL") ? text : "";
+        Application.logMessageReceived += log;
         Player.Program.Boot();
-        PlayerPrefs.SetInt("RatingABIndex", 0);
-        RatingABTest.IsStarted = true;
-        var rating = new RatingABTest();
-        Assert.False(rating.Show() || rating.Show());
-        Assert.True(rating.Show());
-        EngineLoop.Run(1f);
-        Assert.True(Shown<PopupRating>());
-        Assert.Equal(Translator.Translate("ratingMessage"), Text("PopupRating/Message"));
-        Do("click PopupRating/Yes");
+        // The map's camera stops at its top: level 15 at (210, 860), level 14 at (510, 710).
+        Win("touch 210 860");
+        Do("click PopupWin/Body/Next", "wait 3");
         Assert.False(Shown<PopupRating>());
+        Win("touch 510 710");
+        Do("click PopupWin/Body/Next", "wait 2");
+        Assert.True(Shown<PopupRating>());
+        Assert.Equal(1, RatingABTest.ShowCount);
+        Do("click PopupRating/Yes", "wait 2");
+        Application.logMessageReceived -= log;
         Assert.True(RatingABTest.IsSet);
-        Assert.False(rating.Show() || rating.Show() || rating.Show());
+        Assert.Equal("OpenURL: https://play.google.com/store/apps/details?id=com.example.puzzlegame", urls);
+        Assert.True(Shown<PopupTargets>());
     }
 }
