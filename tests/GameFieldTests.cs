@@ -325,15 +325,23 @@ public class GameFieldTests : System.IDisposable
         Assert.Equal("GUI", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
+    // With an ad on the device the win popup offers NoAds, which opens the coins popup.
     [Theory]
     [InlineData("Replay")]
     [InlineData("Close")]
-    public void TheWinPopupReplaysOrCloses(string button)
+    [InlineData("NoAds")]
+    public void TheWinPopupReplaysOrClosesOrOffersNoAds(string button)
     {
-        Play();
-        PlayOut();
-        Do("click PopupWin/Body/" + button, "wait 3");
-        Assert.True(button == "Replay" ? Shown<PopupTargets>() : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GUI");
+        System.Environment.SetEnvironmentVariable("GAME_AD_RESULT", button == "NoAds" ? "finished" : null);
+        try
+        {
+            Play();
+            PlayOut();
+            Do("click PopupWin/" + (button == "NoAds" ? "Panel/" : "Body/") + button, "wait 3");
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_AD_RESULT", null); }
+        Assert.True(button == "Replay" ? Shown<PopupTargets>() : button == "NoAds" ? Shown<PopupMoney>()
+            : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GUI");
     }
 
     [Fact]

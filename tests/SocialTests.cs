@@ -120,7 +120,13 @@ public class SocialTests : IDisposable
 
         World("me", cloud);
         var shell = Start();
-        Array.ForEach(new[] { "click WindowMain/Panel/FB", "click Award" }, shell.Execute);
+        shell.Execute("click WindowMain/Panel/FB");
+        // The login's award, then the server's daily bonus, which holds the menu's input while it shows.
+        for (int i = 0; i < 2; i++)
+        {
+            TestWorld.Until(() => WindowManager.Instance.IsWidgedShowed<PopupAwards>());
+            shell.Execute("click Award");
+        }
         Assert.Null(GameDbController.Instance.GetLevelInfo(2));
         Array.ForEach(new[] { "click Settings", "click Restore" }, shell.Execute);
         Assert.Equal(Translator.Translate("restoreProgressSuccessMessage"), GameObject.Find("PopupMessage/Message").GetComponent<UILabel>().text);
@@ -269,7 +275,8 @@ public class SocialTests : IDisposable
         string ann = new Uri(Path.Combine(dir, "ann.png")).AbsoluteUri, bob = new Uri(Path.Combine(dir, "bob.png")).AbsoluteUri;
         TestWorld.Until(() => onMap(3) == bob);
         Assert.Equal(ann, onMap(2));
-        shell.Execute("click Level_1");
+        // Level 1 sits at world (-150, 200); the map camera's y is at the screen's middle.
+        shell.Execute("touch 210 " + (200 - GameObject.Find("MapCamera").transform.position.y + 640));
         TestWorld.Until(() => inRow(1) == bob);
         Assert.Equal(ann, inRow(0));
         Application.logMessageReceived -= onLog;
