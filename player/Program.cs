@@ -14,7 +14,7 @@ namespace Player
             Boot(demoUnlock: Environment.GetEnvironmentVariable("GAME_DEMO_UNLOCK") == "1");
             var shell = new Shell(Console.Out);
             string line;
-            while (!shell.Stopped && !EngineLoop.HasQuit && (line = Console.ReadLine()) != null)
+            while (!shell.Stopped && (line = Console.ReadLine()) != null)
                 shell.Execute(line);
             if (!shell.Stopped)
                 shell.Execute("quit");

@@ -23,7 +23,8 @@ namespace Player
             _out = output;
         }
 
-        public bool Stopped { get; private set; }
+        // The engine has quit: by `quit`, or by the game (Application.Quit).
+        public bool Stopped { get { return EngineLoop.HasQuit; } }
 
         // Runs frames for that much simulated time, a millisecond of real time apart, so that what
         // answers on other threads (the server stand-in, downloads) keeps pace as on a device.
@@ -73,7 +74,6 @@ namespace Player
                         break;
                     case "quit":
                         EngineLoop.Quit();
-                        Stopped = true;
                         break;
                     default: _out.WriteLine("unknown command: " + words[0]); break;
                 }

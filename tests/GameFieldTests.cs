@@ -332,14 +332,10 @@ public class GameFieldTests : System.IDisposable
     [InlineData("NoAds")]
     public void TheWinPopupReplaysOrClosesOrOffersNoAds(string button)
     {
+        Play();
         System.Environment.SetEnvironmentVariable("GAME_AD_RESULT", button == "NoAds" ? "finished" : null);
-        try
-        {
-            Play();
-            PlayOut();
-            Do("click PopupWin/" + (button == "NoAds" ? "Panel/" : "Body/") + button, "wait 3");
-        }
-        finally { System.Environment.SetEnvironmentVariable("GAME_AD_RESULT", null); }
+        PlayOut();
+        Do("click PopupWin/" + (button == "NoAds" ? "Panel/" : "Body/") + button, "wait 3");
         Assert.True(button == "Replay" ? Shown<PopupTargets>() : button == "NoAds" ? Shown<PopupMoney>()
             : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GUI");
     }

@@ -17,7 +17,6 @@ public class PurchaseTests
     {
         GameDbController.Instance.CloseAll();
         StoreController.Paid = false;
-        Environment.SetEnvironmentVariable("GAME_AD_RESULT", null);
         Analytics.Sent.Clear();
         ELANManager.Scheduled.Clear();
         Player.Program.Boot();

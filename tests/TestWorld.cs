@@ -8,7 +8,7 @@ using Xunit;
 // Each test starts from an empty engine world with its own saved-state folder. The last test's
 // objects are destroyed as Unity ends play (OnDestroy runs, so singletons let go), and the
 // game's plain singletons that hold the last folder's database or tutorial, and the signed-in
-// Facebook user, let go too.
+// Facebook user, let go too; the device has no ad.
 public static class TestWorld
 {
     public static string Fresh()
@@ -22,6 +22,7 @@ public static class TestWorld
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        Environment.SetEnvironmentVariable("GAME_AD_RESULT", null);
         PlayerPrefs.Reload();
         GameDbController.Instance.CloseAll();
         TutorManager.Instance.Clear();

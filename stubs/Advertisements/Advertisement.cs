@@ -42,8 +42,9 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId = null, ShowOptions showOptions = null)
         {
-            var result = IsReady(placementId) ? Ad.Value : ShowResult.Failed;
-            if (!IsReady(placementId))
+            bool ready = IsReady(placementId);
+            var result = ready ? Ad.Value : ShowResult.Failed;
+            if (!ready)
                 Debug.LogWarning("Unity Ads: no ad ready for placement " + (placementId ?? "(default)"));
             if (showOptions != null && showOptions.resultCallback != null)
             {
