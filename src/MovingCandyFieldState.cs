@@ -12,6 +12,8 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 
 	private readonly Dictionary<Index2D, int> _teleportedByIndex = new Dictionary<Index2D, int>();
 
+	private readonly List<ICandy> _movedCandies = new List<ICandy>();
+
 	public MovingCandyFieldState(ICandyField field, ILevelProvider levelProvider)
 		: base(field, levelProvider)
 	{
@@ -140,8 +142,11 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 		// first step, since its own index is always in the list.
 		for (int i = 0; _field.Cells.Contains(x, y) && (i == 0 || !startProcessingIndexes.Contains(new Index2D(x, y))); i++)
 		{
-			if (CandyCanBeMoved(new Index2D(x, y)) && CanBeMoved(x, y))
+			// A candy that already slid here in this pass falls on in the next one, so one batch
+			// never moves the same view twice.
+			if (CandyCanBeMoved(new Index2D(x, y)) && CanBeMoved(x, y) && !_movedCandies.Contains(_field.Candies.GetItem(x, y)))
 			{
+				_movedCandies.Add(_field.Candies.GetItem(x, y));
 				// Each candy moved in a chain starts 0.024s later than the one above it, which
 				// gives the cascade effect.
 				commands.AddRange(GetMoveCandyCommands(x, y, num));

@@ -403,6 +403,27 @@ public class GameFieldTests : System.IDisposable
         Assert.True(_log.Length == 0, _log.ToString());
     }
 
+    // Column 4 holds only (4,4)-(4,7), so it is walked after columns 3 and 5, which reach row 8.
+    // The four in it leave a special at (4,5); a candy from (3,3) or (5,3) slides into (4,4) above
+    // it, and falls on in the next pass: the field takes the next swap.
+    [Fact]
+    public void ACandyThatSlidIntoALaterColumnFallsOnAndTheFieldTakesTheNextSwap()
+    {
+        Play(edit: m =>
+        {
+            foreach (var i in Cells)
+            {
+                m.CellsMap[i.y][i.x] = new CellMetadata(i.x % 8 == 0 || i.y == 0 || i.x == 4 && (i.y < 4 || i.y == 8) ? 0 : i.y == 1 ? 18 : 2);
+                m.SlotsMap[i.y][i.x] = new SlotMetadata(i.x == 3 && i.y == 5 || i.x == 4 && i.y == 7 ? 0 : (i.x + i.y % 2 * 2) % 4);
+            }
+        });
+        Swap(new Index2D(3, 5), new Index2D(4, 5));
+        int moves = Field.LevelStats.LeftMoves;
+        Move();
+        Assert.Equal(moves - 1, Field.LevelStats.LeftMoves);
+        Assert.True(_log.Length == 0, _log.ToString());
+    }
+
     // Each mode's targets count and end the level (PartTarget never counts the score: the score
     // label does). Moves below a fruit go first.
     [Theory]
