@@ -104,7 +104,7 @@ public class MenuTests
     [Fact]
     public void PlayWithNoLevelLeftShowsTheMessage()
     {
-        Stars(FreshDb(), 15, 1);
+        Stars(FreshDb(), 16, 1);
         Player.Program.Boot();
         Do("click Play");
         Assert.True(Shown<PopupMessage>());

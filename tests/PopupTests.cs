@@ -146,25 +146,22 @@ public class PopupTests : IDisposable
         Assert.True(Shown<PopupWin>());
     }
 
-    // Level 15 ends the last sector, behind a lock that 1-star levels do not open: its win's Next
-    // goes back to the map, and the next win's Next asks once; Yes rates in the store.
+    // Winning level 15, with levels 1-14 won with 3 stars as the console's Unlock To leaves them,
+    // starts the rating: its Next asks once; Yes rates in the store, and level 16's targets follow.
     [Fact]
-    public void Winning_level_15_makes_the_next_wins_Next_ask_for_a_rating_that_Yes_gives_in_the_store()
+    public void Winning_level_15_makes_its_Next_ask_for_a_rating_that_Yes_gives_in_the_store()
     {
         Map();
         var db = GameDbController.Instance;
         for (int i = 1; i <= 14; i++)
-            db.UpdateLevelInfo(new LevelInfo(i, 100, 1));
+            db.UpdateLevelInfo(new LevelInfo(i, 100, 3));
         db.UpdateLevelInfo(new LevelInfo(15, 0, 0));
         string urls = "";
         Application.LogCallback log = (text, stack, type) => urls += text.StartsWith("OpenURL") ? text : "";
         Application.logMessageReceived += log;
         Player.Program.Boot();
-        // The map's camera stops at its top: level 15 at (210, 860), level 14 at (510, 710).
+        // The map's camera stops at its top: level 15 at (210, 860).
         Win("touch 210 860");
-        Do("click PopupWin/Body/Next", "wait 3");
-        Assert.False(Shown<PopupRating>());
-        Win("touch 510 710");
         Do("click PopupWin/Body/Next", "wait 2");
         Assert.True(Shown<PopupRating>());
         Assert.Equal(1, RatingABTest.ShowCount);
@@ -173,5 +170,6 @@ public class PopupTests : IDisposable
         Assert.True(RatingABTest.IsSet);
         Assert.Equal("OpenURL: https://play.google.com/store/apps/details?id=com.example.puzzlegame", urls);
         Assert.True(Shown<PopupTargets>());
+        Assert.Equal(16, GameplaySettings.Level);
     }
 }
