@@ -49,7 +49,7 @@ namespace Player
             Place<LogExceptionsToServer>("LogExceptionsToServer");
         }
 
-        // GUIStarter, placed alike in the GUI and GameField scenes; GAME_START_WINDOW may name WindowMap.
+        // GUIStarter, placed alike in the GUI and GameField scenes; GAME_START_WINDOW may name WindowMap or WindowCredits.
         internal static void PlaceGuiStarter()
         {
             Place<GUIStarter>("GUIStarter", c =>

@@ -154,8 +154,7 @@ namespace Player
                     go.SendMessage((string)messages[i], messages[i + 1], SendMessageOptions.DontRequireReceiver);
             else if (button == null || !button.interactable)
             {
-                _out.WriteLine("nothing to click: " + name + (button != null ? " (its button is not interactable)"
-                    : collider != null ? " (its collider is disabled)" : " (it has no collider)"));
+                _out.WriteLine("nothing to click: " + name);
                 return;
             }
             if (button != null && (string)messages[messages.Length - 2] == "OnClick")

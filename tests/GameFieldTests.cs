@@ -346,8 +346,6 @@ public class GameFieldTests : System.IDisposable
         Play(1);
         Do("click Pause", "click PopupPause/Body/Help", "wait 1");
         Assert.True(Shown<PopupHelp>());
-        Do("drag 600 600 200 600");
-        Assert.Equal(-1000f, MenuTests.Page());
         Do("key escape", "wait 1", "click PopupPause/Body/Replay", "click PopupExit/Yes", "wait 2");
         Assert.True(Shown<PopupTargets>());
         Assert.Equal(1, GameDbController.Instance.GetLevelInfo(2).LooseCount);

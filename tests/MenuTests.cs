@@ -133,7 +133,7 @@ public class MenuTests
     }
 
     // The help's content position: 0 shows page 1, -1000 page 2, -2000 page 3.
-    internal static float Page()
+    private static float Page()
     {
         return GameObject.Find("PopupHelp/Body/Scroll/Content").transform.localPosition.x;
     }

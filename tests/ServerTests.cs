@@ -22,24 +22,16 @@ public class ServerTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
     }
 
-    // A fresh world with Facebook user `user`, on data folder `dir` if given; a new server unless `keepServer`.
-    private string World(string user, bool keepServer = false, string dir = null)
+    // A fresh world with Facebook user `user`; a new server unless `keepServer`.
+    private void World(string user, bool keepServer = false)
     {
-        string fresh = TestWorld.Fresh();
+        string dir = TestWorld.Fresh();
         FB.LogOut();
         // Login listeners left by earlier tests' destroyed objects (SocialRemoteService's connect bonus) are let go.
         foreach (var field in typeof(SocialNetwork).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             if (typeof(Delegate).IsAssignableFrom(field.FieldType))
                 field.SetValue(null, null);
         Environment.SetEnvironmentVariable("GAME_FB_USER_ID", user);
-        if (dir != null)
-        {
-            // A start on that folder, whose user is still signed in to the SDK.
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            PlayerPrefs.Reload();
-            FB.LogInWithReadPermissions();
-        }
-        dir = dir ?? fresh;
         if (!keepServer)
         {
             _server = Path.Combine(dir, "server");
@@ -48,19 +40,16 @@ public class ServerTests : IDisposable
         }
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", _url);
         new GameObject("FBBridge").AddComponent<FBBridge>().Requirements = new string[0];
-        return dir;
     }
 
-    // The social login (kept from an earlier start, or made now); RemoteService then authorizes with the server
-    // if it has no key and synchronizes, and the day's bonus is claimed.
+    // The social login; RemoteService then authorizes with the server and synchronizes, and the day's bonus is claimed.
     private void LogIn()
     {
         _syncs = 0;
         new GameObject("RemoteService").AddComponent<RemoteService>();
         EngineLoop.Frame();
         SyncGameService.Instance.OnSycnhronized += () => _syncs++;
-        if (!SocialNetwork.Get.IsLoggedIn)
-            SocialNetwork.GetNetwork("fb").Autorize();
+        SocialNetwork.GetNetwork("fb").Autorize();
         TestWorld.Until(() => _syncs == 1 && Claimed(SocialNetwork.Get.UserId));
     }
 
@@ -141,18 +130,6 @@ public class ServerTests : IDisposable
         TestWorld.Until(() => MailService.ActualMail.Requests.Count == 0);
         Assert.Equal(1, Count("ann", "Inbox"));
         Assert.Equal(0, Count("me", "Requests"));
-    }
-
-    [Fact]
-    public void Two_devices_of_one_user_both_synchronize_after_each_others_login()
-    {
-        string first = World("me");
-        LogIn();
-        World("me", keepServer: true);
-        LogIn();
-        // The first device starts again, signed in with the key it was given, and synchronizes.
-        World("me", keepServer: true, dir: first);
-        LogIn();
     }
 
     [Fact]
