@@ -40,15 +40,17 @@ public class ActionQueue : MonoBehaviour
 
     private void Update()
     {
-        // The lock is held while the actions run, so AddAction from another thread blocks until
-        // the whole batch finishes.
+        // The batch is taken under the lock and run after it is released, so actions added while
+        // it runs wait for the next Update.
+        Action[] batch;
         lock (_actionsQueue)
         {
-            foreach (var action in _actionsQueue)
-            {
-                action();
-            }
+            batch = _actionsQueue.ToArray();
             _actionsQueue.Clear();
+        }
+        foreach (var action in batch)
+        {
+            action();
         }
     }
 
