@@ -80,8 +80,8 @@ public class AssetBundlesManager : AdvancedBehaviour
 
         foreach (var key in _bundleLoaders.Keys)
         {
-            if (_bundleLoaders[key].Loader.error != null ||
-                (Time.realtimeSinceStartup - _bundleLoaders[key].StartTime) >= loadersCount * LoadFromCashTimeoutForOneLoader && !_bundleLoaders[key].IsRestarted)
+            if ((_bundleLoaders[key].Loader.error != null ||
+                (Time.realtimeSinceStartup - _bundleLoaders[key].StartTime) >= loadersCount * LoadFromCashTimeoutForOneLoader) && !_bundleLoaders[key].IsRestarted)
             {
                 Debug.LogWarning("Error on loading bundle: " + key + " error: " + _bundleLoaders[key].Loader.error + " Try to restart downloading");
                 loadersIdsForRestart.Add(key);
@@ -191,6 +191,9 @@ public class AssetBundlesManager : AdvancedBehaviour
 
     public void RegisterAssetBundle(string bundleName, AssetBundle bundle, bool unloadOnSceneChange = true)
     {
+        if (!unloadOnSceneChange && !_unloadableBundleIds.Exists((s) => s == bundleName))
+            _unloadableBundleIds.Add(bundleName);
+
         if (AssetBundleIsLoaded(bundleName))
         {
             return;
