@@ -123,9 +123,8 @@ public class AwardsService
     /// </summary>
     private static void ApplyAwardsWithDialogInternal(List<AwardMeta> awards, bool synced = false, string messageKey = "awardsPopupName", Action onClose = null,int index=0)
     {
-        // Each step passes false and the default message key rather than the synced and messageKey
-        // arguments.
-        ApplyAwardWithDialog(awards[index], false, "awardsPopupName", () =>
+        // Each step passes on the synced and messageKey arguments.
+        ApplyAwardWithDialog(awards[index], synced, messageKey, () =>
                 {
                     if (index + 1 < awards.Count)
                     {
