@@ -28,6 +28,7 @@ public class BaseCandyTween : ICandyTween
         Tween = TweenManager.TweenScaleStart(Target.gameObject, method, time, finish);
         Tween.onFinished.Add(EventCallback);
         Tween.animationCurve = animationCurve;
+        Tween.delay = delay;
         // Runs on scaled time, so the tween halts when Time.timeScale is 0.
         Tween.ignoreTimeScale = false;
     }
