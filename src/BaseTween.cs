@@ -28,6 +28,7 @@ public class BaseTween
 
         Tween = TweenManager.TweenScaleStart(Target.gameObject, method, time, finish);
         Tween.onFinished.Add(EventCallback);
+        Tween.delay = delay;
         Tween.animationCurve = animationCurve;
         Tween.ignoreTimeScale = false;
     }
