@@ -50,8 +50,8 @@ public abstract class BaseWidget : IWidget {
 
         if (labels != null) {
             Labels = new Dictionary<string, UILabel>();
-            // Labels named "Label" are skipped; duplicate names among the rest make Add throw.
-            foreach (var lbl in labels.Where(label => label.name != "Label")) {
+            // Labels named "Label" are skipped; among the rest only the first of each name is kept.
+            foreach (var lbl in labels.Where(label => label.name != "Label" && !Labels.ContainsKey(label.name))) {
                 Labels.Add(lbl.name, lbl);
             }
         }
