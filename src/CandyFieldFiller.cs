@@ -199,6 +199,10 @@ public static class CandyFieldFiller {
 	{
 		Helper iterationHelper = null;
 		int currentIteration;
+		// The counters that an attempt raises are put back before each retry, so only the kept
+		// attempt counts.
+		var statsFields = typeof(LevelStats).GetFields ();
+		var statsBefore = System.Array.ConvertAll (statsFields, field => field.GetValue (levelProvider.LevelStats));
 		// Up to 1001 attempts; if none yields a move, the last attempt is still used.
 		for (currentIteration = 0; currentIteration <= CheckCombinationsMaxIterations; currentIteration ++) {
 			if (currentIteration > 0) {
@@ -207,6 +211,9 @@ public static class CandyFieldFiller {
 				field.Candies.ForEach ((x, y, candy) => {
 					field.Candies.SetItem (x, y, null);
 				});
+				for (int i = 0; i < statsFields.Length; i ++) {
+					statsFields [i].SetValue (levelProvider.LevelStats, statsBefore [i]);
+				}
 			}
 			iterationHelper = new Helper (field, levelProvider, AppModel.LevelModel.Bonuses);
 			if (CandyFieldCombinations.CheckCobinationsExists (field)) {
