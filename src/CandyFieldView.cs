@@ -128,6 +128,7 @@ public class CandyFieldView : AdvancedGameBehaviour, ICandyFieldView {
     /// </summary>
     private void OnHideHint(IEvent @event) {
         _checkCombinationsTimeout = CheckCombinationsTimeout;
+        _hints = null;
 
         if (_hintShow == null) {
             return;
@@ -150,8 +151,8 @@ public class CandyFieldView : AdvancedGameBehaviour, ICandyFieldView {
             return;
         }
 
-        // First time asks for combinations through the bus and NewHint receives them; afterward
-        // the stored hints are reused.
+        // With no stored hints asks for combinations through the bus and NewHint receives them;
+        // stored hints are cleared on each hide, so they match the current board.
         if (_hints == null) {
             EventsBus.Publish(new CheckCombinationsEvent(NewHint));
         }
