@@ -72,9 +72,11 @@ public static class ChestDropService
     {
         var chestCollectionItems = new List<string>();
         var lastUnlockedLevelIndex = GameDbController.Instance.GetLastUnlockedLevelIndex();
+        bool hasCandidates;
         
         do
         {
+            hasCandidates = false;
             foreach (var collection in CollectionsProvider.Meta.Collections.Values)
             {
                 foreach (var item in collection.Items)
@@ -84,6 +86,11 @@ public static class ChestDropService
                     // The chance shrinks geometrically with owned copies; for example, 0.5 with a
                     // factor of 0.5 and 2 owned gives 0.125.
                     var dropChance = itemMeta.DropChance * Mathf.Pow(CollectionsProvider.Meta.General.ChanceFactorPerInventoryItem, currentCount);
+                    if (lastUnlockedLevelIndex >= itemMeta.LevelRequired && chestIndex >= itemMeta.ChestCountRequired &&
+                        dropChance > 0 && currentCount < itemMeta.MaxCount && !chestCollectionItems.Contains(item.Key))
+                    {
+                        hasCandidates = true;
+                    }
                     if (lastUnlockedLevelIndex >= itemMeta.LevelRequired && 
                         chestIndex >= itemMeta.ChestCountRequired && 
                         Random.value <= dropChance && 
@@ -95,7 +102,7 @@ public static class ChestDropService
                 }
             }
         }
-        while (chestCollectionItems.Count < profile.MinCollectionItemsPerChest);
+        while (hasCandidates && chestCollectionItems.Count < profile.MinCollectionItemsPerChest);
 
         while (chestCollectionItems.Count > profile.MaxCollectionItemsPerChest)
         {
