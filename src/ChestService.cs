@@ -83,6 +83,10 @@ public static class ChestService
             }
         }
         
+        if (openedChest + 1 > beforeChestLevel)
+        {
+            requiredStars += (openedChest + 1 - beforeChestLevel) * currentStarsForOpen;
+        }
         return new KeyValuePair<int, int>(currentStarsForOpen, requiredStars);
     }
     
