@@ -265,9 +265,12 @@ public class DebugConsole : MonoBehaviour
             }
         }
         // The fields are parsed every frame; typing anything that is not an integer, including an
-        // empty field, throws from int.Parse.
-        _levelToUnlock = int.Parse(GUI.TextField(new Rect(650, 100, 30, 70), _levelToUnlock.ToString()));
-        _starsCount = int.Parse(GUI.TextField(new Rect(680, 100, 30, 70), _starsCount.ToString()));
+        // empty field, keeps the previous value.
+        int parsedLevel, parsedStars;
+        if (int.TryParse(GUI.TextField(new Rect(650, 100, 30, 70), _levelToUnlock.ToString()), out parsedLevel))
+            _levelToUnlock = parsedLevel;
+        if (int.TryParse(GUI.TextField(new Rect(680, 100, 30, 70), _starsCount.ToString()), out parsedStars))
+            _starsCount = parsedStars;
 
         // The scale is reset so the log area is laid out in real screen pixels.
         GUI.matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, new Vector3(1, 1, 1.0f));
