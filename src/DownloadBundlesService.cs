@@ -142,6 +142,7 @@ public class DownloadBundlesService : AdvancedBehaviour
             task.OnDownloaded(_currentDownloadablePackage.Operation.TotalFileBytes);
         }       
         _totalBytesDownloaded += task.BundleInfo.BundleSize;
+        _errorsCount = 0;
 
         _currentDownloadablePackage = null;
         if (!IsPaused)
@@ -205,8 +206,7 @@ public class DownloadBundlesService : AdvancedBehaviour
             task.PathToSave, task.BundleInfo.BundleId + ".unity3d", _startPackageFromByte,
             data =>
             {
-                // A null or empty Md5 skips the check. A mismatch restarts the task without
-                // resetting the error counter.
+                // A null or empty Md5 skips the check. A mismatch counts as a download error.
                 if (string.IsNullOrEmpty(task.Md5) || Md5Utils.CheckFileMD5(task.PathToSave + "/" + task.BundleInfo.BundleId+".unity3d", task.Md5))
                 {
                     OnPackageDownloaded(task);
@@ -214,7 +214,17 @@ public class DownloadBundlesService : AdvancedBehaviour
                 else
                 {
                     Debug.LogError("Error on checking MD5 summ of file "+ task.BundleInfo.BundleId+". Restarting downloading.");
-                    RestartCurrentTask(false);
+                    _errorsCount++;
+                    if (_errorsCount <= 1)
+                    {
+                        RestartCurrentTask(false);
+                    }
+                    else
+                    {
+                        Error = "MD5 check failed for " + task.BundleInfo.BundleId;
+                        if (task.OnError != null)
+                            task.OnError();
+                    }
                 }
             }, data =>
             {

@@ -173,7 +173,8 @@ public class ServerTests : IDisposable
         var task = new DownloadBundleTask(new BundleInfo("levels", _url + Player.ServerStart.LevelsBundle, 1), saved,
             bytes => downloaded = bytes, null, Md5Utils.GetMD5("wrong"));
         DownloadBundlesService.Instance.DownloadAssetBundle(task);
-        EngineLoop.Run(1f);
+        // A file that fails its md5 is downloaded once more, then the service waits for the user.
+        TestWorld.Until(() => DownloadBundlesService.Instance.IsError);
         Assert.Equal(0, downloaded);
         DownloadBundlesService.Instance.CancelDownloadAssetBundle(task);
         task.Md5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(File.ReadAllBytes(bundle)));
