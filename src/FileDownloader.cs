@@ -96,6 +96,7 @@ public class FileDownloader
         if (_isDownloading)
             return;
         _isDownloading = true;
+        IsAborted = false;
         _url = url;
         _fileName = fileName;
         _saveFilePath = saveFilePath;
@@ -161,6 +162,7 @@ public class FileDownloader
             // Resumes only when the file on disk is at least as long as the offset; otherwise the
             // download restarts from byte 0.
             int startFromByte = fileExist && fileLenght >= _startFromByte ? _startFromByte : 0;
+            bool lengthUnknown = false;
             lock (_lock)
             {
                 // Checked under the lock so an abort that arrives before the request prevents the
@@ -178,6 +180,7 @@ public class FileDownloader
                 _networkStream = response.GetResponseStream();
                 // With a Range request, ContentLength is only the remaining part. Example: offset
                 // 400 and ContentLength 600 give a total of 1000.
+                lengthUnknown = response.ContentLength < 0;
                 _contentLength = _downloadLenght + Convert.ToInt32(response.ContentLength);
             }
             if (IsAborted)
@@ -187,6 +190,7 @@ public class FileDownloader
             lock (_lock)
             {
                 _fileStream = new FileStream(_downloadedFilePath, FileMode.OpenOrCreate);
+                _fileStream.SetLength(startFromByte);
                 if (startFromByte > 0)
                 {
                     // Seeks past the bytes already on disk so the new data continues the file.
@@ -200,7 +204,7 @@ public class FileDownloader
                     Thread.Sleep(100);
                     continue;
                 }
-                if (_downloadLenght < _contentLength)
+                if (lengthUnknown || _downloadLenght < _contentLength)
                 {
                     _bytesRead = _networkStream.Read(buffer, 0, buffer.Length);
                     lock (_lock)
@@ -209,6 +213,14 @@ public class FileDownloader
                         // while Read was blocked.
                         if (!_isDownloading)
                             break;
+                        if (_bytesRead == 0)
+                        {
+                            if (!lengthUnknown)
+                                throw new IOException("Connection closed before the full content was received.");
+                            lengthUnknown = false;
+                            _contentLength = _downloadLenght;
+                            continue;
+                        }
                         SetDownloadedBytes(_downloadLenght + _bytesRead);
                         _fileStream.Write(buffer, 0, _bytesRead);
                     }
