@@ -26,11 +26,12 @@ public class FillerBorder : MonoBehaviour, IFillerBordersSpritesProvider
 
     private void Awake()
     {
-        // Anchors come from the renderer's world bounds, so the tile's scale at Awake decides
-        // where corners and lines sit.
+        // Anchors come from the renderer's world bounds, divided by the tile's scale at Awake so
+        // they are local positions on the tile edges.
         Vector3 size = GetComponent<Renderer>().bounds.size;
-        var halfWidth = size.x / 2;
-        var halfHeight = size.y / 2;
+        Vector3 scale = transform.lossyScale;
+        var halfWidth = size.x / Mathf.Abs(scale.x) / 2;
+        var halfHeight = size.y / Mathf.Abs(scale.y) / 2;
 
         // Each quadrant has its own anchor and rotation per sprite kind, so one corner prefab and
         // one line prefab serve all four corners by rotation alone.
