@@ -100,12 +100,12 @@ public static class FillersBorderCalc
             return FillerBorderStatus.ConerInner;
         }
 
-        if(!horizontalStatus && verticalStatus && !diagonalStatus)
+        if(!horizontalStatus && verticalStatus)
         {
             return FillerBorderStatus.VerticalLine;
         }
 
-        if (horizontalStatus && !verticalStatus && !diagonalStatus)
+        if (horizontalStatus && !verticalStatus)
         {
             return FillerBorderStatus.HorizontalLine;
         }
