@@ -67,6 +67,9 @@ public static class GameDBUpdateHelper
         {
             _db = db;
         }
+        public void UpdateDBSchemeToVersion1()
+        {
+        }
         public void UpdateDBSchemeToVersion2()
         {
         }
