@@ -612,7 +612,7 @@ public class GameDbController
 				var levelInfo = bestLevelsInfos[info.Id];
 				if (result.ContainsKey(levelInfo.LevelId))
 				{
-					if (result[levelInfo.LevelId].Key.Score > levelInfo.Score)
+					if (result[levelInfo.LevelId].Key.Score < levelInfo.Score)
 					{
 						result[levelInfo.LevelId] = new KeyValuePair<LevelInfo, SocialUserInfo>(levelInfo, info);
 					}
@@ -931,7 +931,7 @@ public class GameDbController
 	public void IncrementLevelLooses(int levelId)
 	{
 		// A level with no row is inserted with one loss. For an existing row, the unchanged score
-		// and stars write needSync as 0.
+		// and stars leave needSync as it is.
 		LevelInfo info = GetLevelInfo(levelId) ?? new LevelInfo(levelId, 0, 0, false, false, 0);
 		info.LooseCount++;
 		UpdateLevelInfo(info, false);
@@ -967,14 +967,18 @@ public class GameDbController
 		var loosesCount = Mathf.Max(infoInBase.LooseCount, info.LooseCount).ToString();
 		var stars = Mathf.Max(infoInBase.StarsCount, info.StarsCount).ToString();
 		string unlockShowed = (infoInBase.UnlockShowed || info.UnlockShowed) ? "1" : "0";
-		// needSync is rewritten on every update of an existing row. It becomes 1 only when the
-		// incoming stars or score beat the stored ones and forceNotSync is false. Otherwise it is
-		// written as 0.
+		// needSync becomes 1 when the incoming stars or score beat the stored ones and forceNotSync
+		// is false. With forceNotSync it is written as 0; otherwise the stored value is kept.
 		string needSync = (!forceNotSync && (info.StarsCount > infoInBase.StarsCount || info.Score > infoInBase.Score)) ? "1" : "0";
+		bool keepSync = !forceNotSync && needSync == "0";
 
 		_db.Update(LevelsTableName,
-				new[] { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.NeedSynchronisation, LevelTableFields.LoosesCount },
-				new[] { score, stars, unlockShowed, needSync, loosesCount },
+				keepSync
+				? new[] { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.LoosesCount }
+				: new[] { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.NeedSynchronisation, LevelTableFields.LoosesCount },
+				keepSync
+				? new[] { score, stars, unlockShowed, loosesCount }
+				: new[] { score, stars, unlockShowed, needSync, loosesCount },
 				string.Format("{0}='{1}'", LevelTableFields.LevelId, info.LevelId));
 		return infoInBase;
 	}

@@ -88,10 +88,11 @@ public class ServerTests : IDisposable
         Assert.Equal(start + 50, (int)User("me")["Money"]);
         Assert.Equal(start + 50, GameDbController.Instance.GetMoney());
 
-        // Another device added 100 coins and won level 2; here 30 coins were earned and level 1 won offline.
+        // Another device added 100 coins and won level 2; here 30 coins were earned and level 1 won offline, then lost on a replay.
         Edit("me", u => { u["Money"] = (int)u["Money"] + 100; u["Levels"]["2"] = new JsonArray(700, 2); });
         GameDbController.Instance.AddMoney(30);
         GameDbController.Instance.UpdateLevelInfo(new LevelInfo(1, 1000, 3));
+        GameDbController.Instance.IncrementLevelLooses(1);
         PlayerLifes.Lifes = 3;
         double refill = PlayerLifes.TimeToFullLifesRestore;
         SyncGameService.Instance.Synchronize();
