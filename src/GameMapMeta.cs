@@ -155,9 +155,13 @@ public static class GameMapXmlParser
                             break;
                         case "sector":
                             curretSector = new MapSectorMeta(int.Parse(xmlReader["id"]), int.Parse(xmlReader["chapter"]), int.Parse(xmlReader["end_level"]));
+                            if (xmlReader.IsEmptyElement)
+                                meta.Sectors.Add(curretSector);
                             break;
                         case "level":
                             curretLevel = new BonusLevelMeta(int.Parse(xmlReader["id"]), int.Parse(xmlReader["chapter"]), int.Parse(xmlReader["afterLevel"]));
+                            if (xmlReader.IsEmptyElement)
+                                meta.BonusLevels.Add(curretLevel);
                             break;
                         case "award":
                             levelId = int.Parse(xmlReader["level_id"]);
@@ -234,8 +238,8 @@ public static class GameMapXmlParser
                 }
                 else
                 {
-                    // End elements commit the object being built; self-closing elements also reach
-                    // here through IsStartElement being false on the next node.
+                    // End elements commit the object being built; self-closing sector and level
+                    // elements have no end element and are committed where they start.
                     switch (xmlReader.Name)
                     {
                         case "sectors":
