@@ -8,6 +8,7 @@ public class GameNotificationsManager : MonoBehaviour
     private void Start()
     {
         GameNotificationService.ClearLocalNotifications();
+        PlayerPrefs.DeleteKey(LastNotificationTimeKey);
     }
 
     void OnApplicationPause(bool pauseStatus)
@@ -17,7 +18,10 @@ public class GameNotificationsManager : MonoBehaviour
         if (pauseStatus)
             SetupLifesNotification();
         else
+        {
             GameNotificationService.ClearLocalNotifications();
+            PlayerPrefs.DeleteKey(LastNotificationTimeKey);
+        }
     }
 
     void OnApplicationQuit()
@@ -30,7 +34,7 @@ public class GameNotificationsManager : MonoBehaviour
         if (PlayerLifes.Lifes < PlayerLifes.LifesMax)
         {
             // A reminder is scheduled only when none is stored or the stored restore time has
-            // already passed, so repeated pauses before that time do not reschedule it.
+            // already passed, so repeated calls before that time without a resume do not reschedule it.
             if (!PlayerPrefs.HasKey(LastNotificationTimeKey) || (PlayerPrefs.GetString(LastNotificationTimeKey).ParseDateTimeOrGetNow() < DateTime.Now))
             {
                 var restoreTime = DateTime.Now.AddSeconds(PlayerLifes.TimeToFullLifesRestore);
