@@ -80,10 +80,9 @@ public class GameTweenManager : MonoBehaviour {
         float refValue = original.Evaluate(time);
         foreach(var key in original.keys) {
             if(key.time < time) {
-                // Key times are divided by part, the value fraction, not by time, the time found;
-                // both match only where the curve is linear. Tangents are copied without
-                // rescaling.
-                newCurve.AddKey(new Keyframe(key.time / part, key.value / refValue, key.inTangent, key.outTangent));
+                // Key times are divided by time, the time found, so they stay below the closing
+                // key. Tangents are copied without rescaling.
+                newCurve.AddKey(new Keyframe(key.time / time, key.value / refValue, key.inTangent, key.outTangent));
             }
         }
         // The closing key makes the cut curve finish exactly at full value, so the tween lands on
@@ -94,7 +93,9 @@ public class GameTweenManager : MonoBehaviour {
 
     private void OnDestroy() {
         // Clears Instance so a later scene can register its own manager.
-        _instance = null;
+        if (_instance == this) {
+            _instance = null;
+        }
     }
 
     public void RemoveCellTween(ICellView target, Action<GameObject> callback = null) {
@@ -282,12 +283,11 @@ public class GameTweenManager : MonoBehaviour {
     }
     #region CannonBoosterTween
     public void StrikeCannonTween(GameObject shell, float distance, Vector3 targetPos, Action<GameObject> callback = null) {
-        // Move and spin share the time 0.04 per unit of distance, and both get callback, so it
-        // runs twice.
+        // Move and spin share the time 0.04 per unit of distance; only the move gets callback.
         new MoveTween().Start(shell, 0, 0.04f * distance, targetPos, _cannonStrikeCurve, callback, UITweener.Method.Linear);
         var rotateTween = new RotateTween();
         // Second argument of RotateTween.Start is the duration, not a speed.
-        rotateTween.Start(shell, 0.04f * distance, new Vector3(0, 0, 360), _cannonRotationCurve, callback, UITweener.Method.Linear);
+        rotateTween.Start(shell, 0.04f * distance, new Vector3(0, 0, 360), _cannonRotationCurve, null, UITweener.Method.Linear);
     }
     #endregion
     #region SmallMudBooster
