@@ -52,7 +52,14 @@ public class MapViewController
 		// position of the strip added last.
 		if (this._lastLevel > GameMapMetaManager.Instance.LastLevel)
 		{
-			List<KeyValuePair<int, Vector3>> list3 = this._levelsPos[this._levelsPos.Count - 1];
+			List<KeyValuePair<int, Vector3>> list3 = null;
+			foreach (List<KeyValuePair<int, Vector3>> strip in this._levelsPos.Values)
+			{
+				if (list3 == null || strip[0].Key > list3[0].Key)
+				{
+					list3 = strip;
+				}
+			}
 			this.LastPosition = list3[list3.Count - 1].Value.y;
 		}
 	}
