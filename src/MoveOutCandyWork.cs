@@ -21,8 +21,12 @@ public class MoveOutCandyWork : BaseFieldWork
 		if (!(item == null))
 		{
 			GameTweenManager.Instance.MoveOutCandyTween(item, timeout, percent, 0.53999996f, (Vector3)new Vector2(item.transform.localPosition.x + delta.x, item.transform.localPosition.y + delta.y), OnTweenFinished);
-			// When the cell is empty no tween starts and _isDone is never set.
+			// When the cell is empty no tween starts and _isDone is set at once.
 			_fieldView.CandyViews.SetItem(x, y, null);
+		}
+		else
+		{
+			_isDone = true;
 		}
 	}
 
