@@ -40,6 +40,7 @@ public class PopupTask : PopupSelfClosing
 
 	private void SetupLevelTargets ()
 	{
+        _levelTargets = TargetTypesHelper.GetTargets(AppModel.LevelModel.Metadata, true, true);
         for(int i = 0; i < _levelTargets.Count; ++i)
         {
             var target = _targets[i];
