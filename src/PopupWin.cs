@@ -57,6 +57,7 @@ public class PopupWin : PopupRecord
         _nextIcon.SetActive(_nextEnabled);
 		// The score rises by TotalScore/3 per second. For example, 9000 points takes 3 seconds at
 		// 3000 per second.
+		_tempScore = 0;
 		_scoreStep = AppModel.LevelModel.ResultInfo.TotalScore / ScoreTime;
 		Labels ["Score"].text = "0";
         foreach (var star in _stars)
