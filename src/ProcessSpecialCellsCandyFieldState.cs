@@ -273,7 +273,7 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 		OrdynaryCandy ordynaryCandy2 = base._field.Candies.GetItem(index2D) as OrdynaryCandy;
 		OrdynaryCandy ordynaryCandy3 = new OrdynaryCandy(color, ordynaryCandy2.WithBonusTime);
 		base._field.Candies.SetItem(index2D, ordynaryCandy3);
-		UpdateCellsStateIndex(index.x, index.y);
+		UpdateCellsStateIndex(index2D.x, index2D.y);
 		commands.Add(new ChangeCandyColorCommand(index, index2D, ordynaryCandy3));
 		return true;
 	}
