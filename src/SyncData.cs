@@ -57,7 +57,7 @@ public class SyncData
                     var userLvlInfo = usersLevels[userLvlKey] as ArrayList;
                     // Short, null or non-positive entries are skipped rather than thrown on, so
                     // [0, 3] and ["x", 2] are dropped. The entry key itself must still be numeric.
-                    if (userLvlInfo != null && userLvlInfo.Count >= 2 && userLvlInfo[0] != null)
+                    if (userLvlInfo != null && userLvlInfo.Count >= 2 && userLvlInfo[0] != null && userLvlInfo[1] != null)
                     {
                         int sector = 0;
                         int stage = 0;
