@@ -32,6 +32,7 @@ public class BeeLineRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
 
         _maxPositionFromTwist = CalcMaxPositionFormTwist(targetIndex);
         RemoveCandiesAndCellsInPositonFromSource(targetIndex, 0);
+        _nextPositionFromTwist = 1;
         _timeoutToRemove = 0.25f;
         _doneBeesCount++;
     }

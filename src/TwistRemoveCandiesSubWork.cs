@@ -11,6 +11,7 @@ public class TwistRemoveCandiesSubWork : BaseGroupedRemoveCandiesSubWork {
     public TwistRemoveCandiesSubWork(ICandyFieldView fieldView, DestroyItemsCommand command) : base(fieldView, command) {
         _maxPositionFromTwist = CalcMaxPositionFormTwist(Command.Source.SourceIndex);
         RemoveCandiesAndCellsInPositonFromSource(Command.Source.SourceIndex, 0);
+        _nextPositionFromTwist = 1;
         _timeoutToRemove = 0.25f;
     }
 
