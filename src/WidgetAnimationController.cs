@@ -22,6 +22,7 @@ public class WidgetAnimationController : MonoBehaviour
 	private List<EventDelegate> _onFinished;
 	private float _delay;
 	private bool _isShowingReady;
+	private bool _isHidingReady;
 	private GuiAnimationType _type;
 
 	private void Awake()
@@ -72,6 +73,11 @@ public class WidgetAnimationController : MonoBehaviour
 			_isShowingReady = false;
 			Show();
 		}
+		if (_isHidingReady)
+		{
+			_isHidingReady = false;
+			Hide();
+		}
 	}
 
 	private void Update()
@@ -96,6 +102,7 @@ public class WidgetAnimationController : MonoBehaviour
 		if (_show == null)
 		{
 			_isShowingReady = true;
+			_isHidingReady = false;
 			return;
 		}
 		// Copies are consumed as clips play, so the sorted lists and the public callback lists
@@ -108,6 +115,12 @@ public class WidgetAnimationController : MonoBehaviour
 
 	public void Hide()
 	{
+		if (_hide == null)
+		{
+			_isShowingReady = false;
+			_isHidingReady = true;
+			return;
+		}
 		_current = new List<GuiAnimator>(_hide);
 		_onFinished = new List<EventDelegate>(OnFinishedHide);
 		_type = GuiAnimationType.Hide;
