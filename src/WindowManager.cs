@@ -135,8 +135,8 @@ public class WindowManager : MonoBehaviour {
         }
 
         var windowType = _previousWindows[_previousWindows.Count - 1];
-        // Removes the first match of that type, which need not be the last entry when it repeats.
-        _previousWindows.Remove(windowType);
+        // Removes the last entry, even when the same type repeats earlier.
+        _previousWindows.RemoveAt(_previousWindows.Count - 1);
         // Not saved, so going back does not grow the history.
         Open(windowType, false);
         return true;
@@ -182,9 +182,9 @@ public class WindowManager : MonoBehaviour {
         _showedWidgets.Remove(_widgets[key]);
         _widgets[key].Hide();
 
-        // Input is turned back on at every hide, even while other widgets stay shown.
+        // Input is turned back on once no widget stays shown.
         var eventSystem = FindObjectOfType<EventSystem>();
-        if (eventSystem) {
+        if (eventSystem && _showedWidgets.Count == 0) {
             eventSystem.enabled = true;
         }
     }

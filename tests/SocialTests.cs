@@ -206,7 +206,7 @@ public class SocialTests : IDisposable
         Assert.Contains(log, l => l.Contains(Translator.Translate("game_name")) && l.Contains("-> bob"));
     }
 
-    // The main window's login and logout (which asks first); the pre-level popup's login fills its records with Ann's
+    // The main window's login and logout (which asks first), and the daily bonus that the login brought; the pre-level popup's login fills its records with Ann's
     // progress, the win popup's too, and the level won is pushed to the cloud.
     [Fact]
     public void Main_window_logs_in_and_out_and_the_records_and_a_won_level_meet_the_cloud()
@@ -227,7 +227,10 @@ public class SocialTests : IDisposable
         Assert.False(FB.IsLoggedIn);
         Assert.NotNull(GameObject.Find("WindowMain/Panel/FB"));
         Assert.Null(GameObject.Find("WindowMain/Panel/SocialExit"));
+        // The main screen behind the daily bonus takes no click until the bonus is taken.
         run(new[] { "click Play" });
+        Assert.Null(GameObject.Find("PopupTargets"));
+        run(new[] { "click Award", "click Play" });
         Assert.Equal("1 Player 0", records("PopupTargets"));
         run(new[] { "click PopupTargets/Panel/FB" });
         Assert.Equal("1 Ann 900 2 Player 0", records("PopupTargets"));
