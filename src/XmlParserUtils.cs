@@ -26,7 +26,7 @@ public static class XmlParserUtils
     {
         var attr = reader[attribute];
         // A missing attribute gives -1. A present but unparsable value makes Double.Parse throw.
-        value = (attr != null ? (float) System.Double.Parse(attr) : -1);
+        value = (attr != null ? (float) System.Double.Parse(attr, System.Globalization.CultureInfo.InvariantCulture) : -1);
     }
 
     public static int GetInt(XmlReader reader, string attribute, int def = 0)
