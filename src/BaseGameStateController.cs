@@ -121,7 +121,7 @@ public class BaseGameStateController : IGameStateController
         get { return AppModel.LevelModel.Metadata.IsTimeLimitedLevel; }
     }
 
-    public bool GameResourceIsLeft
+    public bool NoGameResourceLeft
     {
         get
         {
@@ -145,7 +145,7 @@ public class BaseGameStateController : IGameStateController
             return _levelProvider.LevelStats.GameStatus;
         }
 
-        if (GameResourceIsLeft)
+        if (NoGameResourceLeft)
         {
             SetGameStateTo(GameState.Loose);
         }
@@ -172,7 +172,7 @@ public class BaseGameStateController : IGameStateController
         // The displayed time is clamped at zero while the controller time may go negative.
         AppModel.LevelModel.ViewTimeLeft = Mathf.Max(0, AppModel.LevelModel.ViewTimeLeft - dt);
 
-        if (GameResourceIsLeft)
+        if (NoGameResourceLeft)
         {
             SetGameStateTo(GameState.Loose);
             // Cleared so later readers do not see the negative grace value.

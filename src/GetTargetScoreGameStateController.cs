@@ -19,7 +19,7 @@ public class GetTargetScoreGameStateController : BaseGameStateController
 
         // Wins only once moves or time are used up with the score reached, so a player keeps
         // scoring until the end.
-        if (GameResourceIsLeft && IsAllTargetsDone())
+        if (NoGameResourceLeft && IsAllTargetsDone())
         {
             SetGameStateTo(GameState.Win);
         }
