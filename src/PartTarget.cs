@@ -48,8 +48,9 @@ public class PartTarget : MonoBehaviour
 			return;
 		}
 
-		// _value counts down toward the target. If Delta would reach or pass it, the requirement
-		// is raised instead, so the label never goes negative.
+		// Delta is the change in what is left (-1 for an item collected, +1 for new popcorn), so
+		// _value counts up toward the target. If a positive Delta would bring it to zero or below, the
+		// requirement is raised instead, so the label never goes negative.
 		if (_value > e.Delta)
 		{
 			_value -= e.Delta;
