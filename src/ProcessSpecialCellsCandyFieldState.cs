@@ -17,12 +17,12 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 
 	static ProcessSpecialCellsCandyFieldState()
 	{
-		List<Index2D> list = new List<Index2D>();
-		list.Add(new Index2D(-1, 0));
-		list.Add(new Index2D(1, 0));
-		list.Add(new Index2D(0, -1));
-		list.Add(new Index2D(0, 1));
-		_deltaIndexes = list;
+		List<Index2D> deltaIndexes = new List<Index2D>();
+		deltaIndexes.Add(new Index2D(-1, 0));
+		deltaIndexes.Add(new Index2D(1, 0));
+		deltaIndexes.Add(new Index2D(0, -1));
+		deltaIndexes.Add(new Index2D(0, 1));
+		_deltaIndexes = deltaIndexes;
 	}
 
 	/// <summary>
@@ -50,14 +50,14 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 		// The pass is marked as handled before climbers and crystals act, so a later re-entry on
 		// the same move skips straight to status checking.
 		base._levelProvider.LevelStats.LastProcessedCandyMoves = base._levelProvider.LevelStats.CandyMoves;
-		bool flag = ProcessClambers();
-		bool flag2 = ProcessCrystals();
+		bool clambersProcessed = ProcessClambers();
+		bool crystalsChangedColors = ProcessCrystals();
 		ProcessClambersSpawn();
-		if (flag)
+		if (clambersProcessed)
 		{
 			return new MovingCandyFieldState(base._field, base._levelProvider);
 		}
-		if (flag2)
+		if (crystalsChangedColors)
 		{
 			return new MatchingCandyFieldState(base._field, base._levelProvider, null);
 		}
@@ -115,9 +115,9 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 				MoveClamberUp(x, y, y - 1, commands);
 			}
 		});
-		foreach (ICommand item in commands)
+		foreach (ICommand command in commands)
 		{
-			CommandsQueue.Instance.Push(item);
+			CommandsQueue.Instance.Push(command);
 		}
 		return true;
 	}
@@ -133,25 +133,25 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 		{
 			return true;
 		}
-		ICell item = base._field.Cells.GetItem(clamberX, targetY);
-		if (!item.IsDestructable && !item.IsAvailableForCandy)
+		ICell targetCell = base._field.Cells.GetItem(clamberX, targetY);
+		if (!targetCell.IsDestructable && !targetCell.IsAvailableForCandy)
 		{
 			return false;
 		}
-		if (item.IsLockedForActions)
+		if (targetCell.IsLockedForActions)
 		{
 			return false;
 		}
-		ICandy item2 = base._field.Candies.GetItem(clamberX, targetY);
-		if (item2 == null || item2 is ClamberCandy)
+		ICandy targetCandy = base._field.Candies.GetItem(clamberX, targetY);
+		if (targetCandy == null || targetCandy is ClamberCandy)
 		{
 			return false;
 		}
-		Index2D index2D = new Index2D(clamberX, clamberY);
-		Index2D index2D2 = new Index2D(clamberX, targetY);
-		SwitchCandies(index2D, index2D2, fromUserAction: false);
-		base._field.Cells.GetItem(index2D).AddChild(new ClamberLockCell());
-		commands.Add(new MoveClamberUpCommand(index2D, index2D2));
+		Index2D clamberIndex = new Index2D(clamberX, clamberY);
+		Index2D targetIndex = new Index2D(clamberX, targetY);
+		SwitchCandies(clamberIndex, targetIndex, fromUserAction: false);
+		base._field.Cells.GetItem(clamberIndex).AddChild(new ClamberLockCell());
+		commands.Add(new MoveClamberUpCommand(clamberIndex, targetIndex));
 		return true;
 	}
 
@@ -173,75 +173,75 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 		{
 			return false;
 		}
-		List<Index2D> list = DataUtils.RandomizeList(availableSpawnClamberIndexes).ToList();
+		List<Index2D> candidateIndexes = DataUtils.RandomizeList(availableSpawnClamberIndexes).ToList();
 		ChangeCandiesCommand changeCandiesCommand = new ChangeCandiesCommand(0);
-		int num = 0;
+		int usedCandidatesCount = 0;
 		// The candidate list is known to be non-empty here. Spawning stops when the allocator no
 		// longer asks for climbers or when the candidates run out.
 		do
 		{
-			Index2D? index2D = list[num++];
-			OrdynaryCandy ordynaryCandy = base._field.Candies.GetItem(index2D.Value) as OrdynaryCandy;
+			Index2D? spawnIndex = candidateIndexes[usedCandidatesCount++];
+			OrdynaryCandy ordynaryCandy = base._field.Candies.GetItem(spawnIndex.Value) as OrdynaryCandy;
 			ClamberCandy clamberCandy = CandyAllocationHelper.AllocateClamber(base._levelProvider.LevelStats, AppModel.LevelModel.Metadata, ordynaryCandy.Color);
-			base._field.Candies.SetItem(index2D.Value, clamberCandy);
-			changeCandiesCommand.Append(index2D.Value, clamberCandy);
+			base._field.Candies.SetItem(spawnIndex.Value, clamberCandy);
+			changeCandiesCommand.Append(spawnIndex.Value, clamberCandy);
 		}
-		while (num < list.Count && CandyAllocationHelper.NeedToAllocateClamber(base._levelProvider.LevelStats, AppModel.LevelModel.Metadata));
+		while (usedCandidatesCount < candidateIndexes.Count && CandyAllocationHelper.NeedToAllocateClamber(base._levelProvider.LevelStats, AppModel.LevelModel.Metadata));
 		CommandsQueue.Instance.Push(changeCandiesCommand);
 		return true;
 	}
 
 	private void ProcessCannons()
 	{
-		List<Index2D> list = base._field.AllCellsByType(typeof(CannonCell), true);
-		if (list.Count == 0)
+		List<Index2D> cannonIndexes = base._field.AllCellsByType(typeof(CannonCell), true);
+		if (cannonIndexes.Count == 0)
 		{
 			return;
 		}
 		// Each cannon takes a different random target; cannons with a lock stage above zero skip
 		// their turn and use no target.
-		List<Index2D> list2 = DataUtils.RandomizeList(GetAvailableCellsToSpawnJelly()).ToList();
-		List<ICommand> list3 = new List<ICommand>();
-		foreach (Index2D item in list)
+		List<Index2D> availableJellyIndexes = DataUtils.RandomizeList(GetAvailableCellsToSpawnJelly()).ToList();
+		List<ICommand> commands = new List<ICommand>();
+		foreach (Index2D cannonIndex in cannonIndexes)
 		{
-			if (list2.Count <= 0)
+			if (availableJellyIndexes.Count <= 0)
 			{
 				break;
 			}
-			CannonCell cannonCell = base._field.Cells.GetItem(item).FindChild(typeof(CannonCell)) as CannonCell;
+			CannonCell cannonCell = base._field.Cells.GetItem(cannonIndex).FindChild(typeof(CannonCell)) as CannonCell;
 			if (cannonCell.LockStage <= 0)
 			{
-				Index2D jellyIndex = list2[0];
-				list2.RemoveAt(0);
-				list3.Add(GetSpawnJellyCommand(jellyIndex, item));
+				Index2D jellyIndex = availableJellyIndexes[0];
+				availableJellyIndexes.RemoveAt(0);
+				commands.Add(GetSpawnJellyCommand(jellyIndex, cannonIndex));
 			}
 		}
-		if (list3.Count > 0)
+		if (commands.Count > 0)
 		{
-			CommandsQueue.Instance.Push(new ParallelCommand(list3));
+			CommandsQueue.Instance.Push(new ParallelCommand(commands));
 		}
 	}
 
 	private bool ProcessCrystals()
 	{
-		List<Index2D> list = base._field.AllCellsByType(typeof(CrystalCell), true);
-		if (list.Count == 0)
+		List<Index2D> crystalIndexes = base._field.AllCellsByType(typeof(CrystalCell), true);
+		if (crystalIndexes.Count == 0)
 		{
 			return false;
 		}
-		List<Index2D> list2 = new List<Index2D>();
-		List<ICommand> list3 = new List<ICommand>();
-		foreach (Index2D item in list)
+		List<Index2D> changedIndexes = new List<Index2D>();
+		List<ICommand> commands = new List<ICommand>();
+		foreach (Index2D crystalIndex in crystalIndexes)
 		{
-			CandyColors color = ((base._field.Cells.GetItem(item) as FreeCell).FindChild(typeof(CrystalCell)) as CrystalCell).Color;
-			ChangeAroundCandyColor(item, color, list2, list3);
+			CandyColors color = ((base._field.Cells.GetItem(crystalIndex) as FreeCell).FindChild(typeof(CrystalCell)) as CrystalCell).Color;
+			ChangeAroundCandyColor(crystalIndex, color, changedIndexes, commands);
 		}
-		if (list3.Count > 0)
+		if (commands.Count > 0)
 		{
-			CommandsQueue.Instance.Push(new ParallelCommand(list3));
+			CommandsQueue.Instance.Push(new ParallelCommand(commands));
 		}
 		// Returns true when any crystal changed a colour, so matching runs again.
-		return list2.Count > 0;
+		return changedIndexes.Count > 0;
 	}
 
 	/// <summary>
@@ -251,30 +251,30 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 	private bool ChangeAroundCandyColor(Index2D index, CandyColors color, List<Index2D> ignoreIndexes, List<ICommand> commands)
 	{
 		List<Index2D> aroundIndexes = GetAroundIndexes(index, true);
-		List<Index2D> list = new List<Index2D>();
-		foreach (Index2D item in aroundIndexes)
+		List<Index2D> candidateIndexes = new List<Index2D>();
+		foreach (Index2D aroundIndex in aroundIndexes)
 		{
-			if (base._field.Cells.Contains(item))
+			if (base._field.Cells.Contains(aroundIndex))
 			{
-				ICell cell = base._field.Cells.GetItem(item);
-				OrdynaryCandy ordynaryCandy = base._field.Candies.GetItem(item) as OrdynaryCandy;
-				if (ordynaryCandy != null && ordynaryCandy.Color != color && !cell.IsLockedForActions && !ignoreIndexes.Contains(item))
+				ICell cell = base._field.Cells.GetItem(aroundIndex);
+				OrdynaryCandy ordynaryCandy = base._field.Candies.GetItem(aroundIndex) as OrdynaryCandy;
+				if (ordynaryCandy != null && ordynaryCandy.Color != color && !cell.IsLockedForActions && !ignoreIndexes.Contains(aroundIndex))
 				{
-					list.Add(item);
+					candidateIndexes.Add(aroundIndex);
 				}
 			}
 		}
-		if (list.Count == 0)
+		if (candidateIndexes.Count == 0)
 		{
 			return false;
 		}
-		Index2D index2D = list[Random.Range(0, list.Count)];
-		ignoreIndexes.Add(index2D);
-		OrdynaryCandy ordynaryCandy2 = base._field.Candies.GetItem(index2D) as OrdynaryCandy;
-		OrdynaryCandy ordynaryCandy3 = new OrdynaryCandy(color, ordynaryCandy2.WithBonusTime);
-		base._field.Candies.SetItem(index2D, ordynaryCandy3);
-		UpdateCellsStateIndex(index2D.x, index2D.y);
-		commands.Add(new ChangeCandyColorCommand(index, index2D, ordynaryCandy3));
+		Index2D changedIndex = candidateIndexes[Random.Range(0, candidateIndexes.Count)];
+		ignoreIndexes.Add(changedIndex);
+		OrdynaryCandy replacedCandy = base._field.Candies.GetItem(changedIndex) as OrdynaryCandy;
+		OrdynaryCandy recoloredCandy = new OrdynaryCandy(color, replacedCandy.WithBonusTime);
+		base._field.Candies.SetItem(changedIndex, recoloredCandy);
+		UpdateCellsStateIndex(changedIndex.x, changedIndex.y);
+		commands.Add(new ChangeCandyColorCommand(index, changedIndex, recoloredCandy));
 		return true;
 	}
 
@@ -284,18 +284,18 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 	/// </summary>
 	private bool SpawnPopcorn()
 	{
-		List<Index2D> list = ((AppModel.LevelModel.PopcornsOnFieldCount <= 0) ? new List<Index2D>() : base._field.AllCellsByType(typeof(PopcornCell), cash: false));
-		list.AddRange(base._field.AllCellsByType(typeof(PopcornPecsCell), true));
-		if (list.Count <= 0)
+		List<Index2D> sourceIndexes = ((AppModel.LevelModel.PopcornsOnFieldCount <= 0) ? new List<Index2D>() : base._field.AllCellsByType(typeof(PopcornCell), cash: false));
+		sourceIndexes.AddRange(base._field.AllCellsByType(typeof(PopcornPecsCell), true));
+		if (sourceIndexes.Count <= 0)
 		{
 			return false;
 		}
-		foreach (Index2D item in DataUtils.RandomizeList(list))
+		foreach (Index2D sourceIndex in DataUtils.RandomizeList(sourceIndexes))
 		{
-			Index2D? aroundCellToSpawnPopcorn = GetAroundCellToSpawnPopcorn(item);
+			Index2D? aroundCellToSpawnPopcorn = GetAroundCellToSpawnPopcorn(sourceIndex);
 			if (aroundCellToSpawnPopcorn.HasValue)
 			{
-				SpawnPopcorn(item, aroundCellToSpawnPopcorn.Value);
+				SpawnPopcorn(sourceIndex, aroundCellToSpawnPopcorn.Value);
 				return true;
 			}
 		}
@@ -312,11 +312,11 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 
 	private Index2D? GetAroundCellToSpawnPopcorn(Index2D index)
 	{
-		foreach (Index2D item in DataUtils.RandomizeList(_deltaIndexes))
+		foreach (Index2D deltaIndex in DataUtils.RandomizeList(_deltaIndexes))
 		{
-			if (CellAvailableForPopcorn(index.x + item.x, index.y + item.y))
+			if (CellAvailableForPopcorn(index.x + deltaIndex.x, index.y + deltaIndex.y))
 			{
-				return new Index2D(index.x + item.x, index.y + item.y);
+				return new Index2D(index.x + deltaIndex.x, index.y + deltaIndex.y);
 			}
 		}
 		return null;
