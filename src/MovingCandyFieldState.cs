@@ -74,13 +74,13 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 		}
 		bool result = false;
 		// The board is taken as 9x9 here; the spawn and start scans below use the same bounds.
-		for (int i = 0; i < 9; i++)
+		for (int x = 0; x < 9; x++)
 		{
-			for (int j = 0; j < 9; j++)
+			for (int y = 0; y < 9; y++)
 			{
-				if (IsStuckFruitCandyAtPosition(i, j) && FindAvailableDiagonalCell(i, j, ignoreTopFilling: true).HasValue)
+				if (IsStuckFruitCandyAtPosition(x, y) && FindAvailableDiagonalCell(x, y, ignoreTopFilling: true).HasValue)
 				{
-					List<ICommand> moveCandyCommands = GetMoveCandyCommands(i, j, 0, ingoreTopFilling: true);
+					List<ICommand> moveCandyCommands = GetMoveCandyCommands(x, y, 0, ingoreTopFilling: true);
 					if (moveCandyCommands.Count > 0)
 					{
 						CommandsQueue.Instance.Push(new ParallelCommand(moveCandyCommands));
@@ -94,13 +94,13 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 
 	private bool FieldContainsNotFilledCells()
 	{
-		for (int i = 0; i < 9; i++)
+		for (int x = 0; x < 9; x++)
 		{
-			for (int j = 0; j < 9; j++)
+			for (int y = 0; y < 9; y++)
 			{
-				FreeCell freeCell = _field.Cells.GetItem(i, j) as FreeCell;
+				FreeCell freeCell = _field.Cells.GetItem(x, y) as FreeCell;
 				// Cells locked for actions or unable to hold a candy never count as unfilled.
-				if (freeCell != null && !freeCell.IsLockedForActions && freeCell.IsAvailableForCandy && _field.Candies.GetItem(i, j) == null)
+				if (freeCell != null && !freeCell.IsLockedForActions && freeCell.IsAvailableForCandy && _field.Candies.GetItem(x, y) == null)
 				{
 					return true;
 				}
@@ -115,28 +115,28 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 	/// </summary>
 	private List<ICommand> GetMoveCandiesCommandsList(List<Index2D> startProcessingIndexes, ref float maxSpawnTimeout)
 	{
-		List<ICommand> list = new List<ICommand>();
-		int num = 0;
+		List<ICommand> commands = new List<ICommand>();
+		int maxMovedCount = 0;
 		foreach (Index2D startProcessingIndex in startProcessingIndexes)
 		{
-			int num2 = AppendMoveCandiesCommandsFromIndex(list, startProcessingIndex, startProcessingIndexes);
-			if (num2 > num)
+			int movedCount = AppendMoveCandiesCommandsFromIndex(commands, startProcessingIndex, startProcessingIndexes);
+			if (movedCount > maxMovedCount)
 			{
-				num = num2;
+				maxMovedCount = movedCount;
 			}
 			// Portal congestion counts apply only within one chain, so they are reset before the
 			// next start cell.
 			_teleportedByIndex.Clear();
 		}
-		maxSpawnTimeout = (float)num * 0.024f;
-		return list;
+		maxSpawnTimeout = maxMovedCount * 0.024f;
+		return commands;
 	}
 
 	private int AppendMoveCandiesCommandsFromIndex(List<ICommand> commands, Index2D startIndex, List<Index2D> startProcessingIndexes)
 	{
 		int x = startIndex.x;
 		int y = startIndex.y;
-		int num = 0;
+		int movedCount = 0;
 		// Walks down the column from the start cell and stops at the board edge or on reaching
 		// another start cell, which will walk its own chain. The start itself is skipped on the
 		// first step, since its own index is always in the list.
@@ -149,8 +149,8 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 				_movedCandies.Add(_field.Candies.GetItem(x, y));
 				// Each candy moved in a chain starts 0.024s later than the one above it, which
 				// gives the cascade effect.
-				commands.AddRange(GetMoveCandyCommands(x, y, num));
-				num++;
+				commands.AddRange(GetMoveCandyCommands(x, y, movedCount));
+				movedCount++;
 			}
 			FreeCell freeCell = _field.Cells.GetItem(x, y) as FreeCell;
 			// At a portal exit the walk continues from the matching entrance, so candies waiting
@@ -165,7 +165,7 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 				y--;
 			}
 		}
-		return num;
+		return movedCount;
 	}
 
 	private int GetTeleportedCount(Index2D teleportOutIndex)
@@ -195,20 +195,20 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 		List<ICommand> commands = new List<ICommand>();
 		int endY = y;
 		int endX = x;
-		ICandy item = _field.Candies.GetItem(x, y);
+		ICandy candy = _field.Candies.GetItem(x, y);
 		List<Index2D> deletedCellIndexes = new List<Index2D>();
-		bool arg = MoveCandyDown(ref endX, ref endY, deletedCellIndexes, 0, ingoreTopFilling);
+		bool movedDown = MoveCandyDown(ref endX, ref endY, deletedCellIndexes, 0, ingoreTopFilling);
 		System.Nullable<Index2D> nextIndex = GetTeleportCandyIndex(endX, endY);
-		if (arg || nextIndex.HasValue)
+		if (movedDown || nextIndex.HasValue)
 		{
-			commands.Add(new MoveCandyCommand(new Index2D(x, y), new Index2D(endX, endY), (float)previosMovedCount * 0.024f, deletedCellIndexes, nextIndex.HasValue));
+			commands.Add(new MoveCandyCommand(new Index2D(x, y), new Index2D(endX, endY), previosMovedCount * 0.024f, deletedCellIndexes, nextIndex.HasValue));
 		}
 		float startDelay = 0f;
 		if (nextIndex.HasValue)
 		{
 			// Candies through the same portal are spaced 0.06s apart. Example: 3rd in chain, 2
 			// already sent: 3*0.024 + 2*0.06 = 0.192.
-			startDelay = (float)previosMovedCount * 0.024f + (float)GetTeleportedCount(nextIndex.Value) * 0.06f;
+			startDelay = previosMovedCount * 0.024f + GetTeleportedCount(nextIndex.Value) * 0.06f;
 		}
 		List<Index2D> teleportedThrough = new List<Index2D>();
 		while (nextIndex.HasValue)
@@ -216,7 +216,7 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 			teleportedThrough.Add(nextIndex.Value);
 			endX = nextIndex.Value.x;
 			endY = nextIndex.Value.y;
-			ICommand teleportMoveInCommand = GetTeleportMoveInCommand(item, ref endX, ref endY, startDelay);
+			ICommand teleportMoveInCommand = GetTeleportMoveInCommand(candy, ref endX, ref endY, startDelay);
 			commands.Add(teleportMoveInCommand);
 			IncreseTeleportedCount(nextIndex.Value);
 			// The next leg waits for the previous one, at 0.06s per cell of distance fallen.
@@ -264,30 +264,30 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 
 	private List<ICommand> GetSpawnCanidesCommands(float spawnTimeout)
 	{
-		List<ICommand> list = new List<ICommand>();
-		int num = _forwardXDirection ? 0 : 8;
-		int num2 = _forwardXDirection ? 8 : 0;
-		for (int num3 = num; _forwardXDirection ? (num3 <= num2) : (num3 >= num2); num3 += (_forwardXDirection ? 1 : (-1)))
+		List<ICommand> commands = new List<ICommand>();
+		int firstX = _forwardXDirection ? 0 : 8;
+		int lastX = _forwardXDirection ? 8 : 0;
+		for (int x = firstX; _forwardXDirection ? (x <= lastX) : (x >= lastX); x += (_forwardXDirection ? 1 : (-1)))
 		{
 			// Scans from y = 8 down to 0, so each column's spawn points are filled from that end
 			// first.
-			for (int num4 = 8; num4 >= 0; num4--)
+			for (int y = 8; y >= 0; y--)
 			{
-				if (IsSpawnPoint(num3, num4))
+				if (IsSpawnPoint(x, y))
 				{
-					AppendMoveInCandiesCommandsForPoint(list, num3, num4, spawnTimeout);
+					AppendMoveInCandiesCommandsForPoint(commands, x, y, spawnTimeout);
 				}
 			}
 		}
-		return list;
+		return commands;
 	}
 
 	private void AppendMoveInCandiesCommandsForPoint(List<ICommand> commands, int x, int y, float spawnTimeout)
 	{
-		int num;
+		int spawnedCount;
 		// Keeps spawning at this point until it stays occupied. Each extra candy is delayed 0.15s
 		// more than the one before.
-		for (num = 0; CellIsFreeForCandy(x, y); num++)
+		for (spawnedCount = 0; CellIsFreeForCandy(x, y); spawnedCount++)
 		{
 			int endY = y;
 			int endX = x;
@@ -296,7 +296,7 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 			System.Nullable<CandyColors> candyColor = default(System.Nullable<CandyColors>);
 			// Only the first candy in a batch takes the colour of the candy it lands on, given as
 			// a hint to the allocator.
-			if (num == 0 && _field.Candies.Contains(x, endY + 1))
+			if (spawnedCount == 0 && _field.Candies.Contains(x, endY + 1))
 			{
 				BaseColoredCandy baseColoredCandy = _field.Candies.GetItem(x, endY + 1) as BaseColoredCandy;
 				if (baseColoredCandy != null)
@@ -307,19 +307,19 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 			ICandy candyToAllocate = GetCandyToAllocate(candyColor);
 			_levelProvider.LevelStats.OnCandyCreated(candyToAllocate);
 			System.Nullable<Index2D> nextIndex = GetTeleportCandyIndex(endX, endY);
-			float startDelay = spawnTimeout + (float)num * 0.15f;
+			float startDelay = spawnTimeout + spawnedCount * 0.15f;
 			commands.Add(new MoveInCandyCommand(candyToAllocate, new Index2D(x, y), new Index2D(endX, endY), startDelay, deletedCellIndexes, nextIndex.HasValue));
 			// Fall distance in cells so far; each portal leg starts after it, at 0.084s per cell.
-			float startDelay2 = new Vector2(endX - x, endY - y).magnitude;
+			float fallDistance = new Vector2(endX - x, endY - y).magnitude;
 			List<Index2D> teleportedThrough = new List<Index2D>();
 			while (nextIndex.HasValue)
 			{
 				teleportedThrough.Add(nextIndex.Value);
 				endX = nextIndex.Value.x;
 				endY = nextIndex.Value.y;
-				float startDelay3 = startDelay + startDelay2 * 0.084f;
-				ICommand teleportMoveInCommand = GetTeleportMoveInCommand(candyToAllocate, ref endX, ref endY, startDelay3);
-				startDelay2 += new Vector2(nextIndex.Value.x - endX, nextIndex.Value.y - endY).magnitude;
+				float legStartDelay = startDelay + fallDistance * 0.084f;
+				ICommand teleportMoveInCommand = GetTeleportMoveInCommand(candyToAllocate, ref endX, ref endY, legStartDelay);
+				fallDistance += new Vector2(nextIndex.Value.x - endX, nextIndex.Value.y - endY).magnitude;
 				commands.Add(teleportMoveInCommand);
 				System.Nullable<Index2D> teleportCandyIndex = GetTeleportCandyIndex(endX, endY);
 				if (teleportCandyIndex.HasValue && teleportedThrough.Contains(teleportCandyIndex.Value))
@@ -340,21 +340,21 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 
 	private List<Index2D> GetStartProcessingIndexes()
 	{
-		List<Index2D> list = new List<Index2D>();
-		int num = _forwardXDirection ? 0 : 8;
-		int num2 = _forwardXDirection ? 8 : 0;
-		for (int num3 = 8; num3 >= 0; num3--)
+		List<Index2D> startIndexes = new List<Index2D>();
+		int firstX = _forwardXDirection ? 0 : 8;
+		int lastX = _forwardXDirection ? 8 : 0;
+		for (int y = 8; y >= 0; y--)
 		{
-			for (int i = num; _forwardXDirection ? (i <= num2) : (i >= num2); i += (_forwardXDirection ? 1 : (-1)))
+			for (int x = firstX; _forwardXDirection ? (x <= lastX) : (x >= lastX); x += (_forwardXDirection ? 1 : (-1)))
 			{
 				// A start cell is a free cell that is not a portal entrance and has no cell above
 				// it in +y, either past the edge or blocked.
-				if (_field.Cells.GetItem(i, num3) is FreeCell && !(_field.Cells.GetItem(i, num3) as FreeCell).IsPortalIn && (!_field.Cells.Contains(i, num3 + 1) || _field.Cells.GetItem(i, num3 + 1) is BlockedCell))
+				if (_field.Cells.GetItem(x, y) is FreeCell && !(_field.Cells.GetItem(x, y) as FreeCell).IsPortalIn && (!_field.Cells.Contains(x, y + 1) || _field.Cells.GetItem(x, y + 1) is BlockedCell))
 				{
-					list.Add(new Index2D(i, num3));
+					startIndexes.Add(new Index2D(x, y));
 				}
 			}
 		}
-		return list;
+		return startIndexes;
 	}
 }
