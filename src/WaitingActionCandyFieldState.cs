@@ -278,17 +278,17 @@ public class WaitingActionCandyFieldState : BaseMovingCandyFieldState
     void CombineBeeWithSpecialCandies(Index2D beeIndex, Index2D otherIndex)
     {
         BeeCandy beeCandy = _field.Candies.GetItem(beeIndex) as BeeCandy;
-        ICandy candy2 = _field.Candies.GetItem(otherIndex);
-        _levelProvider.LevelStats.OnCandiesCombined(beeCandy, candy2);
+        ICandy otherCandy = _field.Candies.GetItem(otherIndex);
+        _levelProvider.LevelStats.OnCandiesCombined(beeCandy, otherCandy);
 
-        beeCandy.CandyType = candy2.GetType();
+        beeCandy.CandyType = otherCandy.GetType();
         beeCandy.CombinedCandyIndex = otherIndex;
-        if (candy2 is TwistCandy)
-            beeCandy.MatchedCandyDisposition = (candy2 as TwistCandy).Disposition;
+        if (otherCandy is TwistCandy)
+            beeCandy.MatchedCandyDisposition = (otherCandy as TwistCandy).Disposition;
 
-        var score = _levelProvider.ActionsHub.OnCandyRemoved(candy2);
+        var score = _levelProvider.ActionsHub.OnCandyRemoved(otherCandy);
         var addScore = new AddScoreCommand();
-        addScore.Append(otherIndex, score, 0, (candy2 as BaseColoredCandy)?.Color);
+        addScore.Append(otherIndex, score, 0, (otherCandy as BaseColoredCandy)?.Color);
         CommandsQueue.Instance.Push(addScore);
         // The aggregate command is queued before the partner is removed, so it refers to both
         // cells while they are still present.
@@ -303,17 +303,17 @@ public class WaitingActionCandyFieldState : BaseMovingCandyFieldState
     void ProcessJocker(Index2D jockerIndex, Index2D otherIndex)
     {
         JockerCandy jockerCandy = _field.Candies.GetItem(jockerIndex) as JockerCandy;
-        ICandy candy2 = _field.Candies.GetItem(otherIndex);
-        _levelProvider.LevelStats.OnCandiesCombined(jockerCandy, candy2);
+        ICandy otherCandy = _field.Candies.GetItem(otherIndex);
+        _levelProvider.LevelStats.OnCandiesCombined(jockerCandy, otherCandy);
         // The joker takes the partner's colour. Only a special partner gives up its type and
         // scores points.
-        if (candy2 is BaseColoredCandy)
-            jockerCandy.MatchColor = (candy2 as BaseColoredCandy).Color;
+        if (otherCandy is BaseColoredCandy)
+            jockerCandy.MatchColor = (otherCandy as BaseColoredCandy).Color;
 
-        if (candy2 is ISpecialCandy)
+        if (otherCandy is ISpecialCandy)
         {
-            jockerCandy.CandyType = candy2.GetType();
-            var score = _levelProvider.ActionsHub.OnCandyRemoved(candy2);
+            jockerCandy.CandyType = otherCandy.GetType();
+            var score = _levelProvider.ActionsHub.OnCandyRemoved(otherCandy);
             var addScore = new AddScoreCommand();
             addScore.Append(otherIndex, score, 0, jockerCandy.MatchColor);
             CommandsQueue.Instance.Push(addScore);
