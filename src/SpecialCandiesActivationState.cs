@@ -15,22 +15,22 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 	/// </summary>
 	private List<Index2D> GetFirstActivatedCandy()
 	{
-		List<Index2D> list = new List<Index2D>();
-		list.Add(base._field.ActivatedSpecialCandies.FirstOrDefault());
-		return list;
+		List<Index2D> candiesToActivate = new List<Index2D>();
+		candiesToActivate.Add(base._field.ActivatedSpecialCandies.FirstOrDefault());
+		return candiesToActivate;
 	}
 
 	private List<Index2D> GetNotIntersectedActivatedCandies()
 	{
-		List<Index2D> list = new List<Index2D>();
+		List<Index2D> candiesToActivate = new List<Index2D>();
 		foreach (Index2D activatedSpecialCandy in base._field.ActivatedSpecialCandies)
 		{
-			if (CanActivateSpecialCandyInRound(list, activatedSpecialCandy))
+			if (CanActivateSpecialCandyInRound(candiesToActivate, activatedSpecialCandy))
 			{
-				list.Add(activatedSpecialCandy);
+				candiesToActivate.Add(activatedSpecialCandy);
 			}
 		}
-		return list;
+		return candiesToActivate;
 	}
 
 	/// <summary>
@@ -40,10 +40,10 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 	private bool CanActivateSpecialCandyInRound(List<Index2D> candiesToActivate, Index2D index)
 	{
 		System.Nullable<Disposition> disposition = ((base._field.Candies.GetItem(index) as ISpecialCandy) as TwistCandy)?.Disposition;
-		foreach (Index2D item in candiesToActivate)
+		foreach (Index2D otherIndex in candiesToActivate)
 		{
-			System.Nullable<Disposition> disposition2 = ((base._field.Candies.GetItem(item) as ISpecialCandy) as TwistCandy)?.Disposition;
-			if (disposition.HasValue && disposition == disposition2 && ((disposition == Disposition.Vertical && item.x == index.x) || (disposition == Disposition.Horisontal && item.y == index.y)))
+			System.Nullable<Disposition> otherDisposition = ((base._field.Candies.GetItem(otherIndex) as ISpecialCandy) as TwistCandy)?.Disposition;
+			if (disposition.HasValue && disposition == otherDisposition && ((disposition == Disposition.Vertical && otherIndex.x == index.x) || (disposition == Disposition.Horisontal && otherIndex.y == index.y)))
 			{
 				return false;
 			}
@@ -61,10 +61,10 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 		{
 			return new FillingCandiesState(base._field, base._levelProvider);
 		}
-		List<Index2D> list = base._field.ActivatedSpecialCandies.ToList();
+		List<Index2D> candiesToActivate = base._field.ActivatedSpecialCandies.ToList();
 		do
 		{
-			ActivateSpecialCandies(list);
+			ActivateSpecialCandies(candiesToActivate);
 			// Clearing the set and then re-adding the reactivated ones makes the set hold only
 			// what this round triggered.
 			base._field.ActivatedSpecialCandies.Clear();
@@ -75,8 +75,8 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 			_reactivatedSpecialCandiesIndexes.Clear();
 			// Cross candies already at their second activation are left out of this list, so they
 			// do not keep the loop going.
-			list = ActivatedCandiesWithoutCross2();
-			if (list.Count > 0)
+			candiesToActivate = ActivatedCandiesWithoutCross2();
+			if (candiesToActivate.Count > 0)
 			{
 				foreach (Index2D activatedSpecialCandy in base._field.ActivatedSpecialCandies)
 				{
@@ -88,7 +88,7 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 			}
 			SendDeferredCommands();
 		}
-		while (list.Count > 0);
+		while (candiesToActivate.Count > 0);
 		return new FillingCandiesState(base._field, base._levelProvider);
 	}
 
@@ -103,25 +103,25 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 
 	private List<Index2D> ActivatedCandiesWithoutCross2()
 	{
-		HashSet<Index2D> hashSet = new HashSet<Index2D>();
+		HashSet<Index2D> candiesWithoutCross = new HashSet<Index2D>();
 		foreach (Index2D activatedSpecialCandy in base._field.ActivatedSpecialCandies)
 		{
 			if (!IsActiveCrossCandy(activatedSpecialCandy))
 			{
-				hashSet.Add(activatedSpecialCandy);
+				candiesWithoutCross.Add(activatedSpecialCandy);
 			}
 		}
-		return hashSet.ToList();
+		return candiesWithoutCross.ToList();
 	}
 
 	private void ActivateSpecialCandies(IEnumerable<Index2D> activatedSpecialCandies)
 	{
-		ParallelCommand parallelCommand = new ParallelCommand();
-		ParallelCommand parallelCommand2 = new ParallelCommand();
+		ParallelCommand effectsCommand = new ParallelCommand();
+		ParallelCommand removeCommand = new ParallelCommand();
 		ActivateSpecialCandiesCommand activateSpecialCandiesCommand = new ActivateSpecialCandiesCommand();
 		foreach (Index2D activatedSpecialCandy in activatedSpecialCandies)
 		{
-			ProcessSpecialCandy(activatedSpecialCandy, parallelCommand, parallelCommand2);
+			ProcessSpecialCandy(activatedSpecialCandy, effectsCommand, removeCommand);
 		}
 		foreach (Index2D reactivatedSpecialCandiesIndex in _reactivatedSpecialCandiesIndexes)
 		{
@@ -130,15 +130,15 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 				activateSpecialCandiesCommand.Append(reactivatedSpecialCandiesIndex);
 			}
 		}
-		if (parallelCommand.Commands.Count > 0)
+		if (effectsCommand.Commands.Count > 0)
 		{
-			CommandsQueue.Instance.Push(parallelCommand);
+			CommandsQueue.Instance.Push(effectsCommand);
 		}
 		// The removal batch is pushed even when it is empty, so the activation command that
 		// follows keeps its order.
-		if (parallelCommand2.Commands.Count > 0 || activateSpecialCandiesCommand.Indexes.Count > 0)
+		if (removeCommand.Commands.Count > 0 || activateSpecialCandiesCommand.Indexes.Count > 0)
 		{
-			CommandsQueue.Instance.Push(parallelCommand2);
+			CommandsQueue.Instance.Push(removeCommand);
 			CommandsQueue.Instance.Push(activateSpecialCandiesCommand);
 		}
 	}
@@ -158,10 +158,10 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 		SpecialCandyMatchInfo specialCandyMatchInfo = candyMatcher.OnCandyMatched(candy, index, base._field, base._levelProvider);
 		// Each special candy in the round starts 0.05s after the previous one's removal. Example:
 		// 3rd candy = 0.10s.
-		float num = 0.05f * (float)removeCommand.Commands.Count;
+		float timeout = 0.05f * removeCommand.Commands.Count;
 		if (specialCandyMatchInfo.EffectCommand != null)
 		{
-			specialCandyMatchInfo.EffectCommand.Timeout = num;
+			specialCandyMatchInfo.EffectCommand.Timeout = timeout;
 			effectsCommand.Append(specialCandyMatchInfo.EffectCommand);
 		}
 		List<KeyValuePair<Index2D, int>> scoresForRemovedCandies = GetScoresForRemovedCandies(specialCandyMatchInfo.DestroyItemsCommand.CandyIndexes, 1f, ignoreSpecials: false);
@@ -175,7 +175,7 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 		specialCandyMatchInfo.DestroyItemsCommand.AppendCells(cells);
 		List<KeyValuePair<Index2D, int>> scoresForRemovedCells = GetScoresForRemovedCells(cells);
 		specialCandyMatchInfo.DestroyItemsCommand.AppendScoresForCells(scoresForRemovedCells);
-		specialCandyMatchInfo.DestroyItemsCommand.Timeout = num;
+		specialCandyMatchInfo.DestroyItemsCommand.Timeout = timeout;
 		removeCommand.Append(specialCandyMatchInfo.DestroyItemsCommand);
 		specialCandyMatchInfo.SpecialCandies.ForEach(delegate(Index2D ind)
 		{
