@@ -81,9 +81,9 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				cellsToSpawnFillers.Add(new KeyValuePair<Index2D, int>(targetIndex, target.SpawnFillerTypeIndex));
 			}
 		}
-		foreach (Index2D item in involvedCandies)
+		foreach (Index2D involvedCandyIndex in involvedCandies)
 		{
-			AppendAdditionalData(beeWorkMode, item);
+			AppendAdditionalData(beeWorkMode, involvedCandyIndex);
 		}
 		DestroyItemsCommand destroyItemsCommand = new DestroyItemsCommand(recheckIndexes, new DestroyItemsCommand.RemoveSource(beeWorkMode.RemoveSources, new Index2D(-1, -1), beeWorkMode.AdditionalData1, beeWorkMode.AdditionalData2));
 		return new SpecialCandyMatchInfo(null, destroyItemsCommand, involvedCandies, bonusInvolvedCells, null, cellsToSpawnFillers);
@@ -173,9 +173,9 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		// Line and boom modes list only the target cells, added inside the loop.
 		if (beeWorkMode.RemoveSources == DestroyItemsCommand.RemoveSources.BeeSingle)
 		{
-			foreach (Index2D item in involvedCandies)
+			foreach (Index2D involvedCandyIndex in involvedCandies)
 			{
-				AppendAdditionalData(beeWorkMode, item);
+				AppendAdditionalData(beeWorkMode, involvedCandyIndex);
 			}
 			foreach (KeyValuePair<Index2D, int> fillerCell in cellsToSpawnFillers)
 			{
@@ -200,10 +200,10 @@ public class BeeCandyMatcher : BaseCandyMatcher
 			beeWorkMode.AdditionalData1 = new List<Index2D> { targetIndex };
 			return;
 		}
-		List<Index2D> list = beeWorkMode.AdditionalData1 as List<Index2D>;
-		if (!list.Contains(targetIndex))
+		List<Index2D> additionalIndexes = beeWorkMode.AdditionalData1 as List<Index2D>;
+		if (!additionalIndexes.Contains(targetIndex))
 		{
-			list.Add(targetIndex);
+			additionalIndexes.Add(targetIndex);
 		}
 	}
 
@@ -249,8 +249,8 @@ public class BeeCandyMatcher : BaseCandyMatcher
 	/// </summary>
 	private List<Target> GetActiveLevelTargetsWithPriority(ILevelProvider levelProvider)
 	{
-		List<Target> list = levelProvider.GameStateController.LevelTargets.FindAll((Target target) => !levelProvider.GameStateController.IsTargetDone(target.Type));
-		list.Sort(delegate(Target target1, Target target2)
+		List<Target> activeTargets = levelProvider.GameStateController.LevelTargets.FindAll((Target target) => !levelProvider.GameStateController.IsTargetDone(target.Type));
+		activeTargets.Sort(delegate(Target target1, Target target2)
 		{
 			int type1 = (int)target1.Type;
 			int type2 = (int)target2.Type;
@@ -290,7 +290,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 			}
 			return type1.CompareTo(type2);
 		});
-		return list;
+		return activeTargets;
 	}
 
 	private BeeTargetInfo GetTarget(ICandyField field, ILevelProvider levelProvider, Index2D beeIndex, List<Index2D> previosBeesTargets)
@@ -303,20 +303,20 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		int spawnFillerTypeIndex = (spawnFillers ? (1 + (int)(activeLevelTargetsWithPriority[fillerTargetIndex].Type - 12)) : (-1));
 		// The first goal that yields a cell wins. If no goal finds a cell, a random cell is chosen
 		// and reported as a Score hit.
-		foreach (Target item in activeLevelTargetsWithPriority)
+		foreach (Target levelTarget in activeLevelTargetsWithPriority)
 		{
-			if (levelProvider.GameStateController.IsTargetDone(item.Type))
+			if (levelProvider.GameStateController.IsTargetDone(levelTarget.Type))
 			{
 				continue;
 			}
-			switch (item.Type)
+			switch (levelTarget.Type)
 			{
 			case TargetType.Clamber:
 			{
 				Index2D? index = FindClamberTarget(field, levelProvider, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -326,7 +326,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindTargetUnderDropItem(field, levelProvider, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -335,7 +335,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<PopcornCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -344,7 +344,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<IceCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -353,7 +353,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<GumCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -362,7 +362,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<LockedCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -371,7 +371,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindUncoloredCandyTarget(field, levelProvider, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -380,7 +380,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<JellyCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -389,7 +389,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCellWithLowestNeighbors<StarJellyCell>(field, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -402,16 +402,16 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				{
 					// A hit on a well carries no spawnFillers flag, so the result uses the
 					// constructor's defaults of false and -1.
-					return new BeeTargetInfo(index.Value, item.Type);
+					return new BeeTargetInfo(index.Value, levelTarget.Type);
 				}
-				int fillerTypeIndex = 1 + (int)(item.Type - 12);
+				int fillerTypeIndex = 1 + (int)(levelTarget.Type - 12);
 				// When no well is available, the bee marks a new cell with filler of this goal's
 				// own type. That type can differ from spawnFillerTypeIndex, which follows the
 				// top-priority filler goal.
 				index = FindFillerCellTarget(field, levelProvider, beeIndex, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers: true, fillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers: true, fillerTypeIndex);
 				}
 				break;
 			}
@@ -420,7 +420,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindBowTarget(field, levelProvider, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -429,7 +429,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindBombTarget(field, levelProvider, previosBeesTargets);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -438,7 +438,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Red);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -447,7 +447,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Blue);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -456,7 +456,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Green);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -465,7 +465,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Yellow);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -474,7 +474,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Orange);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -483,7 +483,7 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				Index2D? index = FindCandyTargetWithColor(field, levelProvider, previosBeesTargets, CandyColors.Violet);
 				if (index.HasValue)
 				{
-					return new BeeTargetInfo(index.Value, item.Type, spawnFillers, spawnFillerTypeIndex);
+					return new BeeTargetInfo(index.Value, levelTarget.Type, spawnFillers, spawnFillerTypeIndex);
 				}
 				break;
 			}
@@ -553,21 +553,21 @@ public class BeeCandyMatcher : BaseCandyMatcher
 			{
 				continue;
 			}
-			Index2D index2D = new Index2D(startSeachIndex.x, i);
-			ICell item = field.Cells.GetItem(index2D);
-			if (item is BaseBlockedCell)
+			Index2D cellIndex = new Index2D(startSeachIndex.x, i);
+			ICell cell = field.Cells.GetItem(cellIndex);
+			if (cell is BaseBlockedCell)
 			{
 				return null;
 			}
-			if (index2D != dropItemIndex && index2D != beeIndex && !previosBeesTargets.Contains(index2D) && (field.Candies.GetItem(index2D) != null || !item.IsAvailableForCandy || item.CandyIsDisabled))
+			if (cellIndex != dropItemIndex && cellIndex != beeIndex && !previosBeesTargets.Contains(cellIndex) && (field.Candies.GetItem(cellIndex) != null || !cell.IsAvailableForCandy || cell.CandyIsDisabled))
 			{
-				return index2D;
+				return cellIndex;
 			}
-			if (!(item is FreeCell) || !(item as FreeCell).IsPortalIn)
+			if (!(cell is FreeCell) || !(cell as FreeCell).IsPortalIn)
 			{
 				continue;
 			}
-			return FindTargetIndexUnderDropItem(dropItemIndex, (item as FreeCell).PortalOutIndex, field, levelProvider, beeIndex, previosBeesTargets);
+			return FindTargetIndexUnderDropItem(dropItemIndex, (cell as FreeCell).PortalOutIndex, field, levelProvider, beeIndex, previosBeesTargets);
 		}
 		return null;
 	}
@@ -578,35 +578,35 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		{
 			return null;
 		}
-		List<Index2D> list = new List<Index2D>();
+		List<Index2D> upgradedCandyIndexes = new List<Index2D>();
 		for (int i = 0; i < field.Candies.Height; i++)
 		{
 			for (int j = 0; j < field.Candies.Width; j++)
 			{
-				ICandy item = field.Candies.GetItem(j, i);
-				Index2D index2D = new Index2D(j, i);
-				if (previosBeesTargets.Contains(index2D))
+				ICandy candy = field.Candies.GetItem(j, i);
+				Index2D candyIndex = new Index2D(j, i);
+				if (previosBeesTargets.Contains(candyIndex))
 				{
 					continue;
 				}
 				// A plain uncolored candy is returned as soon as it is found. Upgraded ones are
 				// only collected and picked at random if no plain one exists.
-				if (item is UncoloredCandy)
+				if (candy is UncoloredCandy)
 				{
 					if (!field.Cells.GetItem(j, i).IsLockedForActions)
 					{
-						return index2D;
+						return candyIndex;
 					}
 				}
-				else if (item is UncoloredCandyUpgraded && !field.Cells.GetItem(j, i).IsLockedForActions)
+				else if (candy is UncoloredCandyUpgraded && !field.Cells.GetItem(j, i).IsLockedForActions)
 				{
-					list.Add(index2D);
+					upgradedCandyIndexes.Add(candyIndex);
 				}
 			}
 		}
-		if (list.Count > 0)
+		if (upgradedCandyIndexes.Count > 0)
 		{
-			return list[UnityEngine.Random.Range(0, list.Count)];
+			return upgradedCandyIndexes[UnityEngine.Random.Range(0, upgradedCandyIndexes.Count)];
 		}
 		return null;
 	}
@@ -684,8 +684,8 @@ public class BeeCandyMatcher : BaseCandyMatcher
 			{
 				if (field.Cells.Contains(i, j))
 				{
-					ICell item = field.Cells.GetItem(i, j);
-					if (!(item is BaseBlockedCell) && item.FindChild(typeof(FillerCell)) == null)
+					ICell cell = field.Cells.GetItem(i, j);
+					if (!(cell is BaseBlockedCell) && cell.FindChild(typeof(FillerCell)) == null)
 					{
 						count++;
 					}
@@ -705,11 +705,11 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		{
 			for (int j = 0; j < field.Candies.Width; j++)
 			{
-				ICandy item = field.Candies.GetItem(j, i);
-				Index2D index2D = new Index2D(j, i);
-				if (item is BowCandy && !field.Cells.GetItem(j, i).IsLockedForActions && !previosBeesTargets.Contains(index2D))
+				ICandy candy = field.Candies.GetItem(j, i);
+				Index2D candyIndex = new Index2D(j, i);
+				if (candy is BowCandy && !field.Cells.GetItem(j, i).IsLockedForActions && !previosBeesTargets.Contains(candyIndex))
 				{
-					return index2D;
+					return candyIndex;
 				}
 			}
 		}
@@ -752,8 +752,8 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				{
 					continue;
 				}
-				Index2D index2D = new Index2D(j, i);
-				if (baseColoredCandy != null && baseColoredCandy.Color == targetColor && !field.Cells.GetItem(j, i).IsLockedForActions && !previosBeesTargets.Contains(index2D))
+				Index2D candyIndex = new Index2D(j, i);
+				if (baseColoredCandy != null && baseColoredCandy.Color == targetColor && !field.Cells.GetItem(j, i).IsLockedForActions && !previosBeesTargets.Contains(candyIndex))
 				{
 					int cellNeighborsRating = GetCellNeighborsRating(field, j, i);
 					if (cellNeighborsRating < minRating)
@@ -787,29 +787,29 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		{
 			return availableIndexes[UnityEngine.Random.Range(0, availableIndexes.Count)];
 		}
-		List<Index2D> list = new List<Index2D>();
+		List<Index2D> specialCandyIndexes = new List<Index2D>();
 		for (int i = 0; i < field.Candies.Height; i++)
 		{
 			for (int j = 0; j < field.Candies.Width; j++)
 			{
-				ICandy item = field.Candies.GetItem(j, i);
-				Index2D index2D = new Index2D(j, i);
-				ISpecialCandy specialCandy = item as ISpecialCandy;
-				if (item == null || !item.IsDestoyable || (specialCandy != null && specialCandy.IsActivated) || (beeIndex.x == j && beeIndex.y == i) || previosBeesTargets.Contains(index2D))
+				ICandy candy = field.Candies.GetItem(j, i);
+				Index2D candyIndex = new Index2D(j, i);
+				ISpecialCandy specialCandy = candy as ISpecialCandy;
+				if (candy == null || !candy.IsDestoyable || (specialCandy != null && specialCandy.IsActivated) || (beeIndex.x == j && beeIndex.y == i) || previosBeesTargets.Contains(candyIndex))
 				{
 					continue;
 				}
-				if (item is BombCandy || item is ClamberCandy)
+				if (candy is BombCandy || candy is ClamberCandy)
 				{
-					return index2D;
+					return candyIndex;
 				}
 				if (specialCandy == null)
 				{
-					availableIndexes.Add(index2D);
+					availableIndexes.Add(candyIndex);
 				}
 				else
 				{
-					list.Add(index2D);
+					specialCandyIndexes.Add(candyIndex);
 				}
 			}
 		}
@@ -817,9 +817,9 @@ public class BeeCandyMatcher : BaseCandyMatcher
 		{
 			return availableIndexes[UnityEngine.Random.Range(0, availableIndexes.Count)];
 		}
-		if (list.Count > 0)
+		if (specialCandyIndexes.Count > 0)
 		{
-			return list[UnityEngine.Random.Range(0, list.Count)];
+			return specialCandyIndexes[UnityEngine.Random.Range(0, specialCandyIndexes.Count)];
 		}
 		return beeIndex;
 	}
@@ -878,15 +878,15 @@ public class BeeCandyMatcher : BaseCandyMatcher
 				}
 				if (field.Cells.Contains(i, j))
 				{
-					ICell item = field.Cells.GetItem(i, j);
-					if (!(item is BaseBlockedCell))
+					ICell cell = field.Cells.GetItem(i, j);
+					if (!(cell is BaseBlockedCell))
 					{
 						float weight = 100f;
 						if (IsDiagonal(cellX, cellY, i, j))
 						{
 							weight *= 0.5f;
 						}
-						if (changeRatingCellsByType != null && item.FindChild(changeRatingCellsByType) != null)
+						if (changeRatingCellsByType != null && cell.FindChild(changeRatingCellsByType) != null)
 						{
 							weight *= cellsByTypeRatingFactor;
 						}
