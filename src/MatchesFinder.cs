@@ -74,7 +74,7 @@ public static class MatchesFinder
     /// </summary>
     private static List<SquareMatchCombinationInfo> FindSquareMatches(ICandyField field, int fromX, int fromY, int w, int h)
     {
-        var list = new List<SquareMatchCombinationInfo>();
+        var squareMatches = new List<SquareMatchCombinationInfo>();
         for (int n = fromX; n < fromX + w; n++)
         {
             for (int m = fromY; m < fromY + h; m++)
@@ -89,18 +89,18 @@ public static class MatchesFinder
                 {
                     SquareMatchCombinationInfo combination = new SquareMatchCombinationInfo((field.Candies.GetItem(first) as BaseColoredCandy).Color, first, secound, prestSecound, lastCandy);
                     bool hasIntersections = false;
-                    foreach (var item in list)
+                    foreach (var foundSquare in squareMatches)
                     {
-                        if (MatchesHasIntersections(combination, item))
+                        if (MatchesHasIntersections(combination, foundSquare))
                             hasIntersections = true;
                          
                     }
                     if (!hasIntersections)
-                        list.Add(combination);
+                        squareMatches.Add(combination);
                 }
             }
         }
-        return list;
+        return squareMatches;
     }
     
 
@@ -131,7 +131,7 @@ public static class MatchesFinder
     
     private static List<LinearMatchCombinationInfo> FindVerticalMatches(ICandyField field, int fromX, int fromY, int w, int h)
     {
-        var list = new List<LinearMatchCombinationInfo>();
+        var verticalMatches = new List<LinearMatchCombinationInfo>();
         var lastY = fromY+h-1;
         for (int x = fromX; x < fromX+w; x++)
         {
@@ -167,7 +167,7 @@ public static class MatchesFinder
                         {
                             match.AddIndex(new Index2D(x, c));
                         }
-                        list.Add(match);
+                        verticalMatches.Add(match);
                     }
                     if (lastCandy)
                         break;
@@ -179,7 +179,7 @@ public static class MatchesFinder
                 curY++;
             } while (curY <= lastY);
         }
-        return list;
+        return verticalMatches;
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ public static class MatchesFinder
     /// </summary>
     private static List<LinearMatchCombinationInfo> FindHorisontalMatches(ICandyField field, int fromX, int fromY, int w, int h)
     {
-        var list = new List<LinearMatchCombinationInfo>();
+        var horisontalMatches = new List<LinearMatchCombinationInfo>();
         var lastX = fromX+w-1;
         for (int y = fromY; y < fromY+h; y++)
         {
@@ -219,7 +219,7 @@ public static class MatchesFinder
                         {
                             match.AddIndex(new Index2D(c, y));
                         }
-                        list.Add(match);
+                        horisontalMatches.Add(match);
                     }
                     if (lastCandy)
                         break;
@@ -229,7 +229,7 @@ public static class MatchesFinder
                 curX++;
             } while (curX <= lastX);
         }
-        return list;
+        return horisontalMatches;
     }
 
     private static bool CandyCanBeMached(ICandyField field,Index2D candyIndex)
