@@ -26,23 +26,23 @@ public class MoveInCandiesWork : BaseFieldWork
 	{
 		// Delay between spawned candies: 0.15 for new candies and 0.084 otherwise, added once per
 		// index i.
-		float num = 0.06f + (_command.IsNewCandies ? 0.09f : 0.024f);
+		float delayStep = 0.06f + (_command.IsNewCandies ? 0.09f : 0.024f);
 		for (int i = 0; i < _command.Candies.Count; i++)
 		{
 			// Candy i starts MoveDeltaY - i rows from the spawn cell; with MoveDeltaY 3 the first
 			// candy is placed at row offset 3.
-			int num2 = _command.MoveDeltaY - i;
-			BaseCandyView item = CreateCandyView(_command.Candies[i], 0f * (float)num2);
-			Index2D index2D = new Index2D(_command.SpawnIndex.x, _command.SpawnIndex.y + num2);
+			int rowOffset = _command.MoveDeltaY - i;
+			BaseCandyView candyView = CreateCandyView(_command.Candies[i], 0f * rowOffset);
+			Index2D targetIndex = new Index2D(_command.SpawnIndex.x, _command.SpawnIndex.y + rowOffset);
 			// The grid holds the view at its target cell from the start, while the view is still
 			// drawn at the spawn point.
-			_fieldView.CandyViews.SetItem(index2D, item);
+			_fieldView.CandyViews.SetItem(targetIndex, candyView);
 			// The spawn point is one row above SpawnIndex, so the travel is one row longer; an
 			// offset of 3 gives 4 rows and percent 4/9.
-			float num3 = (float)num2 - -1f;
-			float percent = num3 / 9f;
-			Vector2 delta = new Vector2(0f, (0f - num3) * _fieldView.FieldDimensions.y / 9f);
-			SetTween(index2D.x, index2D.y, percent, _command.Timeout + num * (float)i, delta);
+			float travelRows = rowOffset - -1f;
+			float percent = travelRows / 9f;
+			Vector2 delta = new Vector2(0f, (0f - travelRows) * _fieldView.FieldDimensions.y / 9f);
+			SetTween(targetIndex.x, targetIndex.y, percent, _command.Timeout + delayStep * i, delta);
 		}
 	}
 
