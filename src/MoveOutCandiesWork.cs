@@ -22,24 +22,24 @@ public class MoveOutCandiesWork : BaseFieldWork
 
 	private void SetTweens(int yFrom, int yTo, int x)
 	{
-		for (int num = yTo; num >= yFrom; num--)
+		for (int y = yTo; y >= yFrom; y--)
 		{
 			// The drop runs down to RemoveAtIndex.y plus half a row; a candy 2 rows above it moves
 			// 2.5 rows, percent 2.5/9.
-			float num2 = (float)_command.RemoveAtIndex.y - (float)num + 0.5f;
-			float percent = num2 / 9f;
-			Vector2 delta = new Vector2(0f, (0f - num2) * _fieldView.FieldDimensions.y / 9f);
+			float travelRows = (float)_command.RemoveAtIndex.y - y + 0.5f;
+			float percent = travelRows / 9f;
+			Vector2 delta = new Vector2(0f, (0f - travelRows) * _fieldView.FieldDimensions.y / 9f);
 			// Lower rows start first, and each row above waits a further 0.024.
-			SetTween(x, num, percent, _command.StartTimeout + 0.024f * (float)(yTo - num), delta);
+			SetTween(x, y, percent, _command.StartTimeout + 0.024f * (yTo - y), delta);
 		}
 	}
 
 	private void SetTween(int x, int y, float percent, float timeout, Vector2 delta)
 	{
-		ICandyView item = _fieldView.CandyViews.GetItem(x, y);
-		if (!(item == null))
+		ICandyView candy = _fieldView.CandyViews.GetItem(x, y);
+		if (!(candy == null))
 		{
-			GameTweenManager.Instance.MoveOutCandyTween(item, timeout, percent, 0.53999996f, (Vector3)new Vector2(item.transform.localPosition.x + delta.x, item.transform.localPosition.y + delta.y), OnTweenFinished);
+			GameTweenManager.Instance.MoveOutCandyTween(candy, timeout, percent, 0.53999996f, (Vector3)new Vector2(candy.transform.localPosition.x + delta.x, candy.transform.localPosition.y + delta.y), OnTweenFinished);
 			// The cell is cleared when the tween starts; the view is destroyed only when the tween
 			// ends.
 			_fieldView.CandyViews.SetItem(x, y, null);
