@@ -26,14 +26,14 @@ public class MoveCandiesWork : BaseFieldWork
 		// Duration scales with distance over a 9-cell span; a move of (0,3) gives magnitude 3 and
 		// percent 3/9 ≈ 0.33.
 		float percent = _command.DeltaMove.ToVector().magnitude / 9f;
-		Vector2 delta = new Vector2((float)_command.DeltaMove.x * _fieldView.FieldDimensions.x / 9f, (float)(-_command.DeltaMove.y) * _fieldView.FieldDimensions.y / 9f);
+		Vector2 delta = new Vector2(_command.DeltaMove.x * _fieldView.FieldDimensions.x / 9f, -_command.DeltaMove.y * _fieldView.FieldDimensions.y / 9f);
 		// Columns and rows are walked from the far end of the block back to the start, so each
 		// candy is moved in the grid to its new cell before the cell it came from gets cleared.
-		for (int num = xTo; num >= xFrom; num--)
+		for (int x = xTo; x >= xFrom; x--)
 		{
-			for (int num2 = yTo; num2 >= yFrom; num2--)
+			for (int y = yTo; y >= yFrom; y--)
 			{
-				SetTween(yTo, num, num2, percent, delta);
+				SetTween(yTo, x, y, percent, delta);
 			}
 		}
 	}
@@ -46,7 +46,7 @@ public class MoveCandiesWork : BaseFieldWork
 			// The delay grows as the row gets further above yTo, so with the 0.024 step a candy
 			// two rows up starts 0.048 later; the last flag is true only for moves with no
 			// horizontal part.
-			GameTweenManager.Instance.MoveCandyTween(candy, ((float)yTo - (float)y) * 0.024f, percent, 0.53999996f, (Vector3)new Vector2(candy.transform.localPosition.x + delta.x, candy.transform.localPosition.y + delta.y), Mathf.Abs(delta.x - 0f) < 0.1f, OnTweenFinished);
+			GameTweenManager.Instance.MoveCandyTween(candy, ((float)yTo - y) * 0.024f, percent, 0.53999996f, (Vector3)new Vector2(candy.transform.localPosition.x + delta.x, candy.transform.localPosition.y + delta.y), Mathf.Abs(delta.x - 0f) < 0.1f, OnTweenFinished);
 			_total++;
 			_fieldView.CandyViews.SetItem(x + _command.DeltaMove.x, y + _command.DeltaMove.y, candy);
 			_fieldView.CandyViews.SetItem(x, y, null);
