@@ -25,36 +25,36 @@ public class MoveClamberUpWork : BaseFieldWork
 		// Two tweens run here, the clamber moving up and the second candy moving into its old
 		// place; IsDone needs both callbacks.
 		_total = 2;
-		ICandyView item = _fieldView.CandyViews.GetItem(command.ClamberIndex);
-		ICandyView item2 = _fieldView.CandyViews.GetItem(command.SecondIndex);
-		_clamberView = item.gameObject.GetComponent<ClamberCandyView>();
-		_startPos = item.transform.localPosition;
-		_endPos = item2.transform.localPosition;
+		ICandyView clamberCandy = _fieldView.CandyViews.GetItem(command.ClamberIndex);
+		ICandyView secondCandy = _fieldView.CandyViews.GetItem(command.SecondIndex);
+		_clamberView = clamberCandy.gameObject.GetComponent<ClamberCandyView>();
+		_startPos = clamberCandy.transform.localPosition;
+		_endPos = secondCandy.transform.localPosition;
 		// The clamber is pushed one unit towards the camera while it moves and pulled back in the
 		// callback, so it draws over the candy it swaps with.
-		item.transform.localPosition += new Vector3(0f, 0f, -1f);
+		clamberCandy.transform.localPosition += new Vector3(0f, 0f, -1f);
 		_clamberView.StartClamberMovingUp();
-		GameTweenManager.Instance.MoveUpClamberCandyTween(item, _endPos + new Vector3(0f, 0f, -1f), delegate(ICandyView view)
+		GameTweenManager.Instance.MoveUpClamberCandyTween(clamberCandy, _endPos + new Vector3(0f, 0f, -1f), delegate(ICandyView view)
 		{
 			_count++;
 			_clamberView.EndClamberMovingUp();
-			item.transform.localPosition -= new Vector3(0f, 0f, -1f);
+			clamberCandy.transform.localPosition -= new Vector3(0f, 0f, -1f);
 		});
-		GameTweenManager.Instance.SwitchSecondCandyTween(item2, _startPos, delegate(ICandyView view)
+		GameTweenManager.Instance.SwitchSecondCandyTween(secondCandy, _startPos, delegate(ICandyView view)
 		{
 			_count++;
 		});
 		// Grid cells are swapped at once, before the tweens have run.
-		_fieldView.CandyViews.SetItem(command.ClamberIndex, item2);
-		_fieldView.CandyViews.SetItem(command.SecondIndex, item);
+		_fieldView.CandyViews.SetItem(command.ClamberIndex, secondCandy);
+		_fieldView.CandyViews.SetItem(command.SecondIndex, clamberCandy);
 	}
 
 	public override void ProcessWork()
 	{
 		base.ProcessWork();
 		// This becomes zero if both candies share a y, and the percent then divides by zero.
-		float num = Mathf.Abs(_endPos.y - _startPos.y);
-		float movingPercent = Mathf.Abs(_clamberView.transform.localPosition.y - _startPos.y) / num;
+		float totalDistanceY = Mathf.Abs(_endPos.y - _startPos.y);
+		float movingPercent = Mathf.Abs(_clamberView.transform.localPosition.y - _startPos.y) / totalDistanceY;
 		_clamberView.ProcessClamberMovingUp(movingPercent);
 	}
 }
