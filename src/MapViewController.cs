@@ -38,29 +38,29 @@ public class MapViewController
 		this.RemoveInVisible(this._visibleBonuses, -100, MapViewController.ItemType.Bonus);
 		this.RemoveInVisible(this._visibleLocks, -100, MapViewController.ItemType.Lock);
 
-		foreach (List<KeyValuePair<int, Vector3>> list in this._levelsPos.Values)
+		foreach (List<KeyValuePair<int, Vector3>> strip in this._levelsPos.Values)
 		{
 			// Dictionary keys are indices from zero and level ids start at one; when several
 			// match, the last strip enumerated wins.
-			List<KeyValuePair<int, Vector3>> list2 = list.FindAll((KeyValuePair<int, Vector3> p) => p.Key + 1 == this._lastLevel);
-			if (list2.Count != 0)
+			List<KeyValuePair<int, Vector3>> lastLevelPairs = strip.FindAll((KeyValuePair<int, Vector3> p) => p.Key + 1 == this._lastLevel);
+			if (lastLevelPairs.Count != 0)
 			{
-				this.LastPosition = list2[0].Value.y;
+				this.LastPosition = lastLevelPairs[0].Value.y;
 			}
 		}
 		// Once the last played level is past the final map level, the view falls back to the last
 		// position of the strip added last.
 		if (this._lastLevel > GameMapMetaManager.Instance.LastLevel)
 		{
-			List<KeyValuePair<int, Vector3>> list3 = null;
+			List<KeyValuePair<int, Vector3>> lastStrip = null;
 			foreach (List<KeyValuePair<int, Vector3>> strip in this._levelsPos.Values)
 			{
-				if (list3 == null || strip[0].Key > list3[0].Key)
+				if (lastStrip == null || strip[0].Key > lastStrip[0].Key)
 				{
-					list3 = strip;
+					lastStrip = strip;
 				}
 			}
-			this.LastPosition = list3[list3.Count - 1].Value.y;
+			this.LastPosition = lastStrip[lastStrip.Count - 1].Value.y;
 		}
 	}
 	
@@ -75,11 +75,11 @@ public class MapViewController
 		}
 		// Strip number is ceil(y / viewHeight); for example, y 1500 with view height 640 is strip
 		// 3, so strips 2 to 4 are kept.
-		int num = Mathf.CeilToInt(y / this._viewHeight);
-		this.RemoveInVisible(this._visibleLevels, num, MapViewController.ItemType.Level);
-		this.RemoveInVisible(this._visibleBonuses, num, MapViewController.ItemType.Bonus);
-		this.RemoveInVisible(this._visibleLocks, num, MapViewController.ItemType.Lock);
-		for (int i = num - 1; i <= num + 1; i++)
+		int currentStrip = Mathf.CeilToInt(y / this._viewHeight);
+		this.RemoveInVisible(this._visibleLevels, currentStrip, MapViewController.ItemType.Level);
+		this.RemoveInVisible(this._visibleBonuses, currentStrip, MapViewController.ItemType.Bonus);
+		this.RemoveInVisible(this._visibleLocks, currentStrip, MapViewController.ItemType.Lock);
+		for (int i = currentStrip - 1; i <= currentStrip + 1; i++)
 		{
 			if (this._levelsPos.Keys.Contains(i))
 			{
@@ -103,57 +103,57 @@ public class MapViewController
 	/// </summary>
 	public MapButton GetMapButtonByPos(Vector2 wordPos)
 	{
-		using (List<MapButton>.Enumerator enumerator = this._visibleLevels.GetEnumerator())
+		using (List<MapButton>.Enumerator levelEnumerator = this._visibleLevels.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (levelEnumerator.MoveNext())
 			{
-				MapButton mapButton = enumerator.Current;
-				if (mapButton.Rect.Contains(wordPos))
+				MapButton levelButton = levelEnumerator.Current;
+				if (levelButton.Rect.Contains(wordPos))
 				{
-					return mapButton;
+					return levelButton;
 				}
 			}
 		}
-		using (List<MapButton>.Enumerator enumerator = this._visibleBonuses.GetEnumerator())
+		using (List<MapButton>.Enumerator bonusEnumerator = this._visibleBonuses.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (bonusEnumerator.MoveNext())
 			{
-				MapButton mapButton2 = enumerator.Current;
-				if (mapButton2.Rect.Contains(wordPos))
+				MapButton bonusButton = bonusEnumerator.Current;
+				if (bonusButton.Rect.Contains(wordPos))
 				{
-					return mapButton2;
+					return bonusButton;
 				}
 			}
 		}
-		using (List<MapButton>.Enumerator enumerator = this._visibleLocks.GetEnumerator())
+		using (List<MapButton>.Enumerator lockEnumerator = this._visibleLocks.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (lockEnumerator.MoveNext())
 			{
-				MapButton mapButton3 = enumerator.Current;
-				if (mapButton3.Rect.Contains(wordPos))
+				MapButton lockButton = lockEnumerator.Current;
+				if (lockButton.Rect.Contains(wordPos))
 				{
-					return mapButton3;
+					return lockButton;
 				}
 			}
 		}
 		return null;
 	}
 	
-	private Dictionary<int, List<KeyValuePair<int, Vector3>>> Fragmentation(List<Vector3> list)
+	private Dictionary<int, List<KeyValuePair<int, Vector3>>> Fragmentation(List<Vector3> positions)
 	{
-		Dictionary<int, List<KeyValuePair<int, Vector3>>> dictionary = new Dictionary<int, List<KeyValuePair<int, Vector3>>>();
-		for (int i = 0; i < list.Count; i++)
+		Dictionary<int, List<KeyValuePair<int, Vector3>>> strips = new Dictionary<int, List<KeyValuePair<int, Vector3>>>();
+		for (int i = 0; i < positions.Count; i++)
 		{
 			// The key stored with each position is its index in the input list, and a button's id
 			// is that index plus one.
-			int num = Mathf.CeilToInt(list[i].y / this._viewHeight);
-			if (!dictionary.Keys.Contains(num))
+			int strip = Mathf.CeilToInt(positions[i].y / this._viewHeight);
+			if (!strips.Keys.Contains(strip))
 			{
-				dictionary.Add(num, new List<KeyValuePair<int, Vector3>>());
+				strips.Add(strip, new List<KeyValuePair<int, Vector3>>());
 			}
-			dictionary[num].Add(new KeyValuePair<int, Vector3>(i, list[i]));
+			strips[strip].Add(new KeyValuePair<int, Vector3>(i, positions[i]));
 		}
-		return dictionary;
+		return strips;
 	}
 	
 	private void UpdateItems(float y, List<KeyValuePair<int, Vector3>> pos, List<MapButton> items, MapViewController.ItemType type)
@@ -230,8 +230,8 @@ public class MapViewController
 		for (int i = 0; i < visible.Count; i++)
 		{
 			MapButton mapButton = visible[i];
-			int num = Mathf.CeilToInt(mapButton.transform.position.y / this._viewHeight);
-			if (num < index - 1 || num > index + 1)
+			int strip = Mathf.CeilToInt(mapButton.transform.position.y / this._viewHeight);
+			if (strip < index - 1 || strip > index + 1)
 			{
 				visible.Remove(mapButton);
 				this.Remove(type, mapButton);
@@ -256,28 +256,28 @@ public class MapViewController
 	
 	private void BonusUpdateView(BonusLevel item, List<LevelInfo> infos, BonusLevelMeta meta, List<int> perfectLevelIds)
 	{
-		LevelInfo levelInfo = infos.Find((LevelInfo i) => i.LevelId == meta.AfterLevelId + 1);
-		LevelInfo levelInfo2 = infos.Find((LevelInfo i) => i.LevelId == meta.LevelId);
+		LevelInfo nextLevelInfo = infos.Find((LevelInfo i) => i.LevelId == meta.AfterLevelId + 1);
+		LevelInfo bonusInfo = infos.Find((LevelInfo i) => i.LevelId == meta.LevelId);
 		// A bonus level becomes available once the level after its anchor is unlocked; it is open
 		// once it has its own info.
-		item.CurrentState = (levelInfo == null) ? MapButton.State.Close : ((levelInfo2 == null) ? MapButton.State.Active : MapButton.State.Open);
+		item.CurrentState = (nextLevelInfo == null) ? MapButton.State.Close : ((bonusInfo == null) ? MapButton.State.Active : MapButton.State.Open);
 		item.LevelId = meta.LevelId;
-		if (levelInfo2 == null)
+		if (bonusInfo == null)
 		{
 			return;
 		}
-		item.StarsCount = levelInfo2.StarsCount;
-		item.IsPerfect = perfectLevelIds.Contains(levelInfo2.LevelId);
+		item.StarsCount = bonusInfo.StarsCount;
+		item.IsPerfect = perfectLevelIds.Contains(bonusInfo.LevelId);
 	}
 	
 	private void LockUpdateView(Lock item, List<LevelInfo> infos, MapSectorMeta sector)
 	{
 		item.LockViewId = sector.EndSectorLockInfo.ViewId;
-		LevelInfo levelInfo = infos.Find((LevelInfo i) => i.LevelId == sector.LastLevelIndex);
-		LevelInfo levelInfo2 = infos.Find((LevelInfo i) => i.LevelId == sector.LastLevelIndex + 1);
+		LevelInfo lastLevelInfo = infos.Find((LevelInfo i) => i.LevelId == sector.LastLevelIndex);
+		LevelInfo nextLevelInfo = infos.Find((LevelInfo i) => i.LevelId == sector.LastLevelIndex + 1);
 		// A lock opens once the next sector's first level is unlocked, and is active once the
 		// sector's last level has stars.
-		item.CurrentState = (levelInfo2 != null) ? MapButton.State.Open : ((levelInfo == null || levelInfo.StarsCount == 0) ? MapButton.State.Close : MapButton.State.Active);
+		item.CurrentState = (nextLevelInfo != null) ? MapButton.State.Open : ((lastLevelInfo == null || lastLevelInfo.StarsCount == 0) ? MapButton.State.Close : MapButton.State.Active);
 		item.LockId = sector.LastLevelIndex;
 	}
 
