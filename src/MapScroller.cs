@@ -15,7 +15,7 @@ public class MapScroller
 		this._commingSoon = commingSoon;
 		// The starting y is the world y of the top screen edge, and it is also the lowest y the
 		// camera can reach.
-		this._currentYPosition = this._mapCamera.ScreenToWorldPoint(new Vector3((float)Screen.width * 0.5f, (float)Screen.height)).y;
+		this._currentYPosition = this._mapCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, Screen.height)).y;
 		this._screenWorldHeight = this._currentYPosition - this._mapCamera.ScreenToWorldPoint(new Vector3(0f, 0f)).y;
 		this.SetCameraYPos(this._currentYPosition);
 		this._content = content;
@@ -23,21 +23,21 @@ public class MapScroller
 		// _maxY starts at zero, so after this line it is minus _minY; the island heights then add
 		// to it.
 		this._maxY -= this._minY;
-		List<Vector3> list = new List<Vector3>();
-		List<Vector3> list2 = new List<Vector3>();
-		List<Vector3> list3 = new List<Vector3>();
+		List<Vector3> levelsPos = new List<Vector3>();
+		List<Vector3> bonusesPos = new List<Vector3>();
+		List<Vector3> locksPos = new List<Vector3>();
 		foreach (Island island in this._content)
 		{
 			// Each island gets the view height used to split the map into strips.
 			island.ViewHeight = this._minY;
 			this._maxY += island.Height;
-			list.AddRange(island.LevelsPos);
-			list2.AddRange(island.BonusesPos);
-			list3.AddRange(island.LocksPos);
+			levelsPos.AddRange(island.LevelsPos);
+			bonusesPos.AddRange(island.BonusesPos);
+			locksPos.AddRange(island.LocksPos);
 		}
 		// UpBorder keeps the camera 180 units below the summed top of the map.
 		this._maxY -= MapScroller.UpBorder;
-		this._mapViewController = new MapViewController(list, list2, list3, this._minY);
+		this._mapViewController = new MapViewController(levelsPos, bonusesPos, locksPos, this._minY);
 	}
 	
 	public void Show()
@@ -56,9 +56,9 @@ public class MapScroller
 		{
 			island.UpdateActive(this._currentYPosition);
 		}
-		InputUtils.TouchInfo[] array = InputUtils.Touches();
+		InputUtils.TouchInfo[] touches = InputUtils.Touches();
 		// The flick animation runs only while no finger is touching the screen.
-		if (array.Length == 0)
+		if (touches.Length == 0)
 		{
 			if (this._isScrollWork)
 			{
@@ -66,7 +66,7 @@ public class MapScroller
 			}
 			return;
 		}
-		this.ProcessTouch(array[0]);
+		this.ProcessTouch(touches[0]);
 	}
 	
 	private void ProcessTouch(InputUtils.TouchInfo touch)
@@ -112,11 +112,11 @@ public class MapScroller
 				this._presedButton = this._startTouchButton;
 				this._startTouchButton = null;
 			}
-			Vector3 vector = this._mapCamera.ScreenToWorldPoint(touch.StartPosition);
-			Vector3 vector2 = this._mapCamera.ScreenToWorldPoint(touch.Position) - vector;
+			Vector3 startWorldPos = this._mapCamera.ScreenToWorldPoint(touch.StartPosition);
+			Vector3 dragOffset = this._mapCamera.ScreenToWorldPoint(touch.Position) - startWorldPos;
 			// Moves from the camera y at touch start by the finger's world offset, in the opposite
 			// direction, so the map follows the finger.
-			this._currentYPosition = this.LimitY(this._startYPosition - vector2.y);
+			this._currentYPosition = this.LimitY(this._startYPosition - dragOffset.y);
 			break;
 		}
 		case TouchPhase.Ended:
@@ -147,8 +147,8 @@ public class MapScroller
 			{
 				// A flick needs at least 0.4 inch of travel within 0.6 seconds; for example, 200
 				// pixels at 320 dpi is 0.625 inch.
-				float num = Mathf.Abs(touch.TotalDeltaPosition.y) / (float)Screen.dpi;
-				if (Time.time - this._startMovingTime < 0.6f && num >= 0.4f)
+				float dragInches = Mathf.Abs(touch.TotalDeltaPosition.y) / Screen.dpi;
+				if (Time.time - this._startMovingTime < 0.6f && dragInches >= 0.4f)
 				{
 					this.StartScroll(touch);
 				}
@@ -168,9 +168,9 @@ public class MapScroller
 	{
 		// Speed in screen heights per second, halved. A 400 pixel drag on an 800 pixel screen over
 		// 0.25 s gives -1, so the target moves one screen height.
-		float num = -0.5f * touch.TotalDeltaPosition.y / ((float)Screen.height * (Time.time - this._startMovingTime));
+		float speed = -0.5f * touch.TotalDeltaPosition.y / (Screen.height * (Time.time - this._startMovingTime));
 		float currentYPosition = this._toYPosition;
-		this._toYPosition = this.LimitY(this._currentYPosition + num * this._screenWorldHeight);
+		this._toYPosition = this.LimitY(this._currentYPosition + speed * this._screenWorldHeight);
 		// If a new flick goes the same way as a scroll still running, the distance left from that
 		// scroll is added to the new target.
 		if ((currentYPosition > this._currentYPosition && this._toYPosition > currentYPosition) || (currentYPosition < this._currentYPosition && this._toYPosition < currentYPosition))
@@ -194,8 +194,8 @@ public class MapScroller
 	
 	private MapButton GetMapButton(Vector2 screenPos)
 	{
-		Vector3 vector = this._mapCamera.ScreenToWorldPoint(screenPos);
-		return this._mapViewController.GetMapButtonByPos(vector);
+		Vector3 worldPos = this._mapCamera.ScreenToWorldPoint(screenPos);
+		return this._mapViewController.GetMapButtonByPos(worldPos);
 	}
 	
 	private void SetCameraYPos(float y)
