@@ -183,9 +183,9 @@ public class ObjectsPool : AdvancedGameBehaviour
         }
         else
         {
-            foreach (var list in _pool.Values)
+            foreach (var pulledObjects in _pool.Values)
             {
-                objInfo = list.Find(o => o.Object == obj);
+                objInfo = pulledObjects.Find(o => o.Object == obj);
                 if (objInfo != null)
                     break;
             }
