@@ -18,16 +18,16 @@ public class PopupLastChance : BaseTargetPopup
 	protected override void Init()
 	{
 		base.Init();
-		Transform transform = Body.transform.Find("Body");
-		GameObject gameObject = Body.transform.Find("Panel").gameObject;
-		Vector3 localPosition = ConstantsForResolution.MixingStartPosition[GUIResolution.ResolutionIndex];
-		transform.GetComponent<TweenPosition>().from = localPosition;
-		TweenPosition component = gameObject.GetComponent<TweenPosition>();
+		Transform bodyTransform = Body.transform.Find("Body");
+		GameObject panelObject = Body.transform.Find("Panel").gameObject;
+		Vector3 startPosition = ConstantsForResolution.MixingStartPosition[GUIResolution.ResolutionIndex];
+		bodyTransform.GetComponent<TweenPosition>().from = startPosition;
+		TweenPosition panelTween = panelObject.GetComponent<TweenPosition>();
 		// Must be read before localPosition is overwritten below.
-		component.to = gameObject.transform.localPosition;
-		Vector3 localPosition2 = (component.from = localPosition);
-		gameObject.transform.localPosition = localPosition2;
-		transform.localPosition = localPosition2;
+		panelTween.to = panelObject.transform.localPosition;
+		Vector3 panelFrom = (panelTween.from = startPosition);
+		panelObject.transform.localPosition = panelFrom;
+		bodyTransform.localPosition = panelFrom;
 		_icon = Buttons["Buy"].transform.Find("BtnIcon").GetComponentInChildren<UISprite>();
 		_iconShow = Buttons["Show"].transform.Find("BtnIcon").GetComponentInChildren<UISprite>();
 	}
@@ -42,9 +42,9 @@ public class PopupLastChance : BaseTargetPopup
 		CreateTargets();
 		// The video is offered only when an ad is ready and the level's last chance is unused;
 		// otherwise Message2 is shown.
-		bool flag = Advertisement.IsReady("rewardedVideo") && !AppModel.LevelModel.ResultInfo.CurrentLevelResult.LastChanceUsed;
-		Buttons["Show"].gameObject.SetActive(flag);
-		Labels["Message2"].gameObject.SetActive(!flag);
+		bool canShowVideo = Advertisement.IsReady("rewardedVideo") && !AppModel.LevelModel.ResultInfo.CurrentLevelResult.LastChanceUsed;
+		Buttons["Show"].gameObject.SetActive(canShowVideo);
+		Labels["Message2"].gameObject.SetActive(!canShowVideo);
 		// Timed levels offer extra time and others extra moves. The video icon uses the "Free"
 		// variant.
 		_icon.spriteName = "BoosterIcon" + (AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? "Time" : "Moves");
@@ -55,7 +55,7 @@ public class PopupLastChance : BaseTargetPopup
 		Labels["AmountMoney"].text = GameDbController.Instance.GetMoney().ToString();
 		MoneyService.UpdateMoneyAction += UpdateMoneyLabel;
 		Statistic.FirstTimeWindowOpened("PopupLastChance");
-		Debug.Log("Show AD is available " + flag);
+		Debug.Log("Show AD is available " + canShowVideo);
 	}
 
 	protected override void Translate(IEvent @event = null)
