@@ -46,34 +46,34 @@ public class AnchorConfigure : MonoBehaviour
 		}
 		// With a UIAnchor, the position entry becomes its relative offset even when zero, and the
 		// anchor is enabled.
-		UIAnchor component = GetComponent<UIAnchor>();
-		if (component != null)
+		UIAnchor anchor = GetComponent<UIAnchor>();
+		if (anchor != null)
 		{
-			component.relativeOffset = Position[GUIResolution.ResolutionIndex].Value;
-			component.enabled = true;
+			anchor.relativeOffset = Position[GUIResolution.ResolutionIndex].Value;
+			anchor.enabled = true;
 		}
 		// Without an anchor, a zero position keeps the prefab's own local position.
 		if (Position[GUIResolution.ResolutionIndex].Value.x != 0f || Position[GUIResolution.ResolutionIndex].Value.y != 0f)
 		{
-			if (component == null)
+			if (anchor == null)
 			{
 				transform.localPosition = Position[GUIResolution.ResolutionIndex].Value;
 			}
 		}
-		UISprite component2 = GetComponent<UISprite>();
-		if (component2 == null)
+		UISprite sprite = GetComponent<UISprite>();
+		if (sprite == null)
 		{
 			return;
 		}
 		// Only the dimensions the sprite's aspect mode leaves free are set. The cast to int
 		// truncates the fraction.
-		if (component2.keepAspectRatio == UIWidget.AspectRatioSource.Free || component2.keepAspectRatio == UIWidget.AspectRatioSource.BasedOnWidth)
+		if (sprite.keepAspectRatio == UIWidget.AspectRatioSource.Free || sprite.keepAspectRatio == UIWidget.AspectRatioSource.BasedOnWidth)
 		{
-			component2.width = (int)Size[GUIResolution.ResolutionIndex].Value.x;
+			sprite.width = (int)Size[GUIResolution.ResolutionIndex].Value.x;
 		}
-		if (component2.keepAspectRatio == UIWidget.AspectRatioSource.Free || component2.keepAspectRatio == UIWidget.AspectRatioSource.BasedOnHeight)
+		if (sprite.keepAspectRatio == UIWidget.AspectRatioSource.Free || sprite.keepAspectRatio == UIWidget.AspectRatioSource.BasedOnHeight)
 		{
-			component2.height = (int)Size[GUIResolution.ResolutionIndex].Value.y;
+			sprite.height = (int)Size[GUIResolution.ResolutionIndex].Value.y;
 		}
 	}
 }
