@@ -39,9 +39,9 @@ public class PopupAwards : BasePopup
 	{
 		// Applied after MakePixelPerfect, and only money shrinks its icon. For example, a 64-pixel
 		// coin ends up 40 pixels wide.
-		float num = 1f;
+		float iconScale = 1f;
 		Labels["Amount"].text = "x" + meta.Count;
-		// Reset first so the previous award's scale does not compound with num.
+		// Reset first so the previous award's scale does not compound with iconScale.
 		_icon.transform.localScale = Vector3.one;
 		_icon.gameObject.SetActive(value: true);
 		// An unknown id keeps the previous sprite name.
@@ -79,14 +79,14 @@ public class PopupAwards : BasePopup
 			break;
 		case "money":
 			_icon.spriteName = "IconGold";
-			num = 0.625f;
+			iconScale = 0.625f;
 			break;
 		case "lifes":
 			_icon.spriteName = "IconHeart";
 			break;
 		}
 		_icon.MakePixelPerfect();
-		_icon.transform.localScale *= num;
+		_icon.transform.localScale *= iconScale;
 	}
 
 	protected override void Translate(IEvent @event = null)
