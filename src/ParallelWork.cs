@@ -13,9 +13,9 @@ public class ParallelWork : BaseFieldWork
 		: base(fieldView, command)
 	{
 		_works = new List<IFieldWork>();
-		foreach (ICommand command2 in command.Commands)
+		foreach (ICommand childCommand in command.Commands)
 		{
-			_works.Add(FieldWorkRegistry.CreateWorkForCommand(command2, fieldView));
+			_works.Add(FieldWorkRegistry.CreateWorkForCommand(childCommand, fieldView));
 		}
 	}
 
@@ -39,11 +39,11 @@ public class ParallelWork : BaseFieldWork
 
 	public override string ToString()
 	{
-		string text = base.ToString() + " {";
+		string description = base.ToString() + " {";
 		foreach (IFieldWork work in _works)
 		{
-			text = text + work + ",";
+			description = description + work + ",";
 		}
-		return text + "}";
+		return description + "}";
 	}
 }
