@@ -379,7 +379,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
     /// </summary>
     protected List<Index2D> GetAroundIndexes(Index2D index, bool withDiagonal = false)
     {
-        var list = new List<Index2D>
+        var aroundIndexes = new List<Index2D>
         {
             new Index2D(index.x - 1, index.y),
             new Index2D(index.x + 1, index.y),
@@ -389,7 +389,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
 
         if (withDiagonal)
         {
-            list.AddRange(new[]
+            aroundIndexes.AddRange(new[]
             {
                 new Index2D(index.x - 1, index.y - 1),
                 new Index2D(index.x + 1, index.y - 1),
@@ -398,7 +398,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
             });
         }
 
-        return list;
+        return aroundIndexes;
     }
 
     protected List<KeyValuePair<Index2D, ICell>> RemoveCellsArround(IEnumerable<Index2D> indexes)
@@ -555,17 +555,17 @@ public abstract class BaseCandyFieldState : ICandyFieldState
     {
         var spawneds = new List<KeyValuePair<Index2D, ICell>>();
 
-        foreach (var keyValuePair in spawnIndexesWithType)
+        foreach (var spawnIndexWithType in spawnIndexesWithType)
         {
-            if (_field.Cells.Contains(keyValuePair.Key))
+            if (_field.Cells.Contains(spawnIndexWithType.Key))
             {
-                var cell = _field.Cells.GetItem(keyValuePair.Key);
+                var cell = _field.Cells.GetItem(spawnIndexWithType.Key);
 
                 if (!cell.IsLockedForActions && cell.FindChild(typeof (FillerCell)) == null)
                 {
-                    var filler = new FillerCell(keyValuePair.Value);
+                    var filler = new FillerCell(spawnIndexWithType.Value);
                     cell.AddChild(filler);
-                    spawneds.Add(new KeyValuePair<Index2D, ICell>(keyValuePair.Key, filler));
+                    spawneds.Add(new KeyValuePair<Index2D, ICell>(spawnIndexWithType.Key, filler));
                 }
             }
         }
