@@ -147,8 +147,8 @@ public abstract class BaseCandyFieldState : ICandyFieldState
     {
         // The bounds checks come first so the lookups never get an index outside the 9x9 board.
         return
-            ((y >= 0 && y < 9)
-                && (x >= 0 && x < 9)
+            ((y >= 0 && y < FieldSettings.Height)
+                && (x >= 0 && x < FieldSettings.Width)
                 && (_field.Candies.GetItem(x, y) == null)
                 && _field.Cells.GetItem(x, y).IsAvailableForCandy);
     }
@@ -354,7 +354,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
                 aroundIndexes.Add(left);
             }
 
-            if (right.x < 9 && !indexesList.Contains(right))
+            if (right.x < FieldSettings.Width && !indexesList.Contains(right))
             {
                 aroundIndexes.Add(right);
             }
@@ -364,7 +364,7 @@ public abstract class BaseCandyFieldState : ICandyFieldState
                 aroundIndexes.Add(top);
             }
 
-            if (bottom.y < 9 && !indexesList.Contains(bottom))
+            if (bottom.y < FieldSettings.Height && !indexesList.Contains(bottom))
             {
                 aroundIndexes.Add(bottom);
             }
