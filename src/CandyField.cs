@@ -7,8 +7,8 @@ public class CandyField : ICandyField {
 
 	#region private  members
 
-	private readonly Matrix2D<ICandy> _candies = new Matrix2D<ICandy> (9, 9, default (Index2D));
-	private readonly Matrix2D<ICell> _cells = new Matrix2D<ICell> (9, 9, default (Index2D));
+	private readonly Matrix2D<ICandy> _candies = new Matrix2D<ICandy> (FieldSettings.Width, FieldSettings.Height, default (Index2D));
+	private readonly Matrix2D<ICell> _cells = new Matrix2D<ICell> (FieldSettings.Width, FieldSettings.Height, default (Index2D));
 	private Dictionary<int, List<Index2D>> _spawnPointsByRow;
 	private List<Index2D> _portalEnters;
 	private HashSet<Index2D> _activatedSpecialCandiesCash = new HashSet<Index2D> ();
@@ -48,8 +48,8 @@ public class CandyField : ICandyField {
 			HashSet<Index2D> result = new HashSet<Index2D> ();
 			// The scan assumes a 9 by 9 board, matching the fixed size the matrices are created
 			// with.
-			for (int i = 0; i < 9; i++) {
-				for (int j = 0; j < 9; j++) {
+			for (int i = 0; i < FieldSettings.Width; i++) {
+				for (int j = 0; j < FieldSettings.Height; j++) {
 					ICandy candy = _candies.GetItem (i, j);
 					if (candy is ISpecialCandy && (candy as ISpecialCandy).IsActivated) {
 						result.Add (new Index2D (i, j));
