@@ -58,8 +58,8 @@ public static class CandyFieldCombinations {
 		Matrix2D<ICandy> candies = field.Candies;
 		Matrix2D<ICell> cells = field.Cells;
 
-		for (int x = 0; x < 9; x++) {
-			for (int y = 0; y < 9; y++) {
+		for (int x = 0; x < FieldSettings.Width; x++) {
+			for (int y = 0; y < FieldSettings.Height; y++) {
 				ICandy candy = candies.GetItem (x, y);
 				
 				if (!CandyFieldHelper.CandyIsAvailable (cells, candies, new Index2D (x, y))) {
@@ -128,8 +128,8 @@ public static class CandyFieldCombinations {
 		Matrix2D<ICandy> candies = field.Candies;
 		Matrix2D<ICell> cells = field.Cells;
 		
-		for (int x = 0; x < 9; x++) {
-			for (int y = 0; y < 9; y++) {
+		for (int x = 0; x < FieldSettings.Width; x++) {
+			for (int y = 0; y < FieldSettings.Height; y++) {
 				ICandy candy = candies.GetItem (x, y);
 				
 				if (!CandyFieldHelper.CandyIsAvailable (cells, candies, new Index2D (x, y))) {
