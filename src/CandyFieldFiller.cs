@@ -61,8 +61,8 @@ public static class CandyFieldFiller {
 				return false;
 			}
 			int filledCount = 0;
-			for (int y = 0; y < 9; y ++) {
-				for (int x = 0; x < 9; x ++) {
+			for (int y = 0; y < FieldSettings.Height; y ++) {
+				for (int x = 0; x < FieldSettings.Width; x ++) {
 					var index = new Index2D (x, y);
 					// The slots map is indexed [y][x], row first.
 					if (IsAvailable (_cells, _candies, index)) {
