@@ -16,9 +16,9 @@ public class CandyFieldHelper
     public static void Fill(Matrix2D<ICell> cells, Matrix2D<ICandy> candies, IsAvailable isAvailable, GetStartColor startColor, GetColorByIgnored getAlternativeColor, Action<int, int, CandyColors?> writeItem, bool fieldIsEmpty = true)
     {
         List<int> ignoredColors = new List<int>();
-        for (int y = 0; y < 9; y++)
+        for (int y = 0; y < FieldSettings.Height; y++)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < FieldSettings.Width; x++)
             {
                 if (!isAvailable(cells, candies, new Index2D(x, y))) 
                     continue;
