@@ -27,7 +27,7 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
         {
             // One twist per started 5 seconds left, e.g. 12 s gives ceil(2.4) = 3. Otherwise one
             // twist per remaining move.
-            int twistsCount = AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Mathf.CeilToInt(AppModel.LevelModel.ControllerTimeLeft / 5f) : _levelProvider.LevelStats.LeftMoves;
+            int twistsCount = AppModel.LevelModel.Metadata.IsTimeLimitedLevel ? Mathf.CeilToInt(AppModel.LevelModel.ControllerTimeLeft / FieldSettings.BonusWinTwistForSeconds) : _levelProvider.LevelStats.LeftMoves;
             _levelProvider.LevelStats.WinTwistsCount = twistsCount;
             // Set before creating, so a later pass with no specials reaches
             // GameEndedCandyFieldState.
@@ -48,9 +48,9 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
         _levelProvider.LevelStats.FinishCandyMoves = _levelProvider.LevelStats.CandyMoves;
 
         List<Index2D> candyIndexes = new List<Index2D>();
-        for (int x = 0; x < 9; x++)
+        for (int x = 0; x < FieldSettings.Width; x++)
         {
-            for (int y = 0; y < 9; y++)
+            for (int y = 0; y < FieldSettings.Height; y++)
             {
                 ICandy candy = _field.Candies[x, y];
                 if (candy != null && candy is OrdynaryCandy && !_field.Cells[x, y].CandyIsDisabled)
@@ -81,7 +81,7 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
             {
                 // Each changed candy takes 5 s off the shown timer, never below 0, matching the 5
                 // s per twist above.
-                AppModel.LevelModel.ViewTimeLeft = Mathf.Max(0, AppModel.LevelModel.ViewTimeLeft - 5f);
+                AppModel.LevelModel.ViewTimeLeft = Mathf.Max(0, AppModel.LevelModel.ViewTimeLeft - FieldSettings.BonusWinTwistForSeconds);
             };
         }
         else
@@ -104,9 +104,9 @@ public class GameEndingCandyFieldState : BaseCandyFieldState
         // Every enabled special candy is activated at once. The result is true only if at least
         // one fired.
         List<Index2D> candyIndexes = new List<Index2D>();
-        for (int x = 0; x < 9; x++)
+        for (int x = 0; x < FieldSettings.Width; x++)
         {
-            for (int y = 0; y < 9; y++)
+            for (int y = 0; y < FieldSettings.Height; y++)
             {
                 if (_field.Candies[x, y] is ISpecialCandy && !_field.Cells[x, y].CandyIsDisabled)
                 {
