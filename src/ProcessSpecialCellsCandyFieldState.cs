@@ -338,7 +338,7 @@ public class ProcessSpecialCellsCandyFieldState : BaseCandyFieldState
 
 	private bool CellAvailableForJelly(ICell cell, int x, int y)
 	{
-		if (y >= 0 && y < 9 && x >= 0 && x < 9 && base._field.Candies.GetItem(x, y) != null && !cell.IsLockedForActions)
+		if (y >= 0 && y < FieldSettings.Height && x >= 0 && x < FieldSettings.Width && base._field.Candies.GetItem(x, y) != null && !cell.IsLockedForActions)
 		{
 			return true;
 		}
