@@ -74,9 +74,9 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 		}
 		bool result = false;
 		// The board is taken as 9x9 here; the spawn and start scans below use the same bounds.
-		for (int x = 0; x < 9; x++)
+		for (int x = 0; x < FieldSettings.Width; x++)
 		{
-			for (int y = 0; y < 9; y++)
+			for (int y = 0; y < FieldSettings.Height; y++)
 			{
 				if (IsStuckFruitCandyAtPosition(x, y) && FindAvailableDiagonalCell(x, y, ignoreTopFilling: true).HasValue)
 				{
@@ -94,9 +94,9 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 
 	private bool FieldContainsNotFilledCells()
 	{
-		for (int x = 0; x < 9; x++)
+		for (int x = 0; x < FieldSettings.Width; x++)
 		{
-			for (int y = 0; y < 9; y++)
+			for (int y = 0; y < FieldSettings.Height; y++)
 			{
 				FreeCell freeCell = _field.Cells.GetItem(x, y) as FreeCell;
 				// Cells locked for actions or unable to hold a candy never count as unfilled.
@@ -128,7 +128,7 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 			// next start cell.
 			_teleportedByIndex.Clear();
 		}
-		maxSpawnTimeout = maxMovedCount * 0.024f;
+		maxSpawnTimeout = maxMovedCount * FieldSettings.FallCandiesDelay;
 		return commands;
 	}
 
@@ -201,14 +201,14 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 		System.Nullable<Index2D> nextIndex = GetTeleportCandyIndex(endX, endY);
 		if (movedDown || nextIndex.HasValue)
 		{
-			commands.Add(new MoveCandyCommand(new Index2D(x, y), new Index2D(endX, endY), previosMovedCount * 0.024f, deletedCellIndexes, nextIndex.HasValue));
+			commands.Add(new MoveCandyCommand(new Index2D(x, y), new Index2D(endX, endY), previosMovedCount * FieldSettings.FallCandiesDelay, deletedCellIndexes, nextIndex.HasValue));
 		}
 		float startDelay = 0f;
 		if (nextIndex.HasValue)
 		{
 			// Candies through the same portal are spaced 0.06s apart. Example: 3rd in chain, 2
 			// already sent: 3*0.024 + 2*0.06 = 0.192.
-			startDelay = previosMovedCount * 0.024f + GetTeleportedCount(nextIndex.Value) * 0.06f;
+			startDelay = previosMovedCount * FieldSettings.FallCandiesDelay + GetTeleportedCount(nextIndex.Value) * FieldSettings.OneCellMovingTime;
 		}
 		List<Index2D> teleportedThrough = new List<Index2D>();
 		while (nextIndex.HasValue)
@@ -220,7 +220,7 @@ public class MovingCandyFieldState : BaseMovingCandyFieldState
 			commands.Add(teleportMoveInCommand);
 			IncreseTeleportedCount(nextIndex.Value);
 			// The next leg waits for the previous one, at 0.06s per cell of distance fallen.
-			startDelay += new Vector2(nextIndex.Value.x - endX, nextIndex.Value.y - endY).magnitude * 0.06f;
+			startDelay += new Vector2(nextIndex.Value.x - endX, nextIndex.Value.y - endY).magnitude * FieldSettings.OneCellMovingTime;
 			System.Nullable<Index2D> teleportCandyIndex = GetTeleportCandyIndex(endX, endY);
 			// Stops when the next portal has already been used on this trip, so portal loops
 			// cannot repeat forever.
