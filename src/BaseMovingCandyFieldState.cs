@@ -252,8 +252,8 @@ public class BaseMovingCandyFieldState : BaseCandyFieldState
         if (_levelProvider.LevelStats.SpawnedFruitsCount <= 0)
             return false;
 
-        for (int x = 0; x < 9; ++x)
-            for (int y = 0; y < 9; ++y)
+        for (int x = 0; x < FieldSettings.Width; ++x)
+            for (int y = 0; y < FieldSettings.Height; ++y)
                 if (IsStuckFruitCandyAtPosition(x, y))
                     if (FindAvailableDiagonalCell(x, y, true) != null)
                         return true;
@@ -265,7 +265,7 @@ public class BaseMovingCandyFieldState : BaseCandyFieldState
     {
         // Prints the nine candies at this x over y 0..8, with 0 for any candy that has no colour.
         string str = "row x = " + x + " : ";
-        for (int j = 0; j < 9; ++j)
+        for (int j = 0; j < FieldSettings.Height; ++j)
         {
             var candy = _field.Candies.GetItem(x, j);
             str += (candy is BaseColoredCandy) ? (candy as BaseColoredCandy).Color.ToString() : "0";
