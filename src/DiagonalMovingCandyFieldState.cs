@@ -36,7 +36,7 @@ public class DiagonalMovingCandyFieldState : BaseMovingCandyFieldState
 
         for (int x = forwardXDirectionValue; _forwardXDirection ? x <= backwordXDirectionValue : x >= backwordXDirectionValue; x += _forwardXDirection ? 1 : -1)
         {
-            for (int y = 0; y < 9; y++)
+            for (int y = 0; y < FieldSettings.Height; y++)
             {
                 var diagonalIndex = new Index2D(x, y);
                 // Only empty cells that no vertical fall can reach take a diagonal candy.
