@@ -46,7 +46,7 @@ public class MoveCandiesWork : BaseFieldWork
 			// The delay grows as the row gets further above yTo, so with the 0.024 step a candy
 			// two rows up starts 0.048 later; the last flag is true only for moves with no
 			// horizontal part.
-			GameTweenManager.Instance.MoveCandyTween(candy, ((float)yTo - y) * 0.024f, percent, 0.53999996f, (Vector3)new Vector2(candy.transform.localPosition.x + delta.x, candy.transform.localPosition.y + delta.y), Mathf.Abs(delta.x - 0f) < 0.1f, OnTweenFinished);
+			GameTweenManager.Instance.MoveCandyTween(candy, ((float)yTo - y) * FieldSettings.FallCandiesDelay, percent, 0.53999996f, (Vector3)new Vector2(candy.transform.localPosition.x + delta.x, candy.transform.localPosition.y + delta.y), Mathf.Abs(delta.x - 0f) < 0.1f, OnTweenFinished);
 			_total++;
 			_fieldView.CandyViews.SetItem(x + _command.DeltaMove.x, y + _command.DeltaMove.y, candy);
 			_fieldView.CandyViews.SetItem(x, y, null);
