@@ -26,7 +26,7 @@ public class MoveInCandiesWork : BaseFieldWork
 	{
 		// Delay between spawned candies: 0.15 for new candies and 0.084 otherwise, added once per
 		// index i.
-		float delayStep = 0.06f + (_command.IsNewCandies ? 0.09f : 0.024f);
+		float delayStep = FieldSettings.OneCellMovingTime + (_command.IsNewCandies ? FieldSettings.FallNewCandiesDelay : FieldSettings.FallCandiesDelay);
 		for (int i = 0; i < _command.Candies.Count; i++)
 		{
 			// Candy i starts MoveDeltaY - i rows from the spawn cell; with MoveDeltaY 3 the first
