@@ -30,7 +30,7 @@ public class MoveOutCandiesWork : BaseFieldWork
 			float percent = travelRows / 9f;
 			Vector2 delta = new Vector2(0f, (0f - travelRows) * _fieldView.FieldDimensions.y / 9f);
 			// Lower rows start first, and each row above waits a further 0.024.
-			SetTween(x, y, percent, _command.StartTimeout + 0.024f * (yTo - y), delta);
+			SetTween(x, y, percent, _command.StartTimeout + FieldSettings.FallCandiesDelay * (yTo - y), delta);
 		}
 	}
 
