@@ -12,7 +12,7 @@ public class TwistRemoveCandiesSubWork : BaseGroupedRemoveCandiesSubWork {
         _maxPositionFromTwist = CalcMaxPositionFormTwist(Command.Source.SourceIndex);
         RemoveCandiesAndCellsInPositonFromSource(Command.Source.SourceIndex, 0);
         _nextPositionFromTwist = 1;
-        _timeoutToRemove = 0.25f;
+        _timeoutToRemove = FieldSettings.TwistRemovingTimeout;
     }
 
     public override void ProcessWork() {
@@ -25,7 +25,7 @@ public class TwistRemoveCandiesSubWork : BaseGroupedRemoveCandiesSubWork {
             return;
         }
         RemoveCandiesAndCellsInPositonFromSource(Command.Source.SourceIndex, _nextPositionFromTwist);
-        _timeoutToRemove = 0.05f;
+        _timeoutToRemove = FieldSettings.TwistRemovingDelay;
         _nextPositionFromTwist++;
     }
 
