@@ -33,7 +33,7 @@ public class BeeLineRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
         _maxPositionFromTwist = CalcMaxPositionFormTwist(targetIndex);
         RemoveCandiesAndCellsInPositonFromSource(targetIndex, 0);
         _nextPositionFromTwist = 1;
-        _timeoutToRemove = 0.25f;
+        _timeoutToRemove = FieldSettings.TwistRemovingTimeout;
         _doneBeesCount++;
     }
 
@@ -56,7 +56,7 @@ public class BeeLineRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
             return;
         }
         RemoveCandiesAndCellsInPositonFromSource(_targetIndex, _nextPositionFromTwist);
-        _timeoutToRemove = 0.05f;
+        _timeoutToRemove = FieldSettings.TwistRemovingDelay;
         _nextPositionFromTwist++;
     }
 
