@@ -19,7 +19,7 @@ public class BeeSquareRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
 
     protected override void OnBeeAttack(Index2D targetIndex) {
         new PlayEffectWork(_fieldView, new PlayEffectCommand(PlayEffectCommand.Effects.CrossBlow, targetIndex, 
-            0.25f));
+            FieldSettings.BeeAttackExplosionEffectStartTimeout));
         // The clearing and the explosion start 0.4 s after the strike. Until then nothing is
         // removed, so base.IsDone does not hold the work back.
         TaskManager.Instance.AddTask(new RunActionTask(() => {
@@ -27,7 +27,7 @@ public class BeeSquareRemoveCandiesSubWork : BaseBeeRemoveCandiesSubWork {
             RemoveAllCandiesAndCells(Command);
             var options = (int)Command.Source.AdditionalData2;
             _endExplosionTime = PlayExplosionAnimation(targetIndex, options);
-        }), 0.4f);
+        }), FieldSettings.BeeAttackExplosionWaveStartTimeout);
     }
 
     protected override void OnBeeAttackComplete() {
