@@ -21,7 +21,7 @@ public class CrossTwistRemoveCandiesSubWork : BaseRemoveCandiesSubWork {
         for (int i = 0; i < firstBlowRadius; i++) {
             RemoveCandies(i, true);
         }
-        _timeoutToRemove = 0.4f;
+        _timeoutToRemove = FieldSettings.CrossTwistBlowTime;
     }
 
     private void CalcMaxPositionFormSource() {
@@ -53,7 +53,7 @@ public class CrossTwistRemoveCandiesSubWork : BaseRemoveCandiesSubWork {
             indexes.ForEach(index => RemoveCandyWithCellsIfExists(index, null));
         }
         // Every step resets the pause to 0.06 s, including the immediate first rings.
-        _timeoutToRemove = 0.06f;
+        _timeoutToRemove = FieldSettings.CrossTwistRemovingDelay;
         if (horisontal) {
             _nextXPositionFromTwist = positionFromTwist + 1;
         } else {
