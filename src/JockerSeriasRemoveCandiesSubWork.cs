@@ -23,12 +23,12 @@ public class JockerSeriasRemoveCandiesSubWork : BaseJockerRemoveCandiesSubWork {
     private void RemoveNextWithEffect() {
         while (_currentIndexToRemove < _indexesToRemove.Count && 
             !RemoveCandyWithEffectIfExists(_indexesToRemove[_currentIndexToRemove++])) ;
-        _removeTimeout = 0.1f;
+        _removeTimeout = FieldSettings.JockerSeriasRemoveDelay;
     }
 
     private void PlayNextEffect() {
         ActivateCandyWithEffect(_effectsToPlay[_currentIndexToPlayEffect++]);
-        _removeTimeout = 0.1f;
+        _removeTimeout = FieldSettings.JockerSeriasRemoveDelay;
     }
 
     public override void ProcessWork() {
