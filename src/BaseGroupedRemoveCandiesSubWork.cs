@@ -49,7 +49,7 @@ public class BaseGroupedRemoveCandiesSubWork : BaseRemoveCandiesSubWork
                     // The push is 0.4 cell at the source and fades to nothing at half the field
                     // diagonal. A candy on the source's row or column moves only along the other
                     // axis.
-                    float alpha = Mathf.Clamp((1 - 2 * direction.magnitude / _fieldView.FieldDimensions.magnitude) * 0.4f, 0f, 1f);
+                    float alpha = Mathf.Clamp((1 - 2 * direction.magnitude / _fieldView.FieldDimensions.magnitude) * FieldSettings.CrossExplosionCellPercent, 0f, 1f);
                     Vector3 dest = candy.transform.localPosition + alpha * oneCellSize * new Vector3(x == sourceIndex.x ? 0f : Mathf.Sign(direction.x), y == sourceIndex.y ? 0f : Mathf.Sign(direction.y));
                     // Zero delay within removeRadius+1 cells, then growing with distance, capped
                     // at 0.5 s.
@@ -62,7 +62,7 @@ public class BaseGroupedRemoveCandiesSubWork : BaseRemoveCandiesSubWork
                 }
             }
         });
-        return Time.time + 0.5f + maxTimeout;
+        return Time.time + FieldSettings.CrossExplosionEffectTime + maxTimeout;
     }
 
     protected void RemoveCandiesAndCellsInPositonFromSource(Index2D sourceIndex, int positionFromSource)
