@@ -22,7 +22,7 @@ public class BlastBombWork : BaseFieldWork
 
         GameSoundsManager.PlayBombExplosionEffect();
         // Candies are thrown out 0.3 s after the blast starts.
-        TaskManager.Instance.AddTask(new RunActionTask(BlastOutAllCandies), 0.3f);
+        TaskManager.Instance.AddTask(new RunActionTask(BlastOutAllCandies), FieldSettings.BombBlastStartTimeout);
     }
 
     private void BlastOutAllCandies()
@@ -52,14 +52,14 @@ public class BlastBombWork : BaseFieldWork
                     // Farther candies wait longer, up to 0.5 s extra from distance plus up to 1 s
                     // of random jitter. A candy one cell away gets only the jitter.
                     var delay = 0.5f * Mathf.Clamp(((dir).magnitude - oneCellSize) / _fieldView.FieldDimensions.magnitude, 0f, 1f) +
-                                UnityEngine.Random.Range(0f, 1f);
+                                UnityEngine.Random.Range(0f, FieldSettings.BombBlastCandiesEffectInMaxBonusTimeout);
                     var angleRad = moveOutAngle * Mathf.Deg2Rad;
                     var closeDir = new Vector2(Mathf.Cos(angleRad), Mathf.Sin(angleRad));
                     // Each target is 15 cell sizes out from the bomb, at an angle 29 degrees past
                     // the previous one: 0, 29, 58 and so on.
-                    var moveOutPos = bombPos + oneCellSize * closeDir * 15;
-                    GameTweenManager.Instance.BlastBombCandyTween(candy, bombPos, moveOutPos, delay, UnityEngine.Random.Range(0f, 0.15f));
-                    moveOutAngle += 29f;
+                    var moveOutPos = bombPos + oneCellSize * closeDir * FieldSettings.OutOfFieldCellsCount;
+                    GameTweenManager.Instance.BlastBombCandyTween(candy, bombPos, moveOutPos, delay, UnityEngine.Random.Range(0f, FieldSettings.BombBlastCandiesEffectOutMaxBonusTimeout));
+                    moveOutAngle += FieldSettings.BombBlastDeltaAngle;
                 }
             }
         });
