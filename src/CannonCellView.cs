@@ -70,7 +70,7 @@ public class CannonCellView : BaseCellView {
         _cannon.GetComponent<ObjectRotator>().OnRotated -= OnCannonRotated;
         _cannon.GetComponent<Animation>().Play();
         // The 0.6 s delay is unscaled, so it is not affected by time scale.
-        TaskManager.Instance.AddTask(new GameFieldActionTask(OnStrikeReady), 0.6f, null, TaskManager.TimeoutMode.Unscaled);
+        TaskManager.Instance.AddTask(new GameFieldActionTask(OnStrikeReady), FieldSettings.CannonStrikeTimeout, null, TaskManager.TimeoutMode.Unscaled);
     }
 
     private void OnStrikeReady() {
