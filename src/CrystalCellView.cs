@@ -26,13 +26,13 @@ public class CrystalCellView : BaseCellView {
 		TaskManager.Instance.AddTask(new GameFieldActionTask(delegate {
 			effectGO.SetActive(true);
 			GameTweenManager.Instance.CrystalStrikeEffectTween(effectGO, new Vector3(targetPos.x, targetPos.y, effectGO.transform.position.z));
-		}), 0.33f);
+		}), FieldSettings.CrystalStrikeTimeout);
 		TaskManager.Instance.AddTask(new GameFieldActionTask(delegate {
 			effectGO.transform.Find("GlowCircle").gameObject.SetActive(false);
 			flashAnimation.Play();
-		}), 0.33f + 0.15f);
+		}), FieldSettings.CrystalStrikeTimeout + FieldSettings.CrystalStrikeTime);
 		TaskManager.Instance.AddTask(new GameFieldActionTask(delegate {
 			Destroy(effectGO);
-		}), RemoveStrikeEffectTimeout+0.33f+0.15f);
+		}), RemoveStrikeEffectTimeout+FieldSettings.CrystalStrikeTimeout+FieldSettings.CrystalStrikeTime);
 	}
 }
