@@ -22,7 +22,7 @@ public class GumCellView : BaseCellView {
             TaskManager.Instance.AddTask(new GameFieldActionTask(delegate {
                 EffectsManager.PlayEffect("MaskDestroyParticles", transform.position - new Vector3(0, 0, 1));
                 base.Destroy();
-            }), 0.33f);
+            }), FieldSettings.GumRemoveTimeout);
         }
         else {
             EffectsManager.PlayEffect("MaskExplodeParticles", transform.position - new Vector3(0, 0, 1));
