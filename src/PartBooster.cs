@@ -65,7 +65,7 @@ public class PartBooster : PartInapp
 
 		// Blinks exactly when five moves remain, only past level 5 and while the game is still
 		// running.
-		if (((PlayerMovesCountChangedEvent) @event).MovesCountLeft == 5f && 
+		if (((PlayerMovesCountChangedEvent) @event).MovesCountLeft == FieldSettings.BlinkBonusMovesBoosterOnMovesLeft && 
 			enabled && 
 			GameplaySettings.Level > 5 && 
 			!AppModel.LevelModel.GameIsEnding)
@@ -146,7 +146,7 @@ public class PartBooster : PartInapp
 	{
 		// Re-arms itself: starts blinking at 15 seconds or less, then stops and waits again once
 		// time rises above 15.
-		AddLoadAction(StartTimerBlink, () => AppModel.LevelModel.ViewTimeLeft <= 15f);
+		AddLoadAction(StartTimerBlink, () => AppModel.LevelModel.ViewTimeLeft <= FieldSettings.BlinkBonusTimeBoosterOnTimeLeft);
 	}
 
 	private void StartTimerBlink()
@@ -161,7 +161,7 @@ public class PartBooster : PartInapp
 			              StopBlink();
 			              SetupTimerBlink();
 		              },
-		              () => AppModel.LevelModel.ViewTimeLeft > 15f);
+		              () => AppModel.LevelModel.ViewTimeLeft > FieldSettings.BlinkBonusTimeBoosterOnTimeLeft);
 	}
 
 	private void OnClick()
