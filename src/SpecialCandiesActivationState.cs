@@ -158,7 +158,7 @@ public class SpecialCandiesActivationState : BaseCandyFieldState
 		SpecialCandyMatchInfo specialCandyMatchInfo = candyMatcher.OnCandyMatched(candy, index, base._field, base._levelProvider);
 		// Each special candy in the round starts 0.05s after the previous one's removal. Example:
 		// 3rd candy = 0.10s.
-		float timeout = 0.05f * removeCommand.Commands.Count;
+		float timeout = FieldSettings.SpecialCandiesRowActivationTimeout * removeCommand.Commands.Count;
 		if (specialCandyMatchInfo.EffectCommand != null)
 		{
 			specialCandyMatchInfo.EffectCommand.Timeout = timeout;
