@@ -104,15 +104,15 @@ public class GameTweenManager : MonoBehaviour {
     }
   
     public void RemoveCandyTween(ICandyView target, Action<ICandyView> callback = null) {
-        new BaseCandyTween().Start(target, 0, 0.09f, target.transform.localScale * 0.01f, _removeCandyCurve, callback, UITweener.Method.Linear);
+        new BaseCandyTween().Start(target, 0, FieldSettings.RemoveCandiesTime, target.transform.localScale * 0.01f, _removeCandyCurve, callback, UITweener.Method.Linear);
     }
 
     public void RemoveCandyTween(GameObject target, Action<GameObject> callback = null) {
-        new BaseTween().Start(target, 0, 0.09f, target.transform.localScale * 0.01f, _removeCandyCurve, callback, UITweener.Method.Linear);
+        new BaseTween().Start(target, 0, FieldSettings.RemoveCandiesTime, target.transform.localScale * 0.01f, _removeCandyCurve, callback, UITweener.Method.Linear);
     }
 
     public void MixingCandyTween(ICandyView target, Vector3 finish, Action<ICandyView> callback = null) {
-        new BaseCandyTween().Start(target, 0, 0.12f, finish, _mixingCandyCurve, callback, UITweener.Method.Linear);
+        new BaseCandyTween().Start(target, 0, FieldSettings.RemoveCandiesOnRandomizingTime, finish, _mixingCandyCurve, callback, UITweener.Method.Linear);
     }
 
     public void ChangeCandyTween(ICandyView target, Action<ICandyView> callback = null) {
@@ -139,9 +139,9 @@ public class GameTweenManager : MonoBehaviour {
     private void CandyBounceTweens(ICandyView target, Action<ICandyView> callback = null) {
         // Bounces from the world position where the move ended, up by 0.09.
         var startPos = target.transform.position;
-        var height = 0.09f;
+        var height = FieldSettings.CandiesBounceDY;
 
-        new MoveCandyTween().Start(target, 0, 0.2f, startPos + new Vector3(0, height), _candiesBounceUpCurve, callback, UITweener.Method.Linear);
+        new MoveCandyTween().Start(target, 0, FieldSettings.CandiesBounceTime, startPos + new Vector3(0, height), _candiesBounceUpCurve, callback, UITweener.Method.Linear);
 
     }
 
@@ -209,14 +209,14 @@ public class GameTweenManager : MonoBehaviour {
     public void SwitchFirstCandyTween(ICandyView target, Vector3 finish, Action<ICandyView> callback = null) {
         // Position and scale run side by side: scale reaches 1.5 in 0.09 s, then returns to 1 in
         // another 0.09 s, matching the 0.18 s move. The callback is tied to the move only.
-        new MoveCandyTween().Start(target, 0, 0.18f, finish, _switchCandyCurve, callback, UITweener.Method.Linear);
+        new MoveCandyTween().Start(target, 0, FieldSettings.SwitchingCandiesTime, finish, _switchCandyCurve, callback, UITweener.Method.Linear);
         new BaseCandyTween().Start(target, 0, 0.09f, Vector3.one * 1.5f, _switchCandyScaleCurve, view => {
             new BaseCandyTween().Start(target, 0, 0.09f, Vector3.one, _switchCandyScaleCurve, null, UITweener.Method.Linear);
         }, UITweener.Method.Linear);
     }
 
     public void SwitchSecondCandyTween(ICandyView target, Vector3 finish, Action<ICandyView> callback = null) {
-        new MoveCandyTween().Start(target, 0, 0.18f, finish, _switchCandyCurve, callback, UITweener.Method.Linear);
+        new MoveCandyTween().Start(target, 0, FieldSettings.SwitchingCandiesTime, finish, _switchCandyCurve, callback, UITweener.Method.Linear);
         // Mirror of the first candy, shrinking to 0.5 so the two swapped pieces look to pass at
         // different depths.
         new BaseCandyTween().Start(target, 0, 0.09f, Vector3.one * 0.5f, _switchCandyScaleCurve, view => {
@@ -231,19 +231,19 @@ public class GameTweenManager : MonoBehaviour {
     }
 
     public void ExplosionCandyTween(ICandyView target, Vector3 explPos, float timeout = 0, Action<ICandyView> callback = null) {
-        new MoveCandyTween().Start(target, timeout, 0.5f, explPos, _bearExplosionCurve, callback, UITweener.Method.Linear);
+        new MoveCandyTween().Start(target, timeout, FieldSettings.CrossExplosionEffectTime, explPos, _bearExplosionCurve, callback, UITweener.Method.Linear);
     }
 
     public void BlastBombCandyTween(ICandyView target, Vector3 explPos, Vector3 targetPos, float startTimeout = 0, float moveOutTimeout = 0, Action<ICandyView> callback = null) {
         // Two stages: fly to explPos, wait, then fly out to targetPos. Only the second stage calls
         // callback.
-        new MoveCandyTween().Start(target, startTimeout, 0.4f, explPos, _bombBlastInCandyCurve, obj => {
+        new MoveCandyTween().Start(target, startTimeout, FieldSettings.BombBlastCandiesEffectInTime, explPos, _bombBlastInCandyCurve, obj => {
             var task = new RunActionTask(() => {
-                new MoveCandyTween().Start(target, moveOutTimeout, 0.5f, targetPos, _bombBlastOutCandyCurve, callback, UITweener.Method.Linear);
+                new MoveCandyTween().Start(target, moveOutTimeout, FieldSettings.BombBlastCandiesEffectOutTime, targetPos, _bombBlastOutCandyCurve, callback, UITweener.Method.Linear);
             });
             // 3.2 s is counted from the start of the blast, so the pause is shortened by
             // startTimeout; a startTimeout above 3.2 gives a negative delay.
-            TaskManager.Instance.AddTask(task, 3.2f - startTimeout);
+            TaskManager.Instance.AddTask(task, FieldSettings.BombBlastCandiesEffectOutTimeout - startTimeout);
         }, UITweener.Method.Linear);
     }
 
@@ -251,7 +251,7 @@ public class GameTweenManager : MonoBehaviour {
     /// explPos is not used; the beads go straight to targetPos.
     /// </summary>
     public void BlastBeadsTween(GameObject target, Vector3 explPos, Vector3 targetPos, float startTimeout = 0, Action<GameObject> callback = null) {
-        new MoveTween().Start(target, startTimeout, 1f, targetPos, _bombBlastOutCandyCurve, callback, UITweener.Method.Linear);
+        new MoveTween().Start(target, startTimeout, FieldSettings.BeadsBlastEffectTime, targetPos, _bombBlastOutCandyCurve, callback, UITweener.Method.Linear);
 
     }
 
@@ -274,32 +274,32 @@ public class GameTweenManager : MonoBehaviour {
     }
 
     public void CrystalStrikeEffectTween(GameObject effect, Vector3 targetPos) {
-        new MoveTween().Start(effect, 0, 0.15f, targetPos, _crystalStrikeCurve, null, UITweener.Method.Linear);
+        new MoveTween().Start(effect, 0, FieldSettings.CrystalStrikeTime, targetPos, _crystalStrikeCurve, null, UITweener.Method.Linear);
     }
 
     public void RotateCannonTween(GameObject cannon, Vector3 finish, Action<GameObject> callback = null) {
         var tween = new RotateTween();
-        tween.Start(cannon, 0.35f, finish, _cannonRotationCurve, callback, UITweener.Method.Linear);
+        tween.Start(cannon, FieldSettings.CannonRotationSpeed, finish, _cannonRotationCurve, callback, UITweener.Method.Linear);
     }
     #region CannonBoosterTween
     public void StrikeCannonTween(GameObject shell, float distance, Vector3 targetPos, Action<GameObject> callback = null) {
         // Move and spin share the time 0.04 per unit of distance; only the move gets callback.
-        new MoveTween().Start(shell, 0, 0.04f * distance, targetPos, _cannonStrikeCurve, callback, UITweener.Method.Linear);
+        new MoveTween().Start(shell, 0, FieldSettings.CannonBaseStrikeTime * distance, targetPos, _cannonStrikeCurve, callback, UITweener.Method.Linear);
         var rotateTween = new RotateTween();
         // Second argument of RotateTween.Start is the duration, not a speed.
-        rotateTween.Start(shell, 0.04f * distance, new Vector3(0, 0, 360), _cannonRotationCurve, null, UITweener.Method.Linear);
+        rotateTween.Start(shell, FieldSettings.CannonBaseStrikeTime * distance, new Vector3(0, 0, 360), _cannonRotationCurve, null, UITweener.Method.Linear);
     }
     #endregion
     #region SmallMudBooster
     public void StrikeMudTween(GameObject shell, float distance, Vector3 targetPos, Action<GameObject> callback = null) {
         // Scale runs to 1 for the first two thirds of the flight, then to half size for the last
         // third. With distance 2: 0.6 s in total, 0.4 s then 0.2 s.
-        var time = 0.3f * distance;
+        var time = FieldSettings.MudBaseStrikeTime * distance;
         new MoveTween().Start(shell, 0, time, targetPos, _mudStrikeCurve, callback, UITweener.Method.Linear);
         var rotateTween = new RotateTween();
         rotateTween.Start(shell, time, new Vector3(0, 0, 360), _mudRotationCurve, null, UITweener.Method.Linear);
         new BaseTween().Start(shell, 0, time * 2 / 3, Vector3.one, _mudScaleCurve, obj => {
-            new BaseTween().Start(obj, 0, time / 3, Vector3.one * 0.5f, _mudScaleOutCurve, null, UITweener.Method.Linear);
+            new BaseTween().Start(obj, 0, time / 3, Vector3.one * FieldSettings.MudStrikeEndScaleFactor, _mudScaleOutCurve, null, UITweener.Method.Linear);
         }, UITweener.Method.Linear);
     }
     #endregion
@@ -308,10 +308,10 @@ public class GameTweenManager : MonoBehaviour {
         var beeStartPos = beeAttackEffect.transform.position;
         var distance = Vector2.Distance(beeStartPos, targetPos);
         // Flight time grows with distance, 0.2 s per unit.
-        var moveTime = 0.2f * distance;
+        var moveTime = FieldSettings.BeeBaseFlyTime * distance;
         // Heading from target back to the bee in degrees, turned by a further 150 degrees to match
         // the sprite's facing.
-        var angle = (float) ((System.Math.Atan2(beeStartPos.y - targetPos.y, beeStartPos.x - targetPos.x) / Math.PI) * 180.0f + 90.0f + 60.0f);
+        var angle = (float) ((System.Math.Atan2(beeStartPos.y - targetPos.y, beeStartPos.x - targetPos.x) / Math.PI) * 180.0f + 90.0f + FieldSettings.BeeDeltaAngle);
         var midPoints = new List<Vector3>();
 
         // Ten inner points split the line into 11 equal steps; each is averaged with the matching
@@ -322,7 +322,7 @@ public class GameTweenManager : MonoBehaviour {
         var radius = distance / 2;
         // Picks at random which side of the line the arc bulges to.
         var ifCosinus = UnityEngine.Random.value < 0.5 ? -1 : 1;
-        for (int i = 0; i < 10; i++) {
+        for (int i = 0; i < FieldSettings.BeePathIntermediatePointsCount; i++) {
             var cur = beeStartPos + deltaPos * (i + 1);
             float newX, newY;
             // Steps along the axis with the bigger change so the square root is taken near the
@@ -366,7 +366,7 @@ public class GameTweenManager : MonoBehaviour {
         var deltaPos = (targetPos - clamberStartPos) / 11;
         var centerPoint = (targetPos + clamberStartPos) / 2;
         var radius = distance / 2;
-        for (int i = 0; i < 10; i++) {
+        for (int i = 0; i < FieldSettings.ClamberPathIntermediatePointsCount; i++) {
             var cur = clamberStartPos + deltaPos * (i + 1);
             float newX, newY;
             if (Mathf.Abs(deltaPos.x) > Mathf.Abs(deltaPos.y)) {
@@ -380,6 +380,6 @@ public class GameTweenManager : MonoBehaviour {
             midPoints.Add(new Vector3((newX + cur.x) / 2, (newY + cur.y) / 2, cur.z));
         }
         var moveTween = new MoveTween();
-        moveTween.StartWithPath(clamber, 0, 0.1f * distance, targetPos, midPoints, _clamberMovingCurve, callback, UITweener.Method.Linear);
+        moveTween.StartWithPath(clamber, 0, FieldSettings.ClamberFinishedMoveTime * distance, targetPos, midPoints, _clamberMovingCurve, callback, UITweener.Method.Linear);
     }
 }
