@@ -14,7 +14,7 @@ public class HintTween : BaseCandyTween {
 
         // Pulses between the current scale and 120% of it, 0.45 s each way, until HintStopTween
         // replaces it.
-        Tween = TweenManager.TweenScaleStart(Target.gameObject, UITweener.Method.Linear, 0.45f, Target.transform.localScale * 1.20f);
+        Tween = TweenManager.TweenScaleStart(Target.gameObject, UITweener.Method.Linear, FieldSettings.HintScaleTime, Target.transform.localScale * FieldSettings.HintScale);
         Tween.style = UITweener.Style.PingPong;
         Tween.animationCurve = animationCurve;
     }
@@ -23,7 +23,7 @@ public class HintTween : BaseCandyTween {
         Target = target;
 
         // Returns from whatever scale the pulse reached back to exactly 1, playing once.
-        Tween = TweenManager.TweenScaleStart(Target.gameObject, UITweener.Method.Linear, 0.45f, Target.transform.localScale, Vector3.one);
+        Tween = TweenManager.TweenScaleStart(Target.gameObject, UITweener.Method.Linear, FieldSettings.HintScaleTime, Target.transform.localScale, Vector3.one);
         Tween.style = UITweener.Style.Once;
         Tween.animationCurve = animationCurve;
         Tween.ignoreTimeScale = false;
