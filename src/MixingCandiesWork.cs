@@ -21,7 +21,7 @@ public class MixingCandiesWork : BaseAddWork
         {
             WindowManager.Instance.ShowWidget<PopupMixing>();
             // The popup shows for 0.75 s before candies start to vanish.
-            TaskManager.Instance.AddTask(new GameFieldActionTask(StartMixing), 0.75f);
+            TaskManager.Instance.AddTask(new GameFieldActionTask(StartMixing), FieldSettings.StartMixingTimeout);
         }
         else
         {
@@ -41,7 +41,7 @@ public class MixingCandiesWork : BaseAddWork
             {
                 RemoveCandyAtIndex(index);
             }), _spawnDelay);
-            _spawnDelay += 0.01f;
+            _spawnDelay += FieldSettings.RandomizeCandyDelay;
         }
         
         // Reset because the same field delays the later add phase.
@@ -121,7 +121,7 @@ public class MixingCandiesWork : BaseAddWork
             {
                 AddCandyView(index, candy);
             }), _spawnDelay);
-            _spawnDelay += 0.01f;
+            _spawnDelay += FieldSettings.RandomizeCandyDelay;
         }
     }
 
