@@ -17,7 +17,7 @@ public class SpawnCandiesWork : BaseFieldWork
     /// <summary>
     /// Delay in seconds, counted down only once every spawn and pull has finished.
     /// </summary>
-    private float _endWorkTimeout = 0.18f;
+    private float _endWorkTimeout = FieldSettings.SpawnEndingSpecialCandiesTimeout;
 
     public SpawnCandiesWork(ICandyFieldView fieldView, SpawnCandiesCommand command) : base(fieldView, command)
     {
