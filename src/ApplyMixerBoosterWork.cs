@@ -38,7 +38,7 @@ public class ApplyMixerBoosterWork : BaseChangeCandyWork
         }
 
         // The candy swap happens 1.2 seconds after the work starts.
-        if (_startWorkTime >= 0 && Time.time >= _startWorkTime + 1.2f)
+        if (_startWorkTime >= 0 && Time.time >= _startWorkTime + FieldSettings.MixerChangeCandyTimeout)
         {
             ChangeCandyAtIndex(_command.CandyIndex, _command.NewCandy); 
             _startWorkTime = -1;
