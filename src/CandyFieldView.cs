@@ -6,8 +6,8 @@ public class CandyFieldView : AdvancedGameBehaviour, ICandyFieldView {
     /// <summary>
     /// The board is fixed at 9 by 9, matching the bounds in CellIsFree.
     /// </summary>
-    private readonly Matrix2D<ICandyView> _candyViews = new Matrix2D<ICandyView>(9, 9);
-    private readonly Matrix2D<ICellView> _cellViews = new Matrix2D<ICellView>(9, 9);
+    private readonly Matrix2D<ICandyView> _candyViews = new Matrix2D<ICandyView>(FieldSettings.Width, FieldSettings.Height);
+    private readonly Matrix2D<ICellView> _cellViews = new Matrix2D<ICellView>(FieldSettings.Width, FieldSettings.Height);
 
     [SerializeField] private Vector2 _fieldDimensions;
 
@@ -165,6 +165,6 @@ public class CandyFieldView : AdvancedGameBehaviour, ICandyFieldView {
     /// Cells off the 9 by 9 board count as free.
     /// </summary>
     public bool CellIsFree(int x, int y) {
-        return x < 0 || y < 0 || x >= 9 || y >= 9 || _cellViews.GetItem(x, y) == null;
+        return x < 0 || y < 0 || x >= FieldSettings.Width || y >= FieldSettings.Height || _cellViews.GetItem(x, y) == null;
     }
 }
