@@ -236,7 +236,8 @@ public class PurchaseTests
         PlayerLifes.Lifes = 0;
         shell.Execute("suspend");
         var scheduled = Assert.Single(ELANManager.Scheduled);
-        Assert.InRange(scheduled.fireTime.Hour, GameNotificationService.MinHourInDayToNotifications, GameNotificationService.MaxHourInDayToNotifications);
+        // The delay is sent in whole seconds, so a notice moved to the first allowed hour fires up to a second before it.
+        Assert.InRange(scheduled.fireTime.AddSeconds(1).Hour, GameNotificationService.MinHourInDayToNotifications, GameNotificationService.MaxHourInDayToNotifications);
         Assert.True(scheduled.fireTime > DateTime.Now.AddHours(2.4));
         Assert.Equal(Translator.Translate(GameNotificationService.LifesRestoredTitleKey), scheduled.title);
         shell.Execute("resume");
