@@ -202,6 +202,28 @@ public class DownloadBundlesService : AdvancedBehaviour
         // Each bundle gets its own DownloadService and FileDownloader. Callbacks reach this class
         // on the main thread through ActionQueue.
         var downloadService = new DownloadService(ActionQueue.Instance);
+        DownloadService.DownloadCallback onError = data =>
+        {
+            Debug.LogError("Download error: " + data);
+            // The first failure retries automatically. From the second failure on, Error is
+            // set and the download waits until RestartCurrentTask is called, which resets the
+            // counter by default.
+            _errorsCount++;
+            if (_errorsCount <= 1)
+            {
+                //restart automatically
+                Debug.LogWarning("Automatic restart downloading current task!");
+                RestartCurrentTask(false);
+            }
+            else
+            {
+                Debug.LogWarning("Stop downloading, whaiting user action!");
+                Error = data.ToString();
+                _currentDownloadablePackage.Operation.Abort();
+                if (task.OnError != null)
+                    task.OnError();
+            }
+        };
         _currentDownloadablePackage.Operation = downloadService.Download(task.BundleInfo.BundleUrl,
             task.PathToSave, task.BundleInfo.BundleId + ".unity3d", _startPackageFromByte,
             data =>
@@ -213,41 +235,9 @@ public class DownloadBundlesService : AdvancedBehaviour
                 }
                 else
                 {
-                    Debug.LogError("Error on checking MD5 summ of file "+ task.BundleInfo.BundleId+". Restarting downloading.");
-                    _errorsCount++;
-                    if (_errorsCount <= 1)
-                    {
-                        RestartCurrentTask(false);
-                    }
-                    else
-                    {
-                        Error = "MD5 check failed for " + task.BundleInfo.BundleId;
-                        if (task.OnError != null)
-                            task.OnError();
-                    }
+                    onError("MD5 check failed for " + task.BundleInfo.BundleId);
                 }
-            }, data =>
-            {
-                Debug.LogError("Download error: " + data);
-                // The first failure retries automatically. From the second failure on, Error is
-                // set and the download waits until RestartCurrentTask is called, which resets the
-                // counter by default.
-                _errorsCount++;
-                if (_errorsCount <= 1)
-                {
-                    //restart automatically
-                    Debug.LogWarning("Automatic restart downloading current task!");
-                    RestartCurrentTask(false);
-                }
-                else
-                {
-                    Debug.LogWarning("Stop downloading, whaiting user action!");
-                    Error = data.ToString();
-                    _currentDownloadablePackage.Operation.Abort();
-                    if (task.OnError != null)
-                        task.OnError();
-                }
-            });
+            }, onError);
 
         if (task.OnDownloadingStarted != null)
         {
