@@ -970,15 +970,15 @@ public class GameDbController
 		// needSync becomes 1 when the incoming stars or score beat the stored ones and forceNotSync
 		// is false. With forceNotSync it is written as 0; otherwise the stored value is kept.
 		string needSync = (!forceNotSync && (info.StarsCount > infoInBase.StarsCount || info.Score > infoInBase.Score)) ? "1" : "0";
-		bool keepSync = !forceNotSync && needSync == "0";
+		var fields = new List<string> { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.LoosesCount };
+		var values = new List<string> { score, stars, unlockShowed, loosesCount };
+		if (forceNotSync || needSync == "1")
+		{
+			fields.Add(LevelTableFields.NeedSynchronisation);
+			values.Add(needSync);
+		}
 
-		_db.Update(LevelsTableName,
-				keepSync
-				? new[] { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.LoosesCount }
-				: new[] { LevelTableFields.Score, LevelTableFields.StarsCount, LevelTableFields.UnlockShowed, LevelTableFields.NeedSynchronisation, LevelTableFields.LoosesCount },
-				keepSync
-				? new[] { score, stars, unlockShowed, loosesCount }
-				: new[] { score, stars, unlockShowed, needSync, loosesCount },
+		_db.Update(LevelsTableName, fields.ToArray(), values.ToArray(),
 				string.Format("{0}='{1}'", LevelTableFields.LevelId, info.LevelId));
 		return infoInBase;
 	}
