@@ -32,8 +32,9 @@ public class LogExceptionsToServer : MonoBehaviour
             // With a stack trace longer than 10 characters, the header is its first line, capped
             // at 50 characters; otherwise the start of the message is used. A trace with no
             // newline is taken whole, up to the same cap.
+            var lineEnd = stackTrace.IndexOf('\n');
             var header = logType + ": " + (stackTrace.Length > MinHeaderLen
-                ? stackTrace.Substring(0, Mathf.Min(stackTrace.IndexOf('\n') < 0 ? stackTrace.Length : stackTrace.IndexOf('\n'), MaxHeaderLen, stackTrace.Length))
+                ? stackTrace.Substring(0, Mathf.Min(lineEnd < 0 ? stackTrace.Length : lineEnd, MaxHeaderLen))
                 : log.Substring(0, Mathf.Min(log.Length, MaxHeaderLen)));
 
             if (_sendedHeadersInSession.Contains(header))
