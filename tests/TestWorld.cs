@@ -16,6 +16,9 @@ public static class TestWorld
         foreach (var root in EngineLoop.RootObjects.ToList())
             UnityEngine.Object.DestroyImmediate(root);
         EngineLoop.Reset();
+        // A sync thread of the last test may have made the action queue while the world was being
+        // emptied, so that it is neither live nor destroyed; it is let go, and the next use makes a live one.
+        typeof(ActionQueue).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         UnityEngine.Random.InitState(1);
         Facebook.Unity.FB.LogOut();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
