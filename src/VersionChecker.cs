@@ -47,7 +47,7 @@ public class VersionChecker : MonoBehaviour
 			var arr = str.Split('.');
 			for (int i = 0; i < arr.Length; i++)
 			{
-				result += float.Parse(arr[i]) / Mathf.Pow(10, i);
+				result += float.Parse(arr[i]) / Mathf.Pow(1000, i);
 			}
 		}
 		catch(Exception ex)

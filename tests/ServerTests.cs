@@ -150,19 +150,22 @@ public class ServerTests : IDisposable
         Assert.Equal(start + 150, (int)User("me")["Money"]);
     }
 
-    [Fact]
-    public void A_critical_version_on_the_server_shows_the_update_popup()
+    [Theory]
+    [InlineData("9.0.0", 9f, true)]
+    // A minor version of ten is a step of one minor version, not of a major one.
+    [InlineData("1.10.0", 1.01f, false)]
+    public void A_newer_version_on_the_server_shows_the_update_popup_critical_for_a_major_step(string version, float available, bool critical)
     {
         World(null);
-        File.WriteAllText(Path.Combine(_server, Player.ServerStart.VersionFile), "9.0.0");
+        File.WriteAllText(Path.Combine(_server, Player.ServerStart.VersionFile), version);
         Player.Program.Boot();
         var checker = new GameObject("VersionChecker").AddComponent<VersionChecker>();
         checker.AndroidVersionFileUrl = _url + Player.ServerStart.VersionFile;
         checker.DeltaVersionToForceUpdate = 1;
         TestWorld.Until(() => WindowManager.Instance.IsWidgedShowed<PopupCheckVersion>());
-        Assert.Equal(9f, VersionChecker.AvailableVersion);
+        Assert.Equal(available, VersionChecker.AvailableVersion);
         Assert.NotNull(GameObject.Find("PopupCheckVersion/Yes"));
-        Assert.Null(GameObject.Find("PopupCheckVersion/No"));
+        Assert.Equal(critical, GameObject.Find("PopupCheckVersion/No") == null);
     }
 
     [Fact]
