@@ -12,13 +12,14 @@ public static class SocialNetwork
 
     /// <summary>
     /// Handlers are attached once, on the first GetNetwork call; only the Facebook network is
-    /// wired, and access-token expiry is never forwarded.
+    /// wired.
     /// </summary>
     static void SubscribeEvents()
     {
         FBSocialNetwork.Instance.OnUserAuthorized += userId => OnUserAuthorizedInternal(userId, "fb");
         FBSocialNetwork.Instance.OnUserAuthorizationFailed += () => OnUserAuthorizationFailedInternal("fb");
         FBSocialNetwork.Instance.SocialNetworkReady += () => OnSocialNetworkReadyInternal("fb");
+        FBSocialNetwork.Instance.AccessTokenExpired += () => OnAccessTokenExpiredInternal("fb");
         _eventsSubscribed = true;
     }
 
