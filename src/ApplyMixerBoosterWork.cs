@@ -11,6 +11,8 @@ public class ApplyMixerBoosterWork : BaseChangeCandyWork
     /// Set to -1 once the candy is changed, so the change happens only once.
     /// </summary>
     private float _startWorkTime;
+
+    private bool _cleanupQueued;
     
     public ApplyMixerBoosterWork(ICandyFieldView fieldView, ChangeCandyBoosterCommand command) : base(fieldView, command)
     {
@@ -50,10 +52,10 @@ public class ApplyMixerBoosterWork : BaseChangeCandyWork
             _mixerAnimation = _mixer.GetComponentInChildren<Animation>();
         }
         
-        // This branch can run again on later frames until the delayed task sets _isDone, so extra
-        // tasks and tutor commands may be queued in that 0.2 s window.
-        if (_mixerAnimation != null && !_mixerAnimation.isPlaying)
+        // The cleanup and the tutor command are queued once; _isDone is set 0.2 s later.
+        if (!_cleanupQueued && _mixerAnimation != null && !_mixerAnimation.isPlaying)
         {
+            _cleanupQueued = true;
             TaskManager.Instance.AddTask(new GameFieldActionTask(() =>
             {
                 Object.Destroy(_mixer);
